@@ -1,0 +1,59 @@
+using UnityEngine;
+using System.Collections.Generic;
+using SA.Common.Models;
+
+public class EABuyAnimalGrid : ListGridBase
+{
+
+	public int rowCount;
+	public int lineCount;
+
+
+	List<ListDataBase> _list;
+	UnityEngine.GameObject m_popup;
+
+	public void Refresh(int index = -1)
+	{
+		if (index != -1) {
+			SetSelectedIndex (index);
+		}
+		setAllItemImgLoad ();
+	}
+
+	public void SetPopup(UnityEngine.GameObject obj)
+	{
+		m_popup = obj;
+	}
+
+	public void UpdateList(List<ListDataBase> list, int index, bool refresh)
+	{
+		if (null == _list) {
+			_list = new List<ListDataBase> ();
+		}
+		if (!refresh) {
+			_list.Clear ();
+
+			for (int i = 0; i < list.Count;) {
+				ListDataBase[] temps = new ListDataBase[rowCount];
+				for (int j = 0; j < rowCount; j++) {
+					temps [j] = (list.Count > i + j) ? list [i + j] : null;
+				}
+				_list.Add (new EAListDataBases (m_popup, temps));
+				i += rowCount;
+			}
+			if (index == -1) {
+				var num = Mathf.CeilToInt (mPanel.baseClipRegion.w / cellHeight) + 1;
+				if (index <= num) {
+					index = 0;
+				}
+			}
+			setData (_list, index);
+		} else {
+			var num = Mathf.CeilToInt (mPanel.baseClipRegion.w / cellHeight) + 1;
+			if (index <= num) {
+				index = 0;
+			}
+			Refresh (index);
+		}
+	}
+}

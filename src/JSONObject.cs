@@ -1,0 +1,207 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using System.Text.RegularExpressions;
+
+/// <summary>
+/// JSON object.
+/// json.org와 MiniJSON를 기반으로 작성됨.
+/// </summary>
+public partial class JSONObject
+{
+	Dictionary<string, object> mData = new Dictionary<string, object> ();
+
+	/// <summary>
+	/// Initializes a new instance of the <see cref="JSONObject"/> class.
+	/// </summary>
+	public JSONObject ()
+	{
+	}
+
+	/// <summary>
+	/// Initializes a new instance of the <see cref="JSONObject"/> class.
+	/// </summary>
+	/// <param name="jsonString">Json string.</param>
+	public JSONObject (string jsonString)
+	{
+		mData = MiniJSON.Json.Deserialize (jsonString) as Dictionary<string, object>;
+	}
+
+	public JSONObject (Dictionary<string, object> data)
+	{
+		mData = data;
+	}
+
+	/// <summary>
+	/// CSV를 JSON으로 변환.
+	/// 첫번째 라인은 헤더로 사용.
+	/// </summary>
+	/// <returns>The to json.</returns>
+	/// <param name="value">Value.</param>
+	public static string CsvToJson (string value)
+	{
+		if (value == null) {
+			return null;
+		}
+
+		string[] lines = value.Split (new string [] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+		if (lines.Length < 2) {
+			throw new Exception ("Must have header line.");
+		}
+
+		string[] fields = SplitQuotedLine (lines [0], ',');
+		StringBuilder builder = new StringBuilder ();
+
+		builder.Append ("[");
+		for (int i=1; i<lines.Length; ++i) { // skip header line
+			string[] cells = SplitQuotedLine (lines [i], ',');
+			if (cells.Length != fields.Length) {
+				throw new Exception ("Field count must match header count.");
+			}
+
+			builder.Append ("{");
+			for (int j=0; j<cells.Length; ++j) {
+				// key
+				builder.Append (string.Format ("\"{0}\":", fields [j]));
+
+				int number;
+				float floatNum;
+				bool boolVal;
+
+				if (int.TryParse (cells [j], out number) || float.TryParse (cells [j], out floatNum) || bool.TryParse (cells [j], out boolVal)) {
+					builder.Append (cells [j]);
+				} else {
+					builder.Append (string.Format ("\"{0}\"", cells [j]));
+				}
+
+				if (j < cells.Length - 1) {
+					builder.Append (",");
+				}
+			}
+			builder.Append ("}");
+
+			if (i < lines.Length - 1) {
+				builder.Append (",\n");
+			}
+		}
+		builder.AppendLine ("]");
+
+		return builder.ToString ();
+	}
+
+	/// <summary>
+	/// TSV를 JSON으로 변환.
+	/// 첫번째 라인은 헤더로 사용.
+	/// </summary>
+	/// <returns>The to json.</returns>
+	/// <param name="value">Value.</param>
+	public static string TsvToJson (string value)
+	{
+		if (value == null) {
+			return null;
+		}
+
+		string[] lines = value.Split (new string [] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+		if (lines.Length < 2) {
+			throw new Exception ("Must have header line.");
+		}
+
+		string[] fields = SplitQuotedLine (lines [0], '\t');
+		StringBuilder builder = new StringBuilder ();
+
+		builder.Append ("[");
+		for (int i=1; i<lines.Length; ++i) { // skip header line
+			string[] cells = SplitQuotedLine (lines [i], '\t');
+			if (cells.Length != fields.Length) {
+				throw new Exception ("Field count must match header count.");
+			}
+
+			builder.Append ("{");
+			for (int j=0; j<cells.Length; ++j) {
+				// key
+				builder.Append (string.Format ("\"{0}\":", fields [j]));
+
+				int number;
+				float floatNum;
+				bool boolVal;
+
+				if (int.TryParse (cells [j], out number) || float.TryParse (cells [j], out floatNum) || bool.TryParse (cells [j], out boolVal)) {
+					builder.Append (cells [j]);
+				} else {
+					// 문자열 내의 이중따옴표 이스케이프 문자와 이중따옴표 모두 치환
+					builder.Append (string.Format ("\"{0}\"",  cells [j].Replace ("\\\"", "\"").Replace ("\"", "\\\""))); 
+				}
+
+				if (j < cells.Length - 1) {
+					builder.Append (",");
+				}
+			}
+			builder.Append ("}");
+
+			if (i < lines.Length - 1) {
+				builder.Append (",\n");
+			}
+		}
+		builder.AppendLine ("]");
+
+		return builder.ToString ();
+	}
+
+	public static string[] SplitQuotedLine (string value, char separator)
+	{
+		List<string> result = new List<string> ();
+
+		Regex regex = new Regex (string.Format (@"(?<=^|{0})(""(?:[^""]|"""")*""|[^{0}]*)", separator));
+		MatchCollection cells = regex.Matches (value);
+
+		foreach (Match m in cells) {
+			result.Add (m.Value.Replace ("\r", string.Empty));
+		}
+
+		return result.ToArray ();
+	}
+
+	/// <summary>
+	/// 내부 Dictionary객체를 반환.
+	/// </summary>
+	/// <value>The data.</value>
+	public Dictionary<string, object> Data {
+		get { return mData; }
+	}
+
+	/// <summary>
+	/// Json을 딕셔너리로 반환
+	/// </summary>
+	/// <returns>The deserialize.</returns>
+	/// <param name="jsonString">Json string.</param>
+	public static object Deserialize (string jsonString)
+	{
+		if (jsonString == null) {
+			return null;
+		}
+
+		return MiniJSON.Json.Deserialize (jsonString);
+	}
+
+	/// <summary>
+	/// Json객체를 문자열화.
+	/// </summary>
+	/// <returns>The serialize.</returns>
+	/// <param name="obj">Object.</param>
+	public static string Serialize (object obj)
+	{
+		return MiniJSON.Json.Serialize (obj);
+	}
+
+	/// <summary>
+	/// String representation of an object.
+	/// </summary>
+	public override string ToString ()
+	{
+		if (mData == null) {
+			return string.Empty;
+		}
+
+		return MiniJSON.Json.Serialize (mData);
+	}
+}

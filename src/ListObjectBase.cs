@@ -1,0 +1,35 @@
+using UnityEngine;
+using Caltevia;
+public abstract class ListObjectBase : MonoBehaviour {
+    private Transform m_transfrom;
+    public Transform TransformCached {
+        get {
+            if (m_transfrom == null) {
+                m_transfrom = transform;
+            }
+            return m_transfrom;
+        }
+    }
+    public int index = 0;
+	protected ListDataBase data;
+    public void SetData(ListDataBase data) {
+    	// データ渡すだけ
+        this.data = data;
+    }
+    public virtual void setLoad() {
+        return;
+    }
+    public virtual void Show() {
+        gameObject.SetActive(true);
+    }
+    public virtual void Hide() {
+        gameObject.SetActive(false);
+    }
+    public void setIndex (int index) {
+        OnIndexChanged(this.index, index);
+        this.index = index;
+    }
+    protected virtual void OnIndexChanged (int before, int next) {
+        return;
+    }
+}

@@ -1,0 +1,59 @@
+using UnityEngine;
+using System;
+using System.Collections;
+
+public class SoundObject : MonoBehaviour {
+
+	public AudioSource audioSource;
+	private Action m_endAction;
+	public bool PlaySound(AudioClip audioClip, Action endAction, float volum = 1.0f, bool isLoop = false)
+	{
+		if (audioSource == null) 
+		{
+			return false;
+		}
+
+		m_endAction = endAction;
+
+		audioSource.clip = audioClip;
+		audioSource.volume = volum;
+		audioSource.loop = isLoop;
+		audioSource.Play ();
+
+		if (isLoop == false) 
+		{
+			StopCoroutine("AutoStopSound");
+			StartCoroutine("AutoStopSound");
+		}
+		return true;
+	}
+
+	public bool PlaySound(string soundPath, Action endAction, float volum = 1.0f, bool isLoop = false)
+	{
+		AudioClip _clip = ResourcesManager.LoadAsset<AudioClip>(AssetManager.AssetBundleType.None, soundPath);
+		return PlaySound(_clip, endAction, volum, isLoop);
+	}
+	
+
+
+	private IEnumerator AutoStopSound()
+	{
+		while (audioSource.isPlaying) 
+		{
+			yield return new WaitForSeconds(audioSource.clip.length - audioSource.time);
+		}
+
+		StopSound ();
+	}
+
+	public void StopSound()
+	{
+		audioSource.Stop ();
+
+		if (m_endAction != null) 
+		{
+			m_endAction();
+			m_endAction = null;
+		}
+	}
+}

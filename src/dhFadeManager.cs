@@ -1,0 +1,85 @@
+/*
+ * Fades a texture's alpha over time seconds and then runs a one-shot callback. FadeIn raises the
+ * alpha from 0 to 1, and FadeOut lowers it from 1 to 0 and then deactivates the object.
+ */
+using UnityEngine;
+using System.Collections;
+
+public class dhFadeManager : MonoBehaviour {
+
+	public UITexture m_texture;
+	public float time = 1.2f;
+
+	private System.Action m_callback;
+	private GameObject m_gameObejct;
+
+	private float to;
+	private float from;
+
+	private bool isFadeOut = false;
+
+	private IEnumerator Fade()
+	{
+		m_texture.color = new Color(m_texture.color.r, m_texture.color.g, m_texture.color.b, to);
+		float currentTime = 0f;
+		
+		while(currentTime < time)
+		{
+			// Here to holds the start value and from the end value, so halfway through a FadeIn
+			// the alpha is 0.5.
+			float alpha = Mathf.Lerp(to, from, currentTime/time);
+			m_texture.color = new Color(m_texture.color.r, m_texture.color.g, m_texture.color.b, alpha);
+			currentTime += Time.deltaTime;
+			
+			yield return null;
+		}
+		
+		onFinish();
+	}
+
+	public void FadeIn(System.Action callback)
+	{
+		if(!m_texture) return ;
+
+		isFadeOut = false;
+		m_callback = callback;
+		to = 0f;
+		from = 1f;
+		
+		if(null == m_gameObejct){
+			m_gameObejct = this.gameObject;
+		}
+		m_gameObejct.SetActive(true);
+		
+		StartCoroutine("Fade");
+	}
+
+	public void FadeOut(System.Action callback)
+	{
+		if(!m_texture) return ;
+		
+		isFadeOut = true;
+		m_callback = callback;
+		to = 1f;
+		from = 0f;
+		
+		if(null == m_gameObejct){
+			m_gameObejct = this.gameObject;
+		}
+		m_gameObejct.SetActive(true);
+		
+		StartCoroutine("Fade");
+	}
+	
+	public void onFinish(){
+		if(isFadeOut) {
+				this.gameObject.SetActive(false);
+			}
+		if(null != m_callback){
+			// 나중에 부를 함수 ESResult같은거
+			System.Action tmpCallback = m_callback;
+			m_callback = null;
+			tmpCallback();
+		}
+	}
+}
