@@ -91,7 +91,7 @@ public class DuelAnimal : MonoBehaviour
 
 
 		if (m_nameLabel) {
-			if (animal.unitType == EAAnimal.UnitType.VsMe || animal.unitType == EAAnimal.UnitType.VsEnemy) {
+			if (animal.unitType == EAAnimal.UnitType.My || animal.unitType == EAAnimal.UnitType.VsEnemy) {
 				m_nameLabel.text = string.Format ("+{0} {1}", animal.enchant, Animal.Data.name);
 			} else {
 				m_nameLabel.text = Animal.Data.name;
@@ -257,7 +257,7 @@ public class DuelAnimal : MonoBehaviour
 	{
 		//フリーを探す
 		for (int i = 0; i < m_damegeUIs.Count; i++) {
-			if (m_damegeUIs [i].status != EADamageUI.Status.Show) {
+			if (m_damegeUIs [i].status != EADamageUI.Status.Play) {
 				m_damegeUIs [i].Show(attackData, new Vector3( 0f, m_boxCollider.offset.y + m_boxCollider.size.y * 0.2f, 0f ));
 				return;
 			}

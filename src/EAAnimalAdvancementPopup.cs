@@ -19,7 +19,7 @@ public class EAAnimalAdvancementPopup : PopupUI {
 			EAItemData itemData = EAItemTable.GetData(_popupData.AdvancementID);
 
 			if(m_needCell) {
-				m_needCell.Show(itemData, _popupData.AdvancementValue);
+				m_needCell.Show(itemData, _popupData.AdvancementValue, false);
 			}
 
 			if(m_myCell) {

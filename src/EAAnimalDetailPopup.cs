@@ -137,7 +137,7 @@ public class EAAnimalDetailPopup : PopupUI {
 			if(!m_animal.isMaxEnchant) {
 				EAEnchantProbabilityData enchantData = EAEnchantProbabilityTable.GetData(m_animal.enchant + 1);
 				if(EAUser.Instance.UseGold((int)(enchantData.Price * m_animal.Data.EnchantPrice))) {
-					m_animal.onEnchant();
+					m_animal.onEnchant(-1);
 					Refresh();
 				} else {
 					// 골드를 모자라

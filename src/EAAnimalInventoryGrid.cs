@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using SA.Common.Models;
-using SimpleJSON;
 
 public class EAAnimalInventoryGrid : ListGridBase
 {
@@ -26,7 +25,7 @@ public class EAAnimalInventoryGrid : ListGridBase
 		m_popup = obj;
 	}
 
-	public void UpdateList(List<ListDataBase> list, int index, bool refresh)
+	public void UpdateList(List<ListDataBase> list, int index = 0, bool refresh = false)
 	{
 		if (null == _list) {
 			_list = new List<ListDataBase> ();

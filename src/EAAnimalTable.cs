@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Lorneren;
-using DefineEnums;
 using UnityEngine;
 
 public class EAAnimalTable : DataTable

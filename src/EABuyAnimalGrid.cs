@@ -25,7 +25,7 @@ public class EABuyAnimalGrid : ListGridBase
 		m_popup = obj;
 	}
 
-	public void UpdateList(List<ListDataBase> list, int index, bool refresh)
+	public void UpdateList(List<ListDataBase> list, int index = 0, bool refresh = false)
 	{
 		if (null == _list) {
 			_list = new List<ListDataBase> ();

@@ -118,7 +118,7 @@ public class EADungeonPopup : PopupUI {
                 }
                 
                 if(m_myRockPaperScissors) {
-                    m_myRockPaperScissors.ShowResultObject();
+                    m_myRockPaperScissors.ShowResultObject(null, null);
                 }
             });
 
@@ -166,7 +166,7 @@ public class EADungeonPopup : PopupUI {
             };
 
             m_duelLayer.EventTurnCallback = () => {
-                if(m_rpsStatus != RockPaperScissorStatus.Show && m_duelLayer.status == EADuelLayer.Status.Wait) {
+                if(m_rpsStatus != RockPaperScissorStatus.Show && m_duelLayer.status == EADuelLayer.Status.Playing) {
                     ShowRockPaperScissor();
 
                 }
@@ -535,10 +535,10 @@ public class EADungeonPopup : PopupUI {
   
         if(m_myRockPaperScissors) {
             m_myRockPaperScissors.Show(() => {
-                 if(m_timer && m_duelLayer.status == EADuelLayer.Status.Wait) {
+                 if(m_timer && m_duelLayer.status == EADuelLayer.Status.Playing) {
                         
                     m_timer.Reset();
-                    m_timer.startTimer();
+                    m_timer.startTimer(DEFAULT_WAIT_TIME, 1.0f);
                 }
                 
             });

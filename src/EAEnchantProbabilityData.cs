@@ -1,4 +1,3 @@
-using DefineEnums;
 using System.Collections.Generic;
 using UnityEngine;
 

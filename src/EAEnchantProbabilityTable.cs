@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Lorneren;
-using DefineEnums;
 
 public class EAEnchantProbabilityTable : DataTable
 {

@@ -1,4 +1,3 @@
-using DefineEnums;
 using System;
 using UnityEngine;
 

@@ -129,7 +129,7 @@ public class EAGiftBoxPopup : PopupUI
 								
 							int itemID = giftBoxData.itemID;
 
-							if( giftBoxData.giftRewardType == GiftCard.GiftRewardType.Unit )
+							if( giftBoxData.giftRewardType == GiftCard.GiftRewardType.Animal )
 							{
 								var animalData = EAAnimalTable.GetRandomAnimal((int)value);
 								if( animalData != null )
@@ -320,7 +320,7 @@ public class EAGiftBoxPopup : PopupUI
 			{
 				EAUser.Instance.AddItem(gift.itemID, gift.value);
 			}
-			else if( gift.giftRewardType == GiftCard.GiftRewardType.Unit )
+			else if( gift.giftRewardType == GiftCard.GiftRewardType.Animal )
 			{
 				EAUser.Instance.AddAnimal(new EAAnimal(EAAnimalTable.GetData(gift.itemID), EAUser.Instance.UseAnimalKey()), true);
 			}

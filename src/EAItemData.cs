@@ -1,4 +1,3 @@
-using DefineEnums;
 using UnityEngine;
 
 public class EAItemData : LZEntity
@@ -7,6 +6,7 @@ public class EAItemData : LZEntity
     {
         Gem,
         EnhancedStone,
+        CostumeHead,
         None,
     }
     public ItemType itemType

@@ -1,4 +1,3 @@
-using DefineEnums;
 using UnityEngine;
 
 public class EAParceOutData : LZEntity

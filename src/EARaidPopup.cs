@@ -208,7 +208,7 @@ public class EARaidPopup : PopupUI
 
     public void onTouchPress()
     {
-        if(m_raidManager && RaidManager.Status.Start == m_raidManager.status)
+        if(m_raidManager && RaidManager.Status.Play == m_raidManager.status)
         {
             touchedPos = UI_Singleton<UIManager>.Instance.uiCamera.ScreenToWorldPoint(Input.mousePosition);
             UI_Singleton<TouchEffectManager>.Instance.Show(touchedPos);

@@ -63,7 +63,7 @@ public class EARaidRewardPopup : PopupUI
             MeshRenderer mr = m_effectSpine.GetComponent<MeshRenderer>();
             if (mr)
             {
-                mr.sortingOrder = PopupUI.defaultDrawOrder + (10 * PopupUI.popupStack.Count) + 1;
+                mr.sortingOrder = defaultDrawOrder + (10 * PopupUI.popupStack.Count) + 1;
             }
         }
 

@@ -185,7 +185,7 @@ public class EASettingPopup : PopupUI
 		}
 		else if( Application.platform == RuntimePlatform.Android )
 		{
-			if( Config.store == Config.Store.googlePlay )
+			if( Config.store == Config.Store.google )
 				Application.OpenURL("https://play.google.com/store/apps/details?id=ANDROID_PACKAGE_ID");
 			else if( Config.store == Config.Store.oneStore )
 				Application.OpenURL("http://onesto.re/ONESTORE_APP_ID");

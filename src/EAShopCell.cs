@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Objects;
 using Toast.Analytics;
 
 public class EAShopCell : MonoBehaviour {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Advertisements;
 using Spine.Unity;
-using UnityEngine.SocialPlatforms;
 using System;
 using System.IO;
 using Spine;

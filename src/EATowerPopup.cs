@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using Spine.Unity;
 using System;
-using SmartLocalization;
 
 public class EATowerPopup : PopupUI {
 	public enum RockPaperScissorStatus : int {
@@ -135,7 +134,7 @@ public class EATowerPopup : PopupUI {
 			};
 
 			m_duelLayer.EventTurnCallback = () => {
-				if(m_rpsStatus != RockPaperScissorStatus.Show && m_duelLayer.status == EADuelLayer.DuelLayerStatus.READY) {
+				if(m_rpsStatus != RockPaperScissorStatus.Show && m_duelLayer.status == EADuelLayer.Status.Playing) {
 					ShowRockPaperScissor();
 				}
 			};
@@ -324,7 +323,7 @@ public class EATowerPopup : PopupUI {
 	}
 
 	public void onTouchPress() {
-		if(null != m_duelLayer && m_duelLayer.status == EADuelLayer.DuelLayerStatus.READY) {
+		if(null != m_duelLayer && m_duelLayer.status == EADuelLayer.Status.Playing) {
 			touchedPos = UIManager.Instance.uiCamera.ScreenToWorldPoint (Input.mousePosition);
 
 			TouchEffectManager.Instance.Show(touchedPos);
@@ -382,7 +381,7 @@ public class EATowerPopup : PopupUI {
 	public void ShowRockPaperScissor() {
 		if(null != m_myRockPaperScissors) {
 			m_myRockPaperScissors.Show(() => {
-				if(null != m_timer && m_duelLayer.status == EADuelLayer.DuelLayerStatus.READY) {
+				if(null != m_timer && m_duelLayer.status == EADuelLayer.Status.Playing) {
 					m_timer.Reset();
 					m_timer.startTimer(DEFAULT_WAIT_TIME, 1.0f);
 				}

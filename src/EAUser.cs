@@ -1080,7 +1080,7 @@ public class EAUser : Nullable
 	{
 		if (m_selectTutorialData != null) 
 		{
-			if (m_selectTutorialData.type == TutorialData.Type.Position) 
+			if (m_selectTutorialData.type == TutorialData.Type.Touch) 
 			{
 				var popupData = new TutorialPositionPopupData (m_selectTutorialData);
 				m_tutorialPopup = PopupUI.ShowPopup (PopupType.TutorialPositionPopup, popupData);
@@ -1200,7 +1200,7 @@ public class EAUser : Nullable
     /// Types without an entry are ignored, but the achievements are still saved. The lobby badge is
     /// refreshed only if the lobby exists.
     /// </summary>
-    public void addAchievementValue(EAAchievementData.AchievementType type, int value)
+    public void addAchievementValue(EAAchievementData.AchievementType type, int value = 1)
     {
         if (m_achievements.ContainsKey(type))
         {

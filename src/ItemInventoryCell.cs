@@ -1,5 +1,4 @@
 using UnityEngine;
-using Objects;
 
 public class ItemInventoryCell : MonoBehaviour {
     public UILabel m_nameLabel;
@@ -53,7 +52,7 @@ public class ItemInventoryCell : MonoBehaviour {
         if (m_iconSprite)
             m_iconSprite.spriteName = itemData.IconFileName;
 
-        if (itemData.unitType != EAItemData.UnitType.None) {
+        if (itemData.unitType != EAAnimalData.UnitType.None) {
             if (m_unitTypeIconSprite)
                 m_unitTypeIconSprite.spriteName = string.Format ("buy_unittype_{0}", itemData.unitType.ToString ().ToLower ());
 

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Caltevia;
 using System.Collections.Generic;
 
 [RequireComponent(typeof(UIGrid))]

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Caltevia;
 public abstract class ListObjectBase : MonoBehaviour {
     private Transform m_transfrom;
     public Transform TransformCached {

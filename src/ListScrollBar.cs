@@ -1,5 +1,4 @@
 using UnityEngine;
-using Caltevia;
 
 public class ListScrollBar : MonoBehaviour {
 	private Transform m_cachedTransform;

@@ -323,7 +323,7 @@ public class RaidManager : MonoBehaviour
             {
                 if (0 < m_raidBoss.currentHP)
                 {
-                    if (m_duelAnimals[index].status == DuelAnimal.Status.Play)
+                    if (m_duelAnimals[index].status == DuelAnimal.Status.Show)
                     {
                         if (0 < m_duelAnimals[index].Animal.CurreentHP)
                         {
@@ -398,7 +398,7 @@ public class RaidManager : MonoBehaviour
 
         for (int i = 0; i < m_duelAnimals.Count; i++)
         {
-            if (null != m_duelAnimals[i] && DuelAnimal.Status.Play == m_duelAnimals[i].status)
+            if (null != m_duelAnimals[i] && DuelAnimal.Status.Show == m_duelAnimals[i].status)
             {
                 // 냉동공격은 냉동당하지 않은 동물만 가능.
                 if (skillData.skillType != EASkillData.SkillType.Freeze
@@ -493,7 +493,7 @@ public class RaidManager : MonoBehaviour
                                                     });
 
 														Vector3 pt = duelAnimal.cacheTransform.localPosition + new Vector3(5.9f, 114.4f);
-														m_raidEffectManager.Show(skillData.skillType, duelAnimal.Depth + 3, pt);
+														m_raidEffectManager.Show(skillData.skillType, duelAnimal.Depth + 3, pt, null);
                                                 });
                                         }
                                     }
@@ -609,7 +609,7 @@ public class RaidManager : MonoBehaviour
                     {
                         if (null != m_duelAnimals[i])
                         {
-                            if (DuelAnimal.Status.Play == m_duelAnimals[i].status)
+                            if (DuelAnimal.Status.Show == m_duelAnimals[i].status)
                             {
                                 m_raidBoss.GetDamage(m_raidBoss.Data.Attack, m_duelAnimals[i].Animal.Data.unitType,
                                     m_duelAnimals[i].Animal.defence,
@@ -639,7 +639,7 @@ public class RaidManager : MonoBehaviour
             {
                 if (null != m_duelAnimals [i])
                 {
-                    if (DuelAnimal.Status.Play == m_duelAnimals [i].status)
+                    if (DuelAnimal.Status.Show == m_duelAnimals [i].status)
                     {
                         curHp += m_duelAnimals [i].Animal.CurreentHP;
                     }

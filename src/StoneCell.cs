@@ -1,5 +1,4 @@
 using UnityEngine;
-using Objects;
 
 public class StoneCell : MonoBehaviour {
     public UILabel m_nameLabel;

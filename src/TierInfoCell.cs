@@ -1,5 +1,4 @@
 using UnityEngine;
-using Objects;
 
 
 public class TierInfoCell : MonoBehaviour {

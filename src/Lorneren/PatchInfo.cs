@@ -9,8 +9,16 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Text;
 using System.IO;
+using AssetType = AssetManager.AssetType;
 namespace Lorneren
 {
+	public class PatchInfo
+	{
+		public AssetType patchType;
+		public string name;
+		public string url;
+		public string version;
+	}
 	public class VersionInfo
 	{
 		public Dictionary<string, PatchInfo> patchInfos = new Dictionary<string, PatchInfo>();

@@ -1,0 +1,7 @@
+/*
+ * The curve Easing.EaseInOut follows.
+ */
+public enum EasingType
+{
+    Cubic,
+}

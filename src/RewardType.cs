@@ -1,0 +1,9 @@
+/*
+ * What an attendance day pays out: gold, god stones or an item.
+ */
+public enum RewardType
+{
+    Gold,
+    GodStone,
+    Item,
+}

@@ -1,0 +1,28 @@
+// Stand-in for UnityEngine's immediate-mode GUI (GUI, GUILayout, GUIStyle, GUIStyleState): nothing is drawn;
+// the settings the game makes are kept.
+namespace UnityEngine
+{
+	public class GUIStyleState
+	{
+		public Texture2D background;
+	}
+
+	public class GUIStyle
+	{
+		public GUIStyleState normal = new GUIStyleState();
+	}
+
+	public static class GUI
+	{
+		public static Color color = Color.white;
+		public static int depth;
+		public static void Label(Rect position, Texture image, GUIStyle style) { }
+	}
+
+	public static class GUILayout
+	{
+		public static void Label(string text) { }
+		public static void BeginHorizontal() { }
+		public static void EndHorizontal() { }
+	}
+}
