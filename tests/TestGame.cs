@@ -1,0 +1,76 @@
+// Test helper: plays the game in-process on the engine stand-in, the way the start command does, with the server
+// stand-in listening on 127.0.0.1 behind the proxy setting. Each NewGame starts from a fresh data folder.
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class TestGame
+{
+	static bool s_registered;
+	static StandInServer.Endpoints s_server;
+
+	public static StandInServer.Endpoints Server
+	{
+		get
+		{
+			if (s_server == null)
+			{
+				s_server = new StandInServer.Endpoints(FreshDir(), "1.0", 0);
+				StandInServer.HttpHost host = new StandInServer.HttpHost(0, s_server.Handle, () => s_server.Now);
+				host.Start();
+				WebProxy proxy = new WebProxy("http://127.0.0.1:" + host.Port);
+				HttpClient.DefaultProxy = proxy;
+				WebRequest.DefaultWebProxy = proxy;
+			}
+			return s_server;
+		}
+	}
+
+	public static string FreshDir()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		return dir;
+	}
+
+	// Boots from the splash screen to the title with a new data folder (a new player).
+	public static void NewGame()
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", FreshDir());
+		Restart();
+	}
+
+	// Boots again from the splash screen to the title, keeping the data folder.
+	public static void Restart()
+	{
+		StandInServer.Endpoints server = Server;
+		if (!s_registered) Program.RegisterScenes();
+		s_registered = true;
+		EnginePlayer.Reset();
+		EnginePlayer.Boot("SplashScene");
+		EnginePlayer.Advance(4f);
+		Assert.Equal("TitleScene", EnginePlayer.SceneName);
+	}
+
+	// A new player in the lobby, as after tapping the title.
+	public static void ToLobby(bool newGame = true)
+	{
+		if (newGame) NewGame(); else Restart();
+		Tap("EATitle.onClickButton");
+		EnginePlayer.Advance(1f);
+		Assert.Equal("EALobby", EnginePlayer.SceneName);
+	}
+
+	public static void Tap(string classDotMethod)
+	{
+		Assert.True(EngineConsole.Tap(classDotMethod), classDotMethod + " is not on the screen:\n" + EngineConsole.Screen());
+		EnginePlayer.Advance(1f);
+	}
+
+	public static string Screen { get { return EngineConsole.Screen(); } }
+}
