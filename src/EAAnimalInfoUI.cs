@@ -280,7 +280,7 @@ public class EAAnimalInfoUI : MonoBehaviour
             if(m_defenceIncreLabel)
             {
                 m_defenceIncreLabel.gameObject.SetActive(true);
-                m_defenceIncreLabel.text = string.Format("+{0:#0.0}", m_animal.AttackIncrement);
+                m_defenceIncreLabel.text = string.Format("+{0:#0.0}", m_animal.DefenceIncrement);
             }
         }
     }

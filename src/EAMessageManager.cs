@@ -96,7 +96,7 @@ public class EAMessageManager : Nullable
 
             CommonIndicatorManager.instance.Hide();
 
-            if (0 < data.Length)
+            if (!success || 0 < data.Length)
             {
                 if (success)
                 {

@@ -1501,7 +1501,7 @@ public class EAUser : Nullable
             PlayerPrefs.SetString(WeekRaidTicketManager.SAVE_WEEK_RAID_TICKET_DATE_KEY, (string)root["SAVE_WEEK_RAID_TICKET_DATE_KEY"]);
             PlayerPrefs.SetInt(AttendanceManager.SAVE_ATTENDANCE_COUNT_KEY, (int)((long)root["SAVE_ATTENDANCE_COUNT_KEY"]));
             PlayerPrefs.SetString(AttendanceManager.SAVE_ATTENDANCE_DATE_KEY, (string)root["SAVE_ATTENDANCE_DATE_KEY"]);
-            if(root.ContainsKey("SAVE_PUZZLE_TIME"))
+            if(root.ContainsKey("SAVE_PUZZLE_TIME") && 0 < ((string)root["SAVE_PUZZLE_TIME"]).Length)
             {
                 PlayerPrefs.SetString(Config.SAVE_PUZZLE_TIME, (string)root["SAVE_PUZZLE_TIME"]);
             }

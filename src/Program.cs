@@ -18,6 +18,6 @@ public static class Program
 	{
 		EnginePlayer.RegisterScene("SplashScene", typeof(SplashUI));
 		EnginePlayer.RegisterScene("TitleScene", typeof(EATitle));
-		EnginePlayer.RegisterScene("EALobby", typeof(EALobbyUI), typeof(EATopMenu));
+		EnginePlayer.RegisterScene("EALobby", typeof(EALobbyUI), typeof(EATopMenu), typeof(EAGiftBoxUI));
 	}
 }

@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Http;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -52,9 +53,24 @@ public static class TestGame
 		if (!s_registered) Program.RegisterScenes();
 		s_registered = true;
 		EnginePlayer.Reset();
+		ResetGameStatics();
 		EnginePlayer.Boot("SplashScene");
 		EnginePlayer.Advance(4f);
 		Assert.Equal("TitleScene", EnginePlayer.SceneName);
+	}
+
+	// A new process: the game's singletons (static fields holding an instance of their own class) are made anew and
+	// its static lists and tables (the popup stack, the data tables) start empty.
+	static void ResetGameStatics()
+	{
+		foreach (Type type in typeof(EAUser).Assembly.GetTypes())
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (type.IsGenericTypeDefinition || field.IsLiteral) continue;
+				if (field.FieldType == type && !field.IsInitOnly) field.SetValue(null, null);
+				else if (field.GetValue(null) is System.Collections.IList list && !list.IsFixedSize) list.Clear();
+				else if (field.GetValue(null) is System.Collections.IDictionary dict) dict.Clear();
+			}
 	}
 
 	// A new player in the lobby, as after tapping the title.

@@ -125,7 +125,7 @@ namespace UnityEngine
 
 		public static bool Tap(string classDotMethod)
 		{
-			Tappable t = Look().taps.FirstOrDefault(o => o.key == classDotMethod);
+			Tappable t = Look().taps.FirstOrDefault(o => o.key == classDotMethod || o.title == classDotMethod);
 			if (t == null) return false;
 			Invoke(t);
 			return true;
@@ -185,15 +185,12 @@ namespace UnityEngine
 				return true;
 			}
 			if (cmd == "tap" && parts.Length > 1)
-				ok = int.TryParse(parts[1], out n) ? Tap(n) : Tap(parts[1]);
+				ok = int.TryParse(parts[1], out n) ? Tap(n) : Tap(string.Join(" ", parts, 1, parts.Length - 1));
 			else if (cmd == "type" && parts.Length > 1 && int.TryParse(parts[1], out n))
 				ok = SetText(n, parts.Length > 2 ? parts[2] : "");
 			else if (cmd == "key" && parts.Length > 1 && parts[1].ToLowerInvariant() == "escape")
 			{
-				// One frame sees the key down; the rest of the second passes below.
 				Input.PressKey(KeyCode.Escape);
-				EnginePlayer.Step();
-				Input.EndFrame();
 				ok = true;
 			}
 			else

@@ -1,5 +1,7 @@
 // Stand-in for NGUI's EventDelegate: a callback in a list; Execute runs the list and drops the one-shot entries.
+// A prefab wires a handler by target + methodName (what NGUI serialises); Execute then calls that method.
 using System.Collections.Generic;
+using UnityEngine;
 
 public class EventDelegate
 {
@@ -7,6 +9,8 @@ public class EventDelegate
 
 	public Callback callback;
 	public bool oneShot;
+	public MonoBehaviour target;
+	public string methodName;
 
 	public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot = false)
 	{
@@ -25,6 +29,7 @@ public class EventDelegate
 		{
 			EventDelegate d = list[i];
 			if (d.callback != null) d.callback();
+			else if (d.target != null) d.target.GetType().GetMethod(d.methodName).Invoke(d.target, null);
 			if (i >= list.Count) break;
 			if (list[i] != d) continue;
 			if (d.oneShot) list.RemoveAt(i);

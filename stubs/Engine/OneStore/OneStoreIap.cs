@@ -1,9 +1,12 @@
 // Stand-in for the ONE store IAP plug-in (namespace OneStore): it answers the way the plug-in's callback bridge
-// does, by SendMessage to the game's "OneStoreIapManger" object. Connecting and logging in succeed; every
-// purchase comes back unpaid (null) unless a test sets Onestore_IapCallManager.TestPaid.
+// does, by SendMessage to the game's "OneStoreIapManger" object. Connecting and logging in succeed; product details
+// carry the game's EAShops prices (OneInappID, Price_usd); every purchase comes back unpaid (null) unless a test sets
+// Onestore_IapCallManager.TestPaid.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using SA.Common;
 using UnityEngine;
 
 namespace OneStore
@@ -28,17 +31,15 @@ namespace OneStore
 		// Only tests may set it: makes every purchase come back paid.
 		public static bool TestPaid;
 
-		static readonly Dictionary<string, string> s_prices = new Dictionary<string, string>();
+		static Dictionary<string, float> s_prices = new Dictionary<string, float>();
 		static readonly List<PurchaseData> s_owned = new List<PurchaseData>();
 
 		public static bool isServiceCreated { get; private set; }
 
-		// The store's product catalogue: whoever sets up the store registers each product's price.
-		public static void AddProduct(string productId, string price) { s_prices[productId] = price; }
-
 		public static void connectService(string publicKey)
 		{
 			isServiceCreated = true;
+			s_prices = StoreCatalog.Prices("OneInappID");
 			Send("ServiceConnectionResult", null);
 		}
 
@@ -51,7 +52,7 @@ namespace OneStore
 		public static void getProductDetails(string[] productIds, string productType)
 		{
 			foreach (string id in productIds)
-				if (s_prices.ContainsKey(id)) Send("AddProductDetails", new ProductDetail { productId = id, price = s_prices[id] });
+				if (s_prices.ContainsKey(id)) Send("AddProductDetails", new ProductDetail { productId = id, price = s_prices[id].ToString(CultureInfo.InvariantCulture) });
 		}
 
 		public static void getPurchases() { Send("ResultGetPurchases", s_owned.FirstOrDefault()); }

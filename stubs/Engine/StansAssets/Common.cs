@@ -1,7 +1,9 @@
 // Stand-in for Stan's Assets common code (SA.Common.Pattern.Singleton, SA.Common.Models.Result/Error), plus the
-// stand-in's own helper that keeps the plug-ins' service data (scores, saved games, iCloud keys) in JSON files
-// in the data folder.
+// stand-in's own helpers: one keeps the plug-ins' service data (scores, saved games, iCloud keys) in JSON files
+// in the data folder; one reads the stores' product catalogue (set up in the stores' consoles with the game's
+// products and prices) from the game's EAShops table.
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 
@@ -65,5 +67,23 @@ namespace SA.Common
 		}
 
 		public static void Save(string name, Dictionary<string, object> d) { File.WriteAllText(PathOf(name), MiniJSON.Json.Serialize(d)); }
+	}
+
+	static class StoreCatalog
+	{
+		// Product id (from the column idColumn) -> price in US dollars (Price_usd), for the rows that have an id.
+		public static Dictionary<string, float> Prices(string idColumn)
+		{
+			Dictionary<string, float> prices = new Dictionary<string, float>();
+			string[] rows = Resources.Load<TextAsset>("EAShops").text.Replace("\r", "").Split('\n');
+			List<string> head = new List<string>(rows[0].Split('\t'));
+			int id = head.IndexOf(idColumn), price = head.IndexOf("Price_usd");
+			for (int i = 1; i < rows.Length; i++)
+			{
+				string[] cells = rows[i].Split('\t');
+				if (cells.Length > price && cells[id].Length > 0) prices[cells[id]] = float.Parse(cells[price], CultureInfo.InvariantCulture);
+			}
+			return prices;
+		}
 	}
 }

@@ -82,20 +82,18 @@ public class UM_LeaderboardResult : Result
 
 public static class UM_InAppPurchaseManager
 {
-	static readonly Dictionary<string, UM_InAppProduct> s_products = new Dictionary<string, UM_InAppProduct>();
+	static Dictionary<string, float> s_prices = new Dictionary<string, float>();
 
 	public static UM_InAppPurchaseManagerClient Client { get; } = new UM_InAppPurchaseManagerClient();
 
-	// The store's product catalogue (the plug-in's settings): whoever sets up the store registers each SKU's price.
-	public static void AddProduct(string id, string currencyCode, float price)
-	{
-		s_products[id] = new UM_InAppProduct { AndroidTemplate = new UM_AndroidProductTemplate { PriceCurrencyCode = currencyCode, Price = price } };
-	}
+	// The store's catalogue, read when the client connects: the game's products (InappID) at their Price_usd.
+	internal static void LoadCatalog() { s_prices = StoreCatalog.Prices("InappID"); }
 
 	public static UM_InAppProduct GetProductById(string id)
 	{
-		UM_InAppProduct p;
-		return id != null && s_products.TryGetValue(id, out p) ? p : new UM_InAppProduct();
+		float price;
+		if (id == null || !s_prices.TryGetValue(id, out price)) return new UM_InAppProduct();
+		return new UM_InAppProduct { AndroidTemplate = new UM_AndroidProductTemplate { PriceCurrencyCode = "USD", Price = price } };
 	}
 }
 
@@ -109,6 +107,7 @@ public class UM_InAppPurchaseManagerClient
 
 	public void Connect()
 	{
+		UM_InAppPurchaseManager.LoadCatalog();
 		if (OnServiceConnected != null) OnServiceConnected(new UM_BillingConnectionResult { isSuccess = true });
 	}
 

@@ -84,6 +84,7 @@ namespace UnityEngine
 			ResumeRoutines(false);
 			Run(live, "LateUpdate");
 			ResumeRoutines(true);
+			Input.EndFrame();
 			Object[] dying = doomed.ToArray();
 			doomed.Clear();
 			foreach (Object o in dying) Object.DestroyImmediate(o);

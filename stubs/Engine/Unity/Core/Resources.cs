@@ -11,8 +11,9 @@
 //   last segment for the root, the field's type for a nested node). Values: number/string/bool for plain and enum
 //   fields; for an array or List field a number N (N default elements) or a JSON array of values; for a
 //   GameObject/component field a nested node (a child object) or a string Q (= Resources.Load(Q, field type), i.e.
-//   another template); for an art field a string Q (placeholder named Q); for a [Serializable] class or struct
-//   field an object of its field values; null keeps the field null.
+//   another template), for a component field also "$parent" (that component on the nearest ancestor); for an art
+//   field a string Q (placeholder named Q); for a [Serializable] class or struct field an object of its field values;
+//   null keeps the field null.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -143,6 +144,9 @@ namespace UnityEngine
 		{
 			if (v.ValueKind == JsonValueKind.Null) return null;
 			bool node = type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
+			if (typeof(Component).IsAssignableFrom(type) && v.ValueKind == JsonValueKind.String && v.GetString() == "$parent")
+				for (Transform t = owner.transform.parent; t != null; t = t.parent)
+					if (t.gameObject.GetComponent(type) != null) return t.gameObject.GetComponent(type);
 			if (typeof(Object).IsAssignableFrom(type) && v.ValueKind == JsonValueKind.String) return Load(v.GetString(), type);
 			if (node)
 			{

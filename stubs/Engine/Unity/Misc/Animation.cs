@@ -1,32 +1,21 @@
-// Stand-in for UnityEngine's legacy Animation component and AnimationCurve/Keyframe: the component only keeps
-// what was asked to play; a curve really evaluates its keys (Hermite between keys, as Unity does).
+// Stand-in for UnityEngine's legacy Animation component (nothing is played) and AnimationCurve/Keyframe:
+// a curve really evaluates its keys (Hermite between keys, as Unity does).
 using System;
 
 namespace UnityEngine
 {
-	public class Animation : Behaviour
-	{
-		public bool isPlaying { get; private set; }
-		public bool Play() { isPlaying = true; return true; }
-		public void Stop() { isPlaying = false; }
-	}
+	public class Animation : Behaviour { }
 
 	[Serializable]
 	public struct Keyframe
 	{
 		public float time, value, inTangent, outTangent;
-		public Keyframe(float time, float value) : this(time, value, 0, 0) { }
-		public Keyframe(float time, float value, float inTangent, float outTangent)
-		{
-			this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
-		}
 	}
 
 	[Serializable]
 	public class AnimationCurve
 	{
-		public Keyframe[] keys;
-		public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
+		public Keyframe[] keys = new Keyframe[0];
 
 		public float Evaluate(float t)
 		{

@@ -58,22 +58,20 @@ namespace UnityEngine
 
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
-		static readonly HttpClient client = new HttpClient();
+		static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseCookies = false });
 
 		readonly CancellationTokenSource cancel = new CancellationTokenSource();
 		volatile bool done;
+		readonly ManualResetEventSlim finished = new ManualResetEventSlim();
 		byte[] body = new byte[0];
 		string err;
 		Dictionary<string, string> headersIn = new Dictionary<string, string>();
-
-		public string url { get; private set; }
 
 		public WWW(string url) : this(url, null, null) { }
 		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
 
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
-			this.url = url;
 			var request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
 			if (postData != null) request.Content = new ByteArrayContent(postData);
 			if (headers != null)
@@ -111,10 +109,12 @@ namespace UnityEngine
 			{
 				request.Dispose();
 				done = true;
+				finished.Set();
 			}
 		}
 
-		public bool isDone { get { return done; } }
+		// Frames on a device take real time: polling a pending request waits up to one frame (1/30 s) for it.
+		public bool isDone { get { return done || finished.Wait(33); } }
 		public float progress { get { return done ? 1f : 0f; } }
 		public string error { get { return done ? err : null; } }
 		public byte[] bytes { get { return done ? body : new byte[0]; } }
@@ -131,7 +131,7 @@ namespace UnityEngine
 			}
 		}
 
-		public override bool keepWaiting { get { return !done; } }
+		public override bool keepWaiting { get { return !isDone; } }
 
 		public void Dispose() { cancel.Cancel(); }
 	}

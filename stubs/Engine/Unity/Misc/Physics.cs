@@ -7,11 +7,7 @@ namespace UnityEngine
 		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 	}
 
-	public class BoxCollider : Collider
-	{
-		public Vector3 center;
-		public Vector3 size = Vector3.one;
-	}
+	public class BoxCollider : Collider { }
 
 	public class Collider2D : Behaviour
 	{
@@ -32,7 +28,7 @@ namespace UnityEngine
 	public struct Ray
 	{
 		public Vector3 origin, direction;
-		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
+		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = Vector3.Normalize(direction); }
 	}
 
 	public struct RaycastHit

@@ -33,14 +33,12 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
-		public float orthographicSize = 1f;
 		public Rect rect = new Rect(0, 0, 1, 1);
 
 		public static Camera main { get { return FindObjectOfType<Camera>(); } }
 
-		// Orthographic mapping: the screen's height spans 2 * orthographicSize world units around the camera.
-		float UnitsPerPixel { get { return 2f * orthographicSize / Screen.height; } }
+		// Orthographic mapping as NGUI's UI camera (size 1): the screen's height spans 2 world units around the camera.
+		float UnitsPerPixel { get { return 2f / Screen.height; } }
 
 		public Vector3 ScreenToWorldPoint(Vector3 p)
 		{
@@ -54,7 +52,7 @@ namespace UnityEngine
 			return new Vector3((p.x - c.x) / UnitsPerPixel + Screen.width / 2f, (p.y - c.y) / UnitsPerPixel + Screen.height / 2f, p.z - c.z);
 		}
 
-		public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, 0)), Vector3.forward); }
+		public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, 0)), new Vector3(0, 0, 1)); }
 	}
 
 	public class Renderer : Behaviour
@@ -82,9 +80,7 @@ namespace UnityEngine
 
 	public class ParticleSystem : Component
 	{
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
+		public void Play() { }
 	}
 
 	public class Shader : Object
@@ -115,7 +111,6 @@ namespace UnityEngine
 			foreach (var kv in source.colors) colors[kv.Key] = kv.Value;
 		}
 		public void SetColor(string property, Color c) { colors[property] = c; }
-		public Color color { get { Color c; return colors.TryGetValue("_Color", out c) ? c : Color.white; } set { colors["_Color"] = value; } }
 	}
 
 	public class Texture : Object
@@ -142,13 +137,6 @@ namespace UnityEngine
 		public void SetPixel(int x, int y, Color c)
 		{
 			if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c;
-		}
-
-		public Color GetPixel(int x, int y)
-		{
-			x = Mathf.Clamp(x, 0, width - 1);
-			y = Mathf.Clamp(y, 0, height - 1);
-			return pixels[y * width + x];
 		}
 
 		public void Apply() { }

@@ -1,0 +1,218 @@
+// The jobs that go through the server stand-in (nickname, mail, server time, the server stopped) and through the
+// plug-in stand-ins (cloud backup, leaderboard, rewarded ads, an unpaid purchase), played through the game's code.
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using UnityEngine;
+using Xunit;
+
+public class ServicesTests
+{
+	static string Unique(string name) { return name + Guid.NewGuid().ToString("N").Substring(0, 8); }
+
+	static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
+
+	static void ConfirmNickname(string name)
+	{
+		Find<EANicknamePopup>().m_nameLabel.text = name;
+		TestGame.Tap("EANicknamePopup.onClickConfirmButton");
+	}
+
+	// Popups close with a 1 s tween, then run their OK action.
+	static void Confirm()
+	{
+		TestGame.Tap("CommonConfirmPopup.OnClickOK");
+		EnginePlayer.Advance(1f);
+	}
+
+	static string Alert() { return Find<CommonAlertPopup>() ? Find<CommonAlertPopup>().m_descLabel.text : null; }
+
+	// The title asks for the mail list on a process's first start only; these tests share one process.
+	static void LoadMail()
+	{
+		EAMessageManager.Instance.LoadDatas();
+		EnginePlayer.Advance(1f);
+	}
+
+	static string Printed(Action act)
+	{
+		TextWriter stdout = Console.Out;
+		StringWriter printed = new StringWriter();
+		Console.SetOut(printed);
+		try { act(); } finally { Console.SetOut(stdout); }
+		return printed.ToString();
+	}
+
+	[Fact]
+	public void NicknameIsStoredTakenOneAlertsOneLetterIsNeverSent()
+	{
+		string taken = Unique("Ann");
+		TestGame.ToLobby();
+		ConfirmNickname(taken);
+		Assert.Equal(taken, EAUser.Instance.Nickname);
+		Assert.Equal(taken, EALobbyUI.Instance.m_nicknameLabel.text);
+		Assert.Equal(10, EAUser.Instance.godStone);
+		EnginePlayer.Advance(1f);
+		Assert.False(Find<EANicknamePopup>());
+
+		TestGame.ToLobby();
+		ConfirmNickname("Z");
+		Assert.Null(Alert());
+		Assert.Equal("", EAUser.Instance.Nickname);
+		ConfirmNickname(taken);
+		Assert.Equal(LangPack.Get("EqualsNickname"), Alert());
+		Assert.Equal("", EAUser.Instance.Nickname);
+		Assert.True(Find<EANicknamePopup>());
+		Assert.Empty(EnginePlayer.Errors);
+	}
+
+	[Fact]
+	public void MailListsOnTitleBadgesTheLobbyAndEachRewardIsGrantedAndRemoved()
+	{
+		TestGame.NewGame();
+		LoadMail();
+		TestGame.Tap("EATitle.onClickButton");
+		Assert.Equal(5, EAMessageManager.Instance.messages.Count);
+		Assert.True(EALobbyUI.Instance.m_messageBadge.activeSelf);
+		TestGame.Tap("EALobbyUI.onClickMessage");
+		Assert.Equal(5, Find<EAMessagePopup>().GetComponentsInChildren<EAMessageCell>().Length);
+
+		long gold = EAUser.Instance.gold;
+		int stones = EAUser.Instance.GetItemCount(8), gems = EAUser.Instance.GetItemCount(1);
+		int animals = EAUser.Instance.Animals.Values.Sum(l => l.Count);
+		for (int i = 0; i < 5; i++) TestGame.Tap("EAMessageCell.onClickReward");
+		Assert.Equal(gold + 1000, EAUser.Instance.gold);
+		Assert.Equal(stones + 3, EAUser.Instance.GetItemCount(8));
+		Assert.Equal(gems + 2, EAUser.Instance.GetItemCount(1));
+		Assert.Equal(animals + 1, EAUser.Instance.Animals.Values.Sum(l => l.Count));
+		Assert.Equal(10, EAUser.Instance.godStone);
+		Assert.Empty(EAMessageManager.Instance.messages);
+		Assert.False(EALobbyUI.Instance.m_messageBadge.activeSelf);
+		Assert.DoesNotContain("EAMessageCell.onClickReward", TestGame.Screen);
+		Assert.False(Find<CommonIndicatorPopup>());
+	}
+
+	[Fact]
+	public void ServerTimeIsTheStandInsDateHeader()
+	{
+		HttpClient client = new HttpClient();
+		client.GetStringAsync("http://clock.example/__clock?addHours=48").Wait();
+		try
+		{
+			TestGame.NewGame();
+			DateTime served = EAWWW.instance.GetServerTime().ToUniversalTime();
+			Assert.InRange((served - DateTime.UtcNow.AddHours(48)).TotalSeconds, -60, 60);
+		}
+		finally { client.GetStringAsync("http://clock.example/__clock?addHours=-48").Wait(); }
+	}
+
+	[Fact]
+	public void WithTheServerStoppedTheJobsShowServerError()
+	{
+		TestGame.ToLobby();
+		LoadMail();
+		TestGame.Tap("EALobbyUI.onClickMessage");
+		long gold = EAUser.Instance.gold;
+		TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
+		closed.Start();
+		closed.Stop();
+		WebProxy proxy = (WebProxy)HttpClient.DefaultProxy;
+		Uri server = proxy.Address;
+		proxy.Address = new Uri("http://127.0.0.1:" + ((IPEndPoint)closed.LocalEndpoint).Port);
+		try
+		{
+			TestGame.Tap("EAMessageCell.onClickReward");
+			Assert.Equal("Server Error", Alert());
+			Assert.Equal(5, EAMessageManager.Instance.messages.Count);
+			Assert.Equal(gold, EAUser.Instance.gold);
+			TestGame.Tap("CommonAlertPopup.OnClickOK");
+			Assert.False(Find<CommonIndicatorPopup>());
+
+			ConfirmNickname(Unique("Off"));
+			Assert.Equal("Server Error", Alert());
+			Assert.Equal("", EAUser.Instance.Nickname);
+			TestGame.Tap("CommonAlertPopup.OnClickOK");
+
+			LoadMail();
+			Assert.Equal("Server Error", Alert());
+			Assert.Equal(5, EAMessageManager.Instance.messages.Count);
+		}
+		finally { proxy.Address = server; }
+		Assert.Empty(EnginePlayer.Errors);
+	}
+
+	[Fact]
+	public void BackupThenResetThenLoadRestoresTheProfile()
+	{
+		TestGame.ToLobby();
+		CloudManager.Instance.init(); // as the title does on a process's first start
+		ConfirmNickname(Unique("Bak"));
+		EAUser.Instance.AddGold(1234);
+		TestGame.Tap("EALobbyUI.onClickSettingButton");
+		TestGame.Tap("EASettingPopup.onClickBackDataButton");
+		Confirm();
+		Assert.Equal(LangPack.Get("DataBackup_Success"), Find<CommonConfirmPopup>().m_titleLabel.text);
+		Confirm();
+
+		TestGame.Tap("EASettingPopup.onClickReset");
+		Confirm();
+		Assert.Equal("TitleScene", EnginePlayer.SceneName);
+		TestGame.Tap("EATitle.onClickLoadDataButton");
+		Confirm();
+		Assert.Equal(LangPack.Get("DataLoad_Success"), Find<CommonConfirmPopup>().m_titleLabel.text);
+		Confirm();
+		TestGame.Tap("EATitle.onClickButton");
+		Assert.Equal(6234, EAUser.Instance.gold);
+		Assert.Contains("m_goldLabel: \"6,234\"", TestGame.Screen);
+		Assert.Empty(EnginePlayer.Errors);
+	}
+
+	[Fact]
+	public void RankingConnectsThenShowsTheLeaderboard()
+	{
+		TestGame.ToLobby();
+		Assert.False(UM_GameServiceManager.Instance.IsConnected);
+		string printed = Printed(() => TestGame.Tap("EALobbyUI.onClickRankingButton"));
+		Assert.True(UM_GameServiceManager.Instance.IsConnected);
+		Assert.Contains("[Leaderboard leaderboard_ranking]", printed);
+	}
+
+	[Fact]
+	public void StoneAdsGrantOnceThenCountDownOneAndThreeHours()
+	{
+		TestGame.ToLobby();
+		int stones30 = EAUser.Instance.GetItemCount(10), stones40 = EAUser.Instance.GetItemCount(11);
+		TestGame.Tap("EALobbyUI.onClickEnchantStoneAD");
+		Assert.Equal(stones30 + 1, EAUser.Instance.GetItemCount(10));
+		Assert.True(Find<EAParceOutRewardPopup>());
+		Assert.StartsWith("59 : 5", EALobbyUI.Instance.m_enchantStoneAdTimerUI.m_timerLabel.text);
+		TestGame.Tap("EALobbyUI.onClickEnchantStoneAD");
+		Assert.Equal(stones30 + 1, EAUser.Instance.GetItemCount(10));
+
+		TestGame.Tap("EALobbyUI.onClickEnchantStone40AD");
+		Assert.Equal(stones40 + 1, EAUser.Instance.GetItemCount(11));
+		Assert.StartsWith("02:59:5", EALobbyUI.Instance.m_enchantStoneAd40TimerUI.m_timerLabel.text);
+	}
+
+	[Fact]
+	public void PurchaseForMoneyIsRefusedUnpaidAndByTheReceiptCheck()
+	{
+		TestGame.ToLobby();
+		TestGame.Tap("EALobbyUI.onClickShopButton");
+		TestGame.Tap("EAShopCell.onClickBuyButton [GodStone10]");
+		Assert.Equal("USD 0.99", Find<EAProductConfirmPopup>().m_priceLabel.text);
+		long godStones = EAUser.Instance.godStone;
+		TestGame.Tap("EAProductConfirmPopup.onClickBuyButton");
+		Assert.Equal(godStones, EAUser.Instance.godStone);
+		Assert.Null(Alert());
+
+		UM_InAppPurchaseManagerClient.TestPaid = true;
+		try { TestGame.Tap("EAProductConfirmPopup.onClickBuyButton"); }
+		finally { UM_InAppPurchaseManagerClient.TestPaid = false; }
+		Assert.Equal("Server Error", Alert());
+		Assert.Equal(godStones, EAUser.Instance.godStone);
+	}
+}
