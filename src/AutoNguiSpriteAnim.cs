@@ -96,7 +96,7 @@ public class AutoNguiSpriteAnim : MonoBehaviour
 
     public void Play()
     {
-        currentIndex = 0;
+        currentIndex = -1;
         m_loopCount = 0;
         m_isPlaying = true;
 

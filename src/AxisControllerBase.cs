@@ -349,7 +349,7 @@ public class AxisControllerBase : MonoBehaviour
 		var swipeTime = touchInfo.endTime - touchInfo.startTime;
 		if (swipeTime > 0 && swipeTime < SwipeCheckTime)
 		{
-			var swipeDir = AnalyzeSwipe();
+			var swipeDir = AnalyzeSwipe(touchInfo);
 			if (swipeDir != Vector2.zero)
 			{
 				if( OnSwipe != null )
@@ -393,7 +393,7 @@ public class AxisControllerBase : MonoBehaviour
 	/// largest positive dot product. For a move of (30, -50) the dots are -50, 50, -30 and 30, so
 	/// it returns (0, -1); on a tie, the strict comparison keeps the earlier direction.
 	/// </summary>
-	protected Vector2 AnalyzeSwipe()
+	protected Vector2 AnalyzeSwipe(CustomTouchInfo touchInfo)
 	{
 		var beginWorld = TouchCamera.ScreenToWorldPoint (new Vector3(touchInfo.startPos.x, touchInfo.startPos.y, 2));
 		var endWorld = TouchCamera.ScreenToWorldPoint (new Vector3(touchInfo.currentPos.x, touchInfo.currentPos.y, 2));	

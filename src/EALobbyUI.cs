@@ -132,7 +132,7 @@ public class EALobbyUI : MonoBehaviour
                 AttendancePopupData data = new AttendancePopupData(false);
                 PopupUI.ShowPopup(PopupType.AttendancePopup, data);
 
-                AttendanceData attendData = AttendanceTable.GetData(AttendanceManager.Instance.AttendanceCount);
+                AttendanceData attendData = AttendanceTable.GetData(AttendanceManager.Instance.AttendanceCount == 0 ? AttendanceManager.DEFAULT_DAY : AttendanceManager.Instance.AttendanceCount); // day 30 is stored as 0
                 if (attendData != null)
                     Debug.Log(string.Format("attendData.id {0}", attendData.id));
 

@@ -110,14 +110,14 @@ public class UINumberUVLabel : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Returns the digit at place i counting from the ones place, or -1 once 10^i exceeds m_value;
-	/// for example, 507 with i=2 gives 5.
+	/// Returns the digit at place i counting from the ones place, or -1 once 10^i exceeds m_value
+	/// past the ones place (so 0 gives 0); for example, 507 with i=2 gives 5.
 	/// </summary>
 	private int get(int i)
 	{
 		int t = (int)Mathf.Pow( 10, i );
 		
-		if ( t > m_value )
+		if ( t > m_value && i > 0 )
 		{
 			return -1;
 		}

@@ -18,6 +18,7 @@ public class dhUIShowAndHideScript : MonoBehaviour
         {
             m_tweenPosition.from = new Vector3(0, -40, 0);
             m_tweenPosition.to = Vector3.one;
+            m_tweenPosition.transform.localPosition = m_tweenPosition.from;
             m_tweenPosition.Play();
         }
     }
@@ -33,6 +34,7 @@ public class dhUIShowAndHideScript : MonoBehaviour
         {
             m_tweenPosition.from = Vector3.one;
             m_tweenPosition.to = new Vector3(0, 40, 0);
+            m_tweenPosition.transform.localPosition = m_tweenPosition.from;
             m_tweenPosition.Play();
         }
     }

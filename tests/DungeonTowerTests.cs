@@ -1,22 +1,184 @@
-// Dungeon, tower, rock-paper-scissors inside their duels, and pausing a battle, played through the game's own code.
+// Dungeon, tower, rock-paper-scissors inside their duels and pausing a battle, played through the game's own code:
+// each mode opens from the lobby through SceneTransform (its Spine event) and fights on the duel layer.
+using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 public class DungeonTowerTests
 {
-	readonly ITestOutputHelper m_out;
-	public DungeonTowerTests(ITestOutputHelper o) { m_out = o; }
+	static EAAnimal Equip(int animalId)
+	{
+		TestGame.ToLobby();
+		EAAnimal animal = new EAAnimal(EAAnimalTable.GetData(animalId), EAUser.Instance.UseAnimalKey());
+		EAUser.Instance.AddAnimal(animal, true);
+		EAUser.Instance.EquipAnimal(animal);
+		return animal;
+	}
+
+	static void Until(Func<bool> done, float seconds)
+	{
+		for (float t = 0; t < seconds && !done(); t += 0.5f) EnginePlayer.Advance(0.5f);
+		Assert.True(done(), TestGame.Screen);
+	}
+
+	static T Top<T>() where T : PopupUI { return PopupUI.popupStack.Last() as T; }
+
+	static EADungeonPopup OpenDungeon()
+	{
+		TestGame.Tap("EALobbyUI.onClickDungeonButton");
+		EADungeonPopup popup = Top<EADungeonPopup>();
+		Assert.NotNull(popup);
+		return popup;
+	}
 
 	[Fact]
-	public void Debug()
+	public void DungeonWinsFloorsInARowAndQuitGrantsAndShowsTheRewards()
+	{
+		Equip(59);
+		EADungeonPopup popup = OpenDungeon();
+		Assert.Contains("m_floorLabel: \"Floor 1\"", TestGame.Screen);
+		TestGame.Tap("EADungeonPopup.onClickStart");
+		Until(() => popup.status == EADungeonPopup.Status.Play, 2);
+		EAAnimal enemy = popup.m_duelLayer.m_enemyDuelAnimal.Animal;
+		float hp = enemy.CurreentHP;
+		Assert.True(EngineConsole.Tap("TouchArea"));
+		Assert.True(enemy.CurreentHP < hp);
+
+		Until(() => TestGame.Screen.Contains("Floor 3"), 60);
+		Assert.Contains("RewardGold: \"30\"", TestGame.Screen);
+		long gold = EAUser.Instance.gold;
+		TestGame.Tap("EADungeonPopup.onClickQuitButton");
+		TestGame.Tap("CommonConfirmPopup.OnClickOK");
+		Assert.NotNull(Top<EACommonRewardPopup>());
+		Assert.Equal(gold + 30, EAUser.Instance.gold);
+		TestGame.Tap("EACommonRewardPopup.OnClickCancel");
+		Assert.Empty(PopupUI.popupStack.OfType<EADungeonPopup>());
+		Assert.Empty(EnginePlayer.Errors);
+	}
+
+	[Fact]
+	public void DungeonEndsWhenTheAnimalDiesAndAutoRetryStartsAgainAtTheKeptSpeed()
+	{
+		TestGame.ToLobby();
+		EAUser.Instance.EquipAnimal(EAUser.Instance.Animals[1][0]);
+		EADungeonPopup popup = OpenDungeon();
+		TestGame.Tap("EADungeonPopup.onClickSpeedButton");
+		TestGame.Tap("EADungeonPopup.onClickSpeedButton");
+		TestGame.Tap("EADungeonPopup.onClickAutoRetryButton");
+		Assert.Contains("m_speedLabel: \"x3\"", TestGame.Screen);
+		Assert.Equal(3f, PlayerPrefs.GetFloat("EA_DungeonSpeedKey"));
+		Assert.Equal(1, PlayerPrefs.GetInt(EAUser.EA_DUNGEON_AUTO_RETRY_KEY));
+
+		TestGame.Tap("EADungeonPopup.onClickStart");
+		Assert.Equal(3f, Time.timeScale);
+		Until(() => Top<EACommonRewardPopup>() != null, 120);
+		Assert.Equal(1f, Time.timeScale);
+		Until(() => popup.status == EADungeonPopup.Status.Play, 5);
+		Assert.Equal(3f, Time.timeScale);
+		Assert.Contains("Floor 1", TestGame.Screen);
+	}
+
+	[Fact]
+	public void RockPaperScissorsRoundShowsTheResultAndTheWinnersNextAttackIsCritical()
+	{
+		TestGame.ToLobby();
+		EAAnimal me = EAUser.Instance.Animals[1][0];
+		EAUser.Instance.EquipAnimal(me);
+		EADungeonPopup popup = OpenDungeon();
+		TestGame.Tap("EADungeonPopup.onClickStart");
+		EAAnimal enemy = popup.m_duelLayer.m_enemyDuelAnimal.Animal;
+		var onMe = new System.Collections.Generic.List<AttackData>();
+		var onEnemy = new System.Collections.Generic.List<AttackData>();
+		Action<AttackData> showMe = me.ChangeHpCallback, showEnemy = enemy.ChangeHpCallback;
+		me.ChangeHpCallback = a => { onMe.Add(a); showMe(a); };
+		enemy.ChangeHpCallback = a => { onEnemy.Add(a); showEnemy(a); };
+		Until(() => popup.m_timer.isPlay(), 10);
+		TestGame.Tap("RockPaperScissorObject.onClickButton [Paper]");
+		for (int i = 0; i < 90 && !popup.m_rpsResultSprite.gameObject.activeSelf; i++) EnginePlayer.Step();
+
+		RockPaperScissorObject.Type other = popup.m_enemyRockPaperScissors.SelectRPSObject.type;
+		string result = other == RockPaperScissorObject.Type.Rock ? "win" : other == RockPaperScissorObject.Type.Paper ? "draw" : "lose";
+		Assert.Equal("text_" + result, popup.m_rpsResultSprite.spriteName);
+		Assert.Equal(result == "win" ? 1 : 0, me.RpsCount);
+		Assert.Equal(result == "lose" ? 1 : 0, enemy.RpsCount);
+		if (result == "draw") return;
+		var hits = result == "win" ? onEnemy : onMe;
+		int before = hits.Count;
+		Until(() => hits.Count > before, 2);
+		Assert.True(hits[before].isCritical);
+	}
+
+	[Fact]
+	public void TowerWinGrantsTheFloorRewardsAndRaisesTheFloorALossKeepsIt()
+	{
+		Equip(59);
+		long gold = EAUser.Instance.gold;
+		int gems = EAUser.Instance.GetItemCount(EAItemTable.GetItemID(EAAnimalData.UnitType.Reptile));
+		TestGame.Tap("EALobbyUI.onClickTowerButton");
+		Assert.Contains("m_floorLabel: \"" + string.Format(LangPack.Get("TowerFloor"), 1) + "\"", TestGame.Screen);
+		TestGame.Tap("StartButton");
+		Until(() => Top<EADungeonRewardPopup>() != null, 60);
+		Assert.Equal(gold + 200, EAUser.Instance.gold);
+		Assert.Single(EAUser.Instance.Animals[2]);
+		Assert.Equal(gems + 2, EAUser.Instance.GetItemCount(EAItemTable.GetItemID(EAAnimalData.UnitType.Reptile)));
+		Assert.Equal(2, PlayerPrefs.GetInt("EA_TowerKey"));
+		Assert.Contains("NextButton: \"" + LangPack.Get("NextFloor") + "\"", TestGame.Screen);
+		TestGame.Tap("EADungeonRewardPopup.OnClickOK");
+		Assert.Contains(string.Format(LangPack.Get("TowerFloor"), 2), TestGame.Screen);
+
+		TestGame.Tap("EATowerPopup.onClickBack");
+		EAUser.Instance.EquipAnimal(EAUser.Instance.Animals[1][0]);
+		EAUser.Instance.tower = 3;
+		TestGame.Tap("EALobbyUI.onClickTowerButton");
+		TestGame.Tap("StartButton");
+		Until(() => Top<EADungeonRewardPopup>() != null, 120);
+		Assert.Contains("NextButton: \"" + LangPack.Get("Retry") + "\"", TestGame.Screen);
+		Assert.Equal(3, EAUser.Instance.tower);
+		Assert.Equal(gold + 200, EAUser.Instance.gold);
+	}
+
+	[Fact]
+	public void TowerRewardInfoListsTheFloorsAndAClearedTowerHidesStart()
 	{
 		TestGame.ToLobby();
 		EAUser.Instance.EquipAnimal(EAUser.Instance.Animals[1][0]);
 		TestGame.Tap("EALobbyUI.onClickTowerButton");
 		TestGame.Tap("EATowerPopup.onClickRewardInfoButton");
-		foreach (var p in PopupUI.popupStack)
-			m_out.WriteLine(p.GetType().Name + " " + string.Join(",", p.GetComponentsInChildren<UIPanel>().Select(u => u.name + "=" + u.depth + "/" + u.transform.parent.name)));
+		string screen = TestGame.Screen;
+		foreach (EATowerData floor in EATowerTable.Datas) Assert.Contains("m_floorLabel: \"" + floor.id + "F\"", screen);
+		Assert.Contains("Current: \"CURRENT\"", screen);
+		TestGame.Tap("EAAnimalTowerRewardInfoPopup.OnClickCancel");
+		TestGame.Tap("EATowerPopup.onClickBack");
+
+		EAUser.Instance.tower = EATowerTable.Datas.Count + 1;
+		TestGame.Tap("EALobbyUI.onClickTowerButton");
+		Assert.DoesNotContain("StartButton", TestGame.Screen);
+		Assert.DoesNotContain("Reward: \"REWARD\"", TestGame.Screen);
+	}
+
+	[Fact]
+	public void PausingTheAppInABattleFreezesTimeUntilThePausePopupCloses()
+	{
+		TestGame.ToLobby();
+		EAUser.Instance.EquipAnimal(EAUser.Instance.Animals[1][0]);
+		EADungeonPopup popup = OpenDungeon();
+		EnginePlayer.Pause(true);
+		Assert.Null(Top<PausePopup>());
+
+		TestGame.Tap("EADungeonPopup.onClickSpeedButton");
+		TestGame.Tap("EADungeonPopup.onClickStart");
+		EAAnimal enemy = popup.m_duelLayer.m_enemyDuelAnimal.Animal;
+		EnginePlayer.Pause(true);
+		EnginePlayer.Pause(false);
+		Assert.NotNull(Top<PausePopup>());
+		Assert.Equal(0f, Time.timeScale);
+		float hp = enemy.CurreentHP;
+		EnginePlayer.Advance(5f);
+		Assert.Equal(hp, enemy.CurreentHP);
+		TestGame.Tap("PausePopup.onClick");
+		Assert.Equal(2f, Time.timeScale);
+		EnginePlayer.Advance(2f);
+		Assert.True(enemy.CurreentHP < hp);
 	}
 }

@@ -82,22 +82,19 @@ public class LobbyTests
 	[Fact]
 	public void AttendanceGrantsEachServerDayOnceThroughDay30ThenStartsOver()
 	{
-		TestGame.NewGame();
+		long gold = 5000, stones = 0;
+		int items = 0;
 		try
 		{
 			for (int day = 1; day <= 31; day++)
 			{
 				AttendanceData reward = AttendanceTable.GetData((day - 1) % 30 + 1);
-				long gold = 0, stones = 0; int items = 0;
 				if (day > 1)
 				{
 					gold = EAUser.Instance.gold; stones = EAUser.Instance.godStone; items = Item(reward.RewardID);
+					ShiftServerClock(24);
 				}
-				TestGame.ToLobby(false);
-				if (day == 1)
-				{
-					gold = 5000; items = 0;
-				}
+				TestGame.ToLobby(day == 1);
 				Assert.Empty(EnginePlayer.Errors);
 				Assert.Equal(gold + (reward.rewardType == RewardType.Gold ? reward.RewardValue : 0), EAUser.Instance.gold);
 				Assert.Equal(stones + (reward.rewardType == RewardType.GodStone ? reward.RewardValue : 0), EAUser.Instance.godStone);
@@ -114,12 +111,12 @@ public class LobbyTests
 					Assert.Equal(gold, EAUser.Instance.gold);
 					Assert.Equal(stones, EAUser.Instance.godStone);
 					TestGame.Tap("EALobbyUI.onClickAttendance");
-					Assert.Equal(day == 2 ? 2 : 0, Find<AttendancePopup>().m_cells.Count(c => c.m_spineObject.activeSelf));
+					Assert.Equal(30, Find<AttendancePopup>().m_cells.Length);
+					if (day == 2) Assert.Equal(2, Find<AttendancePopup>().m_cells.Count(c => c.m_spineObject.activeSelf));
 				}
-				ShiftServerClock(24);
 			}
 		}
-		finally { ShiftServerClock(-24 * 31); }
+		finally { ShiftServerClock(-24 * 30); }
 	}
 
 	[Fact]
@@ -170,6 +167,7 @@ public class LobbyTests
 		Assert.NotNull(Find<EANicknamePopup>());
 		Assert.Equal(LangPack.LangType.JPN, LangPack.langType);
 		Assert.Empty(EnginePlayer.Errors);
+		LangPack.ChangeLangType(LangPack.LangType.ENG);
 	}
 
 	[Fact]

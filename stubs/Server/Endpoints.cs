@@ -1,6 +1,8 @@
 // Stand-in for the game's web servers, what each answers: api.game.example (nickname, version), messages.example
 // (mail list, mail reward), rewards.example (special coupon), rank.example (VS opponent), 203.0.113.10:8080 (coupon
-// check), 203.0.113.23:8080 (receipt check); any other request (www.google.com) is answered for its Date header.
+// check), 203.0.113.23:8080 (receipt check); on any host, /files/<name> serves that file from FilesDir (404 if
+// missing) and /cookie answers a fresh session in Set-Cookie when sent no Cookie, echoing method, Cookie and body;
+// any other request (www.google.com) is answered for its Date header.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -29,6 +31,7 @@ namespace StandInServer
         readonly Random random = new Random();
         readonly State state;
         double shiftHours;
+        public string FilesDir;
 
         public DateTime Now { get { return DateTime.UtcNow.AddHours(shiftHours); } }
 
@@ -38,6 +41,7 @@ namespace StandInServer
             this.version = version;
             this.shiftHours = shiftHours;
             statePath = Path.Combine(dataDir, "state.json");
+            FilesDir = Path.Combine(dataDir, "files");
             state = File.Exists(statePath) ? JsonSerializer.Deserialize<State>(File.ReadAllText(statePath)) : new State();
             mails = LoadData(dataDir, "mails.json");
             coupons = LoadData(dataDir, "coupons.json");
@@ -54,6 +58,7 @@ namespace StandInServer
         {
             lock (gate)
             {
+                if (r.Path.StartsWith("/files/", StringComparison.OrdinalIgnoreCase)) return ServeFile(r);
                 switch (r.Path.ToLowerInvariant())
                 {
                     case "/youranimal_nickname.php": return Answer(Nickname(r.Form["deviceId"], r.Form["nickname"]));
@@ -64,6 +69,7 @@ namespace StandInServer
                     case "/coupon/coupon/checkcouponnumber": return Answer(Coupon((string)JsonNode.Parse(r.Body)["couponNumber"]));
                     case "/checkreceipt/checkreceipt": return Answer(new JsonObject { ["result"] = new JsonObject { ["success"] = 0 } });
                     case "/youranimal_rank.php": return Answer(Opponent(r.Form));
+                    case "/cookie": return Cookie(r);
                     case "/__clock":
                         string add;
                         if (r.Query.TryGetValue("addHours", out add)) shiftHours += double.Parse(add, CultureInfo.InvariantCulture);
@@ -71,6 +77,21 @@ namespace StandInServer
                     default: return (200, "");
                 }
             }
+        }
+
+        (int, string) ServeFile(Request r)
+        {
+            string path = Path.Combine(FilesDir, Path.GetFileName(r.Path));
+            if (!File.Exists(path)) return (404, "");
+            r.ReplyBytes = File.ReadAllBytes(path);
+            return (200, "");
+        }
+
+        static (int, string) Cookie(Request r)
+        {
+            string cookie;
+            if (!r.Headers.TryGetValue("Cookie", out cookie)) r.ReplyHeaders["Set-Cookie"] = "session=" + Guid.NewGuid().ToString("N");
+            return Answer(new JsonObject { ["method"] = r.Method, ["cookie"] = cookie, ["body"] = r.Body });
         }
 
         static (int, string) Answer(JsonNode json)

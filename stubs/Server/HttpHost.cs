@@ -14,7 +14,9 @@ namespace StandInServer
     public class Request
     {
         public string Method, Host, Path, Body;
-        public Dictionary<string, string> Query, Form;
+        public Dictionary<string, string> Query, Form, Headers;
+        public Dictionary<string, string> ReplyHeaders = new Dictionary<string, string>();
+        public byte[] ReplyBytes;
     }
 
     public class HttpHost
@@ -65,10 +67,13 @@ namespace StandInServer
                         try { (status, body) = handle(req); }
                         catch (Exception e) { (status, body) = (400, "{\"error\":\"" + e.GetType().Name + "\"}"); }
                         Console.Error.WriteLine("server: " + req.Method + " " + req.Host + req.Path + " -> " + status + " " + body);
-                        byte[] bytes = Encoding.UTF8.GetBytes(body);
-                        string head = "HTTP/1.1 " + status + (status == 200 ? " OK" : " Bad Request") + "\r\nDate: " + clock().ToString("r")
-                            + "\r\nContent-Type: application/json; charset=utf-8\r\nContent-Length: " + bytes.Length
-                            + "\r\nConnection: " + (keepAlive ? "keep-alive" : "close") + "\r\n\r\n";
+                        byte[] bytes = req.ReplyBytes ?? Encoding.UTF8.GetBytes(body);
+                        string head = "HTTP/1.1 " + status + " " + new System.Net.Http.HttpResponseMessage((HttpStatusCode)status).ReasonPhrase
+                            + "\r\nDate: " + clock().ToString("r") + "\r\nContent-Type: "
+                            + (req.ReplyBytes != null ? "application/octet-stream" : "application/json; charset=utf-8") + "\r\nContent-Length: " + bytes.Length
+                            + "\r\nConnection: " + (keepAlive ? "keep-alive" : "close") + "\r\n";
+                        foreach (KeyValuePair<string, string> extra in req.ReplyHeaders) head += extra.Key + ": " + extra.Value + "\r\n";
+                        head += "\r\n";
                         net.Write(Encoding.ASCII.GetBytes(head));
                         net.Write(bytes);
                         if (!keepAlive) return;
@@ -111,7 +116,7 @@ namespace StandInServer
                 : conn.Equals("keep-alive", StringComparison.OrdinalIgnoreCase);
             Uri uri = parts[1].StartsWith("/") ? new Uri("http://" + Header(headers, "Host") + parts[1]) : new Uri(parts[1]);
             var req = new Request { Method = parts[0], Host = uri.Host, Path = uri.AbsolutePath,
-                Query = ParsePairs(uri.Query.TrimStart('?')), Body = Encoding.UTF8.GetString(body.ToArray()) };
+                Query = ParsePairs(uri.Query.TrimStart('?')), Headers = headers, Body = Encoding.UTF8.GetString(body.ToArray()) };
             req.Form = ParseForm(Header(headers, "Content-Type"), req.Body);
             return req;
         }

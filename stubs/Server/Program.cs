@@ -1,6 +1,7 @@
 // Stand-in for the game's web servers: the start. Settings from environment variables: SERVER_PORT (default 8095,
 // 0 picks a free one), SERVER_VERSION (default 1.0), SERVER_CLOCK_SHIFT_HOURS (default 0), SERVER_DATA_DIR (kept
-// state and optional mails.json/coupons.json overriding the ones beside the binary; default server-data beside it).
+// state, optional mails.json/coupons.json overriding the ones beside the binary, and files/ served at /files/<name>;
+// default server-data beside it).
 using System;
 using System.Globalization;
 using System.IO;

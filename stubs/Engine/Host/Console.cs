@@ -13,7 +13,7 @@ namespace UnityEngine
 {
 	public static class EngineConsole
 	{
-		const string Help = "commands: tap N | tap Class.method | type N text | key escape | wait S | screen | quit";
+		const string Help = "commands: tap N | tap Class.method | type N text | key escape | pause | wait S | screen | quit";
 
 		class Tappable
 		{
@@ -191,6 +191,12 @@ namespace UnityEngine
 			else if (cmd == "key" && parts.Length > 1 && parts[1].ToLowerInvariant() == "escape")
 			{
 				Input.PressKey(KeyCode.Escape);
+				ok = true;
+			}
+			else if (cmd == "pause")
+			{
+				EnginePlayer.Pause(true);
+				EnginePlayer.Pause(false);
 				ok = true;
 			}
 			else

@@ -1,6 +1,7 @@
 // Stand-in for Stan's Assets Ultimate Mobile: game services (UM_GameServiceManager: sign-in, leaderboards,
 // achievements kept in game_services.json in the data folder) and in-app purchases (UM_InAppPurchaseManager:
-// connecting succeeds; every purchase comes back unpaid unless a test sets UM_InAppPurchaseManagerClient.TestPaid).
+// connecting succeeds and reads the products' prices from the game's EAShops table; every purchase comes back
+// unpaid unless a test sets UM_InAppPurchaseManagerClient.TestPaid).
 using System;
 using System.Collections.Generic;
 using SA.Common;

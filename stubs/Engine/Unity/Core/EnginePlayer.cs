@@ -1,5 +1,5 @@
 // The engine stand-in's own host (no Unity counterpart): the scene table, the frame loop (Start, FixedUpdate,
-// Update, Invoke timers, coroutines, LateUpdate, end-of-frame coroutines, deferred destroys), scene loading, and the
+// Update, Invoke timers, coroutines, LateUpdate, OnGUI, end-of-frame coroutines, deferred destroys), scene loading, and the
 // reflection that finds life-cycle and message methods by name (any visibility, most-derived type wins).
 using System;
 using System.Collections;
@@ -83,6 +83,8 @@ namespace UnityEngine
 			RunTimers();
 			ResumeRoutines(false);
 			Run(live, "LateUpdate");
+			GUILayout.labels.Clear();
+			Run(live, "OnGUI");
 			ResumeRoutines(true);
 			Input.EndFrame();
 			Object[] dying = doomed.ToArray();
@@ -300,6 +302,14 @@ namespace UnityEngine
 		}
 
 		internal static bool Call(object target, string name, object arg) { return TryInvoke(target, name, arg) != Missing; }
+
+		// SendMessage: a receiver that returns an IEnumerator runs as a coroutine, as in Unity.
+		internal static bool Send(MonoBehaviour target, string name, object arg)
+		{
+			object result = TryInvoke(target, name, arg);
+			if (result is IEnumerator) StartRoutine(target, (IEnumerator)result, null);
+			return result != Missing;
+		}
 
 		internal static object Invoke(object target, string name, object arg)
 		{

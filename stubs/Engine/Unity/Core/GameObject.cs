@@ -76,7 +76,7 @@ namespace UnityEngine
 		{
 			bool received = false;
 			foreach (Component c in components.ToArray())
-				if (c is MonoBehaviour && !c.destroyed) received |= EnginePlayer.Call(c, method, value);
+				if (c is MonoBehaviour && !c.destroyed) received |= EnginePlayer.Send((MonoBehaviour)c, method, value);
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Console.Error.WriteLine("SendMessage " + method + " has no receiver!");
 		}

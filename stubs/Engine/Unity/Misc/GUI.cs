@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's immediate-mode GUI (GUI, GUILayout, GUIStyle, GUIStyleState): nothing is drawn;
-// the settings the game makes are kept.
+// the settings the game makes are kept, and GUILayout.labels holds the label texts of this frame's OnGUI pass.
 namespace UnityEngine
 {
 	public class GUIStyleState
@@ -21,7 +21,8 @@ namespace UnityEngine
 
 	public static class GUILayout
 	{
-		public static void Label(string text) { }
+		public static readonly System.Collections.Generic.List<string> labels = new System.Collections.Generic.List<string>();
+		public static void Label(string text) { labels.Add(text); }
 		public static void BeginHorizontal() { }
 		public static void EndHorizontal() { }
 	}

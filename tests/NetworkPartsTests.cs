@@ -1,0 +1,167 @@
+// Parts no screen calls yet, used as a program would: HttpManager's request queue and cookie, ImageLoader's photo
+// cache, AssetManager's downloads checked against the patch list's versions, and encrypted downloaded tables.
+// Requests go through the proxy setting to the server stand-in (/cookie echoes, /files/<name> serves FilesDir).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using Lorneren;
+using UnityEngine;
+using Xunit;
+
+public class NetworkPartsTests
+{
+	static void NewProcess(params Type[] types)
+	{
+		StandInServer.Endpoints server = TestGame.Server;
+		EnginePlayer.Reset();
+		foreach (Type type in types)
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
+				if (!field.IsLiteral && !field.IsInitOnly && !field.FieldType.IsValueType) field.SetValue(null, null);
+	}
+
+	static void StepUntil(Func<bool> done)
+	{
+		for (int i = 0; i < 600 && !done(); ++i) EnginePlayer.Step();
+		Assert.True(done());
+	}
+
+	static string Serve(string name, byte[] data)
+	{
+		Directory.CreateDirectory(TestGame.Server.FilesDir);
+		File.WriteAllBytes(Path.Combine(TestGame.Server.FilesDir, name), data);
+		return "http://cdn.example/files/" + name;
+	}
+
+	[Fact]
+	public void HttpManagerRunsQueuedRequestsInTurnSendingBackTheCookie()
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", TestGame.FreshDir());
+		NewProcess();
+		PlayerPrefsManager.SetCookieInfo(string.Empty);
+		var answers = new List<KeyValuePair<HttpManager.HttpStatus, string>>();
+		HttpManager.CallbackByte keep = (status, data) => answers.Add(new KeyValuePair<HttpManager.HttpStatus, string>(status, Encoding.UTF8.GetString(data)));
+		HttpManager.Get("http://api.game.example/cookie", null, keep);
+		JSON.Post("http://api.game.example/cookie", new Dictionary<string, string> { { "nickname", "kim" } }, keep);
+		HttpManager.Post("http://api.game.example/cookie", Encoding.UTF8.GetBytes("{\"a\":1}"), keep);
+		HttpManager.Get("http://cdn.example/files/missing.png", null, keep);
+		StepUntil(() => answers.Count == 4);
+
+		JSONObject first = new JSONObject(answers[0].Value);
+		Assert.Equal("GET", first.GetString("method"));
+		Assert.Null(first.Get("cookie"));
+		string cookie = PlayerPrefsManager.GetCookieInfo();
+		Assert.StartsWith("session=", cookie);
+		Assert.Equal(cookie, PlayerPrefs.GetString("Cookie"));
+		JSONObject second = new JSONObject(answers[1].Value), third = new JSONObject(answers[2].Value);
+		Assert.Equal(new[] { "POST", cookie, "nickname=kim" }, new[] { second.GetString("method"), second.GetString("cookie"), second.GetString("body") });
+		Assert.Equal(new[] { "POST", cookie, "{\"a\":1}" }, new[] { third.GetString("method"), third.GetString("cookie"), third.GetString("body") });
+		Assert.Equal(HttpManager.HttpStatus.Ok, answers[2].Key);
+		Assert.Equal(HttpManager.HttpStatus.NotFound, answers[3].Key);
+		Assert.Empty(EnginePlayer.Errors);
+	}
+
+	[Fact]
+	public void ImageLoaderShowsAFetchedPhotoAndReadsItBackFromTheCache()
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", TestGame.FreshDir());
+		NewProcess(typeof(ImageLoader));
+		Texture2D picture = new Texture2D(3, 2);
+		picture.SetPixel(1, 0, new Color(1, 0, 0, 1));
+		byte[] png = picture.EncodeToPNG();
+		string url = Serve("photo-" + Guid.NewGuid().ToString("N") + ".png", png);
+		UITexture first = new GameObject("a").AddComponent<UITexture>(), second = new GameObject("b").AddComponent<UITexture>();
+		int shown = 0;
+		ImageLoader.DisplayImage(first, url, 0, true, true, ok => shown++);
+		ImageLoader.DisplayImage(second, url, 0, true, false, ok => shown++);
+		Assert.Same(ImageLoader.defaultPhoto, second.mainTexture);
+		StepUntil(() => shown == 2);
+		Assert.Equal(new[] { 3, 2 }, new[] { first.width, first.height });
+		Assert.Equal(png, ((Texture2D)first.mainTexture).EncodeToPNG());
+		Assert.Same(first.mainTexture, second.mainTexture);
+		string cached = Path.Combine(Application.temporaryCachePath, "fb_photo_cache", Util.MD5(url));
+		Assert.Equal(png, File.ReadAllBytes(cached));
+
+		File.Delete(Path.Combine(TestGame.Server.FilesDir, Path.GetFileName(url)));
+		NewProcess(typeof(ImageLoader));
+		UITexture again = new GameObject("c").AddComponent<UITexture>();
+		ImageLoader.DisplayImage(again, url, 0, true, false, ok => shown++);
+		StepUntil(() => shown == 3);
+		Assert.Equal(png, ((Texture2D)again.mainTexture).EncodeToPNG());
+		Assert.Empty(EnginePlayer.Errors);
+	}
+
+	[Fact]
+	public void PatchListVersionsDecideWhetherACachedAssetIsFetchedAgain()
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", TestGame.FreshDir());
+		NewProcess();
+		byte[] oldBundle = Encoding.UTF8.GetBytes("bundle v1"), newBundle = Encoding.UTF8.GetBytes("bundle v2");
+		string name = "ui" + Guid.NewGuid().ToString("N");
+		string url = Serve(name + ".unity3d", oldBundle);
+		string local = Path.Combine(Application.temporaryCachePath, "Assets", name + ".unity3d");
+		Func<string, int> load = version =>
+		{
+			NewProcess();
+			PatchManager.CheckPatch(new JSONObject("{\"entityVersions\":[{\"name\":\"EAItems\",\"url\":\"" + url + "\",\"version\":\"7\"}],"
+				+ "\"assetVersions\":[{\"name\":\"" + name + "\",\"url\":\"" + url + "\",\"version\":\"" + version + "\"}]}"));
+			VersionInfo list = new VersionInfo();
+			list.Load();
+			Assert.Equal(AssetManager.AssetType.Table, list.patchInfos["EAItems"].patchType);
+			PatchInfo p = list.patchInfos[name];
+			int result = -2;
+			AssetManager.LoadAsset(new AssetManager.AssetBundleRef(p.patchType, p.name, p.url, p.version), null, r => result = (int)r);
+			StepUntil(() => result != -2);
+			return result;
+		};
+
+		Assert.Equal(1, load(Util.MD5(Encoding.UTF8.GetString(oldBundle))));
+		Assert.Equal(oldBundle, File.ReadAllBytes(local));
+		Assert.NotNull(AssetManager.LoadAssetBundle(name));
+
+		Serve(name + ".unity3d", newBundle);
+		Assert.Equal(1, load(Util.MD5File(local)));
+		Assert.Equal(oldBundle, File.ReadAllBytes(local));
+		Assert.Equal(1, load(Util.MD5(Encoding.UTF8.GetString(newBundle))));
+		Assert.Equal(newBundle, File.ReadAllBytes(local));
+
+		File.Delete(Path.Combine(TestGame.Server.FilesDir, name + ".unity3d"));
+		Assert.Equal(0, load("changed"));
+		Assert.False(File.Exists(local));
+		Assert.Empty(EnginePlayer.Errors);
+	}
+
+	[Fact]
+	public void DownloadedTableEncryptedByAesIsReadAndAesRoundTrips()
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", TestGame.FreshDir());
+		NewProcess();
+		string tsv = "ID\tName\tItemType\tIconFileName\tValue\tUnitType\tCombinationProductID\tCombinationMaterialValue\n"
+			+ "901\tPatched Stone\tEnhancedStone\tstone_patched\t3\tMammal\t0\t0";
+		byte[] json = Encoding.UTF8.GetBytes("{\"EAItems\" : " + JSONObject.TsvToJson(tsv) + "}");
+		Directory.CreateDirectory(Path.Combine(Application.temporaryCachePath, "Assets"));
+		File.WriteAllText(Path.Combine(Application.temporaryCachePath, "Assets", "EAItems"), Convert.ToBase64String(Aes.Encrypt(json, Aes.Type.Simple)));
+		EAItemTable.Datas.Clear();
+		new EAItemTable().LoadFile("EAItems");
+		Assert.Single(EAItemTable.Datas);
+		Assert.Equal("stone_patched", EAItemTable.GetData(901).IconFileName);
+		Assert.Equal(EAItemData.ItemType.EnhancedStone, EAItemTable.GetData(901).itemType);
+
+		File.Delete(Path.Combine(Application.temporaryCachePath, "Assets", "EAItems"));
+		EAItemTable.Datas.Clear();
+		new EAItemTable().LoadFile("EAItems");
+		Assert.NotNull(EAItemTable.GetData(1));
+
+		byte[] result;
+		Assert.True(Aes.Decrypt(Aes.Encrypt(json, Aes.Type.Simple), Aes.Type.Simple, out result));
+		Assert.Equal(json, result);
+		byte[] sealedText = Aes.Encrypt(json, Aes.Type.Default);
+		Assert.True(Aes.Decrypt(sealedText, Aes.Type.Default, out result));
+		Assert.Equal(json, result);
+		string[] parts = Encoding.UTF8.GetString(sealedText).Split(':');
+		byte[] tampered = Encoding.UTF8.GetBytes(parts[0] + "1:" + parts[1] + ":" + parts[2]);
+		Assert.False(Aes.Decrypt(tampered, Aes.Type.Default, out result));
+		Assert.Same(tampered, result);
+	}
+}

@@ -1,0 +1,167 @@
+// VS, the weekly raid and the card puzzle, each opened from the lobby and played to its result through the game's own code.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using UnityEngine;
+using Xunit;
+
+public class VsRaidPuzzleTests
+{
+	// A new player in the lobby whose first animal leads the team.
+	static void Lead()
+	{
+		TestGame.ToLobby();
+		foreach (string t in new[] { "AttendancePopup.onClickConfrim", "EANicknamePopup.OnClickCancel", "EALobbyUI.onClickInventoryButton", "EAAnimalInventoryPopup.onClickRepresentativeAnimalButton", "EAAnimalInventoryPopup.OnClickCancel" })
+			TestGame.Tap(t);
+		Assert.NotNull(EAUser.Instance.RepresentativeAnimal);
+	}
+
+	static EAAnimal NewAnimal(int id, int enchant)
+	{
+		EAAnimal animal = new EAAnimal(EAAnimalTable.GetData(id), EAUser.Instance.UseAnimalKey()) { enchant = enchant };
+		EAUser.Instance.AddAnimal(animal, true);
+		return animal;
+	}
+
+	static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
+
+	static void Until(Func<bool> done, float maxSeconds)
+	{
+		for (float t = 0; t < maxSeconds && !done(); t += 1f) EnginePlayer.Advance(1f);
+		Assert.True(done(), TestGame.Screen);
+	}
+
+	// The only other VS entry on the server stand-in: the opponent every search gets.
+	static void Foe(int animalId, int enchant)
+	{
+		FormUrlEncodedContent form = new FormUrlEncodedContent(new Dictionary<string, string> { { "deviceId", "vs-foe" }, { "score", "0" }, { "animalid", animalId.ToString() }, { "animalenchant", enchant.ToString() } });
+		using (HttpClient client = new HttpClient()) client.PostAsync("http://rank.example/youranimal_rank.php", form).Result.EnsureSuccessStatusCode();
+	}
+
+	[Fact]
+	public void VsDuelPaysTheFeeAndRanksTheResult()
+	{
+		Lead();
+		EAUser.Instance.EquipAnimal(NewAnimal(146, 10));
+		Foe(1, 0);
+		TestGame.Tap("EALobbyUI.onClickVSButton");
+		Until(() => Find<EAvsPopup>() && Find<EAvsPopup>().m_enemyNicknameLabel.text == "Player vs-foe", 5);
+		long gold = EAUser.Instance.gold;
+		TestGame.Tap("EAvsPopup.onClickStart");
+		Assert.Equal(gold - 50, EAUser.Instance.gold);
+		Until(() => Find<EADungeonRewardPopup>(), 60);
+		// a first win: +20 and the bronze tier, whose reward popup shows once
+		Assert.Equal(new[] { 20, 1, 0, 1, 2 }, new[] { EARankManager.Instance.score, EARankManager.Instance.win, EARankManager.Instance.lose, EARankManager.Instance.consecutive, EARankManager.Instance.Tier.id });
+		Assert.Equal(gold - 50 + 100 + 500, EAUser.Instance.gold);
+		Assert.NotNull(Find<EATierRewardPopup>());
+		TestGame.Tap("EATierRewardPopup.OnClickOK");
+		// a loss with a weak animal: -20, the streak ends, no tier popup again
+		EAUser.Instance.EquipAnimal(EAUser.Instance.GetAnimal(1));
+		Foe(146, 10);
+		TestGame.Tap("EADungeonRewardPopup.OnClickOK");
+		Until(() => Find<EAvsPopup>().m_enemyNicknameLabel.text == "Player vs-foe" && !Find<EADungeonRewardPopup>(), 5);
+		TestGame.Tap("EAvsPopup.onClickStart");
+		Until(() => Find<EADungeonRewardPopup>(), 60);
+		Assert.Equal(new[] { 0, 1, 1, 0 }, new[] { EARankManager.Instance.score, EARankManager.Instance.win, EARankManager.Instance.lose, EARankManager.Instance.consecutive });
+		Assert.Null(Find<EATierRewardPopup>());
+		Assert.Empty(EnginePlayer.Errors);
+	}
+
+	[Fact]
+	public void RaidTeamBeatsTodaysBossAndIsRewardedByDamage()
+	{
+		Lead();
+		for (int i = 0; i < 5; i++) NewAnimal(146, 30);
+		TestGame.Tap("EALobbyUI.onClickWeekDungeon");
+		EnginePlayer.Advance(3f);
+		EARaidBossData boss = EARaidBossTable.GetData(DateTime.Now.DayOfWeek.ToString());
+		Assert.Equal(boss.name, Find<EARaidPopup>().m_bossNameLabel.text);
+		// no team yet: the start opens the inventory's team mode
+		TestGame.Tap("EARaidPopup.onClickStart");
+		Assert.True(Find<SelectBossDeckUI>().gameObject.activeInHierarchy);
+		foreach (EAAnimalInventoryCell cell in UnityEngine.Object.FindObjectsOfType(typeof(EAAnimalInventoryCell)).Cast<EAAnimalInventoryCell>().Where(c => c.Animal != null && c.Animal.Data.id == 146).ToList())
+			cell.onClickButton();
+		Assert.Equal(5, EAUser.Instance.WeekRaidDeck.Count(a => a != null && a.Data.id == 146));
+		TestGame.Tap("EAAnimalInventoryPopup.OnClickCancel");
+		EnginePlayer.Advance(4f);
+		long gold = EAUser.Instance.gold;
+		TestGame.Tap("EARaidPopup.onClickStart");
+		Assert.Equal(2, WeekRaidTicketManager.Instance.WeekRaidTicket);
+		Until(() => Find<EARaidRewardPopup>(), 120);
+		// the boss hit back (its "hit" events) and died; all its HP dealt pays the most gold
+		Assert.Contains(EAUser.Instance.WeekRaidDeck, a => a.CurreentHP < a.hp);
+		Assert.Equal(boss.RewardMaxGold, EAUser.Instance.gold - gold);
+		Assert.Empty(EnginePlayer.Errors);
+		TestGame.Tap("EARaidPopup.onClickRewardInfoButton");
+		string[] titles = UnityEngine.Object.FindObjectsOfType(typeof(RaidBossRewardCell)).Cast<RaidBossRewardCell>().Select(c => c.m_titleLabel.text).ToArray();
+		Assert.All(EARaidBossTable.Datas, b => Assert.Single(titles, t => t.EndsWith(" : " + b.name)));
+	}
+
+	[Fact]
+	public void RaidTicketsRunOutAndABoughtOneAddsOne()
+	{
+		Lead();
+		EAUser.Instance.InsertWeekRaidDeck(0, EAUser.Instance.RepresentativeAnimal);
+		TestGame.Tap("EALobbyUI.onClickWeekDungeon");
+		EnginePlayer.Advance(3f);
+		for (int i = 2; i >= 0; i--)
+		{
+			TestGame.Tap("EARaidPopup.onClickStart");
+			Assert.Equal(i, WeekRaidTicketManager.Instance.WeekRaidTicket);
+			Until(() => Find<EARaidRewardPopup>(), 90);
+			TestGame.Tap("EARaidRewardPopup.OnClickOK");
+		}
+		Assert.DoesNotContain("NotEnoughTickets", TestGame.Screen);
+		TestGame.Tap("EARaidPopup.onClickStart");
+		Assert.Contains("NotEnoughTickets", TestGame.Screen);
+		Assert.Equal(RaidManager.Status.GameOver, Find<RaidManager>().status);
+		EAUser.Instance.AddGodStone(5);
+		TestGame.Tap("EARaidPopup.onClickBuyTicketButton");
+		Assert.True(EngineConsole.Tap("EAShopCell.onClickBuyButton [BossTicket]"));
+		EnginePlayer.Advance(1f);
+		TestGame.Tap("BuyBossTicketPopup.OnClickOK");
+		TestGame.Tap("EAShopPopup.OnClickCancel");
+		Assert.Contains("[16d656ff]1[-] / 3", TestGame.Screen);
+		TestGame.Tap("EARaidPopup.onClickStart");
+		Assert.Equal(0, WeekRaidTicketManager.Instance.WeekRaidTicket);
+	}
+
+	[Fact]
+	public void PuzzleGrantsMatchedPairsAndWaitsTwoHours()
+	{
+		Lead();
+		long gold = EAUser.Instance.gold, godStone = EAUser.Instance.godStone;
+		TestGame.Tap("EALobbyUI.onClickPuzzleButton");
+		LZCardGame game = Find<LZCardGame>();
+		Until(() => game.gameStatus == LZCardGame.GameStatus.Start, 5);
+		List<LZCardData> pairs = game.gameCards.Select(c => c.cardData).Where(d => d.reward != LZCardData.RewardType.fail).Distinct().ToList();
+		Assert.Equal(12, pairs.Count);
+		Action<int> flip = n => { foreach (LZCard card in game.gameCards.Where(c => c.cardData == pairs[n])) { card.OnClikCard(); EnginePlayer.Advance(0.5f); } EnginePlayer.Advance(1f); };
+		for (int n = 0; n < 7; n++) flip(n);
+		Assert.True(game.ADPopup.activeSelf);
+		TestGame.Tap("LZCardGame.OnClickADShow");
+		Assert.Equal(3, game.remainCount);
+		for (int n = 7; n < 10; n++) flip(n);
+		EnginePlayer.Advance(3f);
+		Assert.True(game.ResultPopup.activeSelf);
+		Assert.Equal(10, game.successCardsForPopup.Count(c => c.gameObject.activeSelf));
+		List<LZCardData> won = pairs.Take(10).ToList();
+		Assert.Equal(gold + won.Where(d => d.reward == LZCardData.RewardType.gold).Sum(d => d.value), EAUser.Instance.gold);
+		Assert.Equal(godStone + won.Where(d => d.reward == LZCardData.RewardType.godstone).Sum(d => d.value), EAUser.Instance.godStone);
+		TestGame.Tap("LZCardGame.OnClickClose");
+		EnginePlayer.Advance(1f);
+		Assert.False(Find<LZCardGame>());
+		TestGame.Tap("EALobbyUI.onClickPuzzleButton");
+		Assert.False(Find<LZCardGame>());
+		using (HttpClient client = new HttpClient())
+			try
+			{
+				client.GetAsync("http://www.google.com/__clock?addHours=2.1").Result.EnsureSuccessStatusCode();
+				EnginePlayer.Advance(300f);
+				TestGame.Tap("EALobbyUI.onClickPuzzleButton");
+				Assert.True(Find<LZCardGame>());
+			}
+			finally { client.GetAsync("http://www.google.com/__clock?addHours=-2.1").Wait(); }
+	}
+}
