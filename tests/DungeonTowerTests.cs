@@ -46,6 +46,7 @@ public class DungeonTowerTests
 		Assert.True(enemy.CurreentHP < hp);
 
 		Until(() => TestGame.Screen.Contains("Floor 3"), 60);
+		EnginePlayer.Advance(0.6f);
 		Assert.Contains("RewardGold: \"30\"", TestGame.Screen);
 		long gold = EAUser.Instance.gold;
 		TestGame.Tap("EADungeonPopup.onClickQuitButton");

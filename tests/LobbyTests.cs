@@ -64,8 +64,9 @@ public class LobbyTests
 		TestGame.ToLobby(false);
 		Assert.Equal(7, EAUser.Instance.selectTutorialData.id);
 		Assert.NotNull(Find<TutorialPositionPopup>());
-		TestGame.Tap("EALobbyUI.onClickEnchantButton");
-		TestGame.Tap("EAAnimalEnchantPopup.onClickEnchantButton");
+		TestGame.Tap("TutorialPositionPopup.onClick");
+		Assert.Equal(8, EAUser.Instance.selectTutorialData.id);
+		TestGame.Tap("TutorialPositionPopup.onClick");
 		Assert.Equal(LangPack.Get("Tutorial_9"), Find<EATutorialMessagePopup>().m_label.text);
 		TestGame.Tap("EATutorialMessagePopup.OnClickOK");
 		Assert.Null(EAUser.Instance.selectTutorialData);
@@ -83,7 +84,7 @@ public class LobbyTests
 	public void AttendanceGrantsEachServerDayOnceThroughDay30ThenStartsOver()
 	{
 		long gold = 5000, stones = 0;
-		int items = 0;
+		int items = 0, shifted = 0;
 		try
 		{
 			for (int day = 1; day <= 31; day++)
@@ -93,6 +94,7 @@ public class LobbyTests
 				{
 					gold = EAUser.Instance.gold; stones = EAUser.Instance.godStone; items = Item(reward.RewardID);
 					ShiftServerClock(24);
+					shifted += 24;
 				}
 				TestGame.ToLobby(day == 1);
 				Assert.Empty(EnginePlayer.Errors);
@@ -116,7 +118,7 @@ public class LobbyTests
 				}
 			}
 		}
-		finally { ShiftServerClock(-24 * 30); }
+		finally { ShiftServerClock(-shifted); }
 	}
 
 	[Fact]
