@@ -1,6 +1,7 @@
 // Dungeon, tower, rock-paper-scissors inside their duels and pausing a battle, played through the game's own code:
 // each mode opens from the lobby through SceneTransform (its Spine event) and fights on the duel layer.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -89,8 +90,8 @@ public class DungeonTowerTests
 		EADungeonPopup popup = OpenDungeon();
 		TestGame.Tap("EADungeonPopup.onClickStart");
 		EAAnimal enemy = popup.m_duelLayer.m_enemyDuelAnimal.Animal;
-		var onMe = new System.Collections.Generic.List<AttackData>();
-		var onEnemy = new System.Collections.Generic.List<AttackData>();
+		var onMe = new List<AttackData>();
+		var onEnemy = new List<AttackData>();
 		Action<AttackData> showMe = me.ChangeHpCallback, showEnemy = enemy.ChangeHpCallback;
 		me.ChangeHpCallback = a => { onMe.Add(a); showMe(a); };
 		enemy.ChangeHpCallback = a => { onEnemy.Add(a); showEnemy(a); };
@@ -108,6 +109,7 @@ public class DungeonTowerTests
 		int before = hits.Count;
 		Until(() => hits.Count > before, 2);
 		Assert.True(hits[before].isCritical);
+		Assert.Empty(EnginePlayer.Errors);
 	}
 
 	[Fact]
@@ -137,6 +139,7 @@ public class DungeonTowerTests
 		Assert.Contains("NextButton: \"" + LangPack.Get("Retry") + "\"", TestGame.Screen);
 		Assert.Equal(3, EAUser.Instance.tower);
 		Assert.Equal(gold + 200, EAUser.Instance.gold);
+		Assert.Empty(EnginePlayer.Errors);
 	}
 
 	[Fact]
@@ -181,5 +184,6 @@ public class DungeonTowerTests
 		Assert.Equal(2f, Time.timeScale);
 		EnginePlayer.Advance(2f);
 		Assert.True(enemy.CurreentHP < hp);
+		Assert.Empty(EnginePlayer.Errors);
 	}
 }

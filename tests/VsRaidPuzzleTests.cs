@@ -43,6 +43,7 @@ public class VsRaidPuzzleTests
 	public void VsDuelPaysTheFeeAndRanksTheResult()
 	{
 		Lead();
+		TestGame.Tap("EALobbyUI.onClickRankingButton"); // signs in to the game service
 		EAUser.Instance.EquipAnimal(NewAnimal(146, 10));
 		Foe(1, 0);
 		TestGame.Tap("EALobbyUI.onClickVSButton");
@@ -66,6 +67,13 @@ public class VsRaidPuzzleTests
 		Assert.Equal(new[] { 0, 1, 1, 0 }, new[] { EARankManager.Instance.score, EARankManager.Instance.win, EARankManager.Instance.lose, EARankManager.Instance.consecutive });
 		Assert.Null(Find<EATierRewardPopup>());
 		Assert.Empty(EnginePlayer.Errors);
+		// the leaderboard keeps the best submitted score
+		TestGame.Tap("EADungeonRewardPopup.OnClickCancel");
+		System.IO.TextWriter stdout = Console.Out;
+		System.IO.StringWriter printed = new System.IO.StringWriter();
+		Console.SetOut(printed);
+		try { TestGame.Tap("EALobbyUI.onClickRankingButton"); } finally { Console.SetOut(stdout); }
+		Assert.Contains("[Leaderboard leaderboard_ranking] your best score: 20", printed.ToString());
 	}
 
 	[Fact]
