@@ -128,7 +128,7 @@ public class VsRaidPuzzleTests
 		TestGame.Tap("EARaidPopup.onClickBuyTicketButton");
 		Assert.True(EngineConsole.Tap("EAShopCell.onClickBuyButton [BossTicket]"));
 		EnginePlayer.Advance(1f);
-		TestGame.Tap("PopupUI.OnClickOK"); // BuyBossTicketPopup
+		TestGame.Tap("PopupUI.OnClickOK [BuyBossTicketPopup(Clone)]");
 		TestGame.Tap("EAShopPopup.OnClickCancel");
 		Assert.Contains("[16d656ff]1[-] / 3", TestGame.Screen);
 		TestGame.Tap("EARaidPopup.onClickStart");
