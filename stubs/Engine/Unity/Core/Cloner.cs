@@ -111,18 +111,11 @@ namespace UnityEngine
 			}
 			Type t = v.GetType();
 			if (t.IsValueType || v is string) return v;
-			Array a = v as Array;
-			if (a != null)
+			if (t.IsArray || IsList(t))
 			{
-				Array copy = Array.CreateInstance(t.GetElementType(), a.Length);
-				for (int i = 0; i < a.Length; i++) copy.SetValue(CopyValue(a.GetValue(i), map, depth), i);
-				return copy;
-			}
-			if (IsList(t))
-			{
-				IList copy = (IList)Activator.CreateInstance(t);
-				foreach (object item in (IList)v) copy.Add(CopyValue(item, map, depth));
-				return copy;
+				List<object> items = new List<object>();
+				foreach (object item in (IList)v) items.Add(CopyValue(item, map, depth));
+				return Resources.Sequence(t, items);
 			}
 			if (depth > 6 || !Serializable(t)) return v;
 			object clone = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null

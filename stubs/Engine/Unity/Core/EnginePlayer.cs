@@ -71,8 +71,7 @@ namespace UnityEngine
 				if (!mb.started && Runs(mb))
 				{
 					mb.started = true;
-					IEnumerator routine = Invoke(mb, "Start", null) as IEnumerator;
-					if (routine != null) StartRoutine(mb, routine, null);
+					Send(mb, "Start", null);
 				}
 			float frameDelta = Time.deltaTime;
 			Time.deltaTime = 0.02f;
@@ -117,10 +116,12 @@ namespace UnityEngine
 			PlayerPrefs.Load();
 		}
 
-		public static IEnumerable<GameObject> AllObjects()
+		public static IEnumerable<GameObject> AllObjects() { return Everything(false); }
+
+		static List<GameObject> Everything(bool activeOnly)
 		{
 			List<GameObject> all = new List<GameObject>();
-			foreach (GameObject root in roots.ToArray()) Walk(root.transform, all, false);
+			foreach (GameObject root in roots.ToArray()) Walk(root.transform, all, activeOnly);
 			return all;
 		}
 
@@ -141,11 +142,7 @@ namespace UnityEngine
 
 		static List<MonoBehaviour> LiveBehaviours()
 		{
-			List<GameObject> all = new List<GameObject>();
-			foreach (GameObject root in roots.ToArray()) Walk(root.transform, all, true);
-			List<MonoBehaviour> live = new List<MonoBehaviour>();
-			foreach (GameObject go in all) live.AddRange(go.components.OfType<MonoBehaviour>());
-			return live;
+			return Everything(true).SelectMany(go => go.components.OfType<MonoBehaviour>()).ToList();
 		}
 
 		static bool Runs(MonoBehaviour mb) { return !mb.destroyed && mb.awoken && mb.enabled && mb.gameObject.activeInHierarchy; }
@@ -223,6 +220,12 @@ namespace UnityEngine
 				if (active && mb.enabled) Call(mb, "OnDisable", null);
 				Call(mb, "OnDestroy", null);
 			}
+			Forget(mb);
+		}
+
+		// A destroyed script's coroutines and Invoke timers end with it.
+		static void Forget(MonoBehaviour mb)
+		{
 			StopRoutines(mb, r => true);
 			timers.RemoveAll(t => t.owner == mb);
 		}
@@ -243,11 +246,7 @@ namespace UnityEngine
 				foreach (Component c in g.components)
 				{
 					c.destroyed = true;
-					if (c is MonoBehaviour)
-					{
-						StopRoutines((MonoBehaviour)c, r => true);
-						timers.RemoveAll(t => t.owner == c);
-					}
+					if (c is MonoBehaviour) Forget((MonoBehaviour)c);
 				}
 				g.destroyed = true;
 			}

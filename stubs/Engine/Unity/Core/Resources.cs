@@ -90,10 +90,10 @@ namespace UnityEngine
 			EnginePlayer.buildingTemplate = true;
 			try
 			{
+				Type type = component ?? FindType(last);
 				if (File.Exists(file))
 					using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file)))
-						return Node(doc.RootElement, last, component ?? FindType(last), null, new List<Type>());
-				Type type = component ?? FindType(last);
+						return Node(doc.RootElement, last, type, null, new List<Type>());
 				if (type == null || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract) return null;
 				GameObject go = new GameObject(last);
 				Fill(go.AddComponent(type), go, new List<Type> { type }, new HashSet<string>());
@@ -180,7 +180,7 @@ namespace UnityEngine
 			return target;
 		}
 
-		static object Sequence(Type type, List<object> items)
+		internal static object Sequence(Type type, List<object> items)
 		{
 			if (type.IsArray)
 			{

@@ -14,7 +14,6 @@ namespace UnityEngine
 		{
 			get
 			{
-				Directory.CreateDirectory(EnginePlayer.DataDir);
 				string path = Path.Combine(EnginePlayer.DataDir, "device-id.txt");
 				if (File.Exists(path)) return File.ReadAllText(path).Trim();
 				string id = Guid.NewGuid().ToString("N");
