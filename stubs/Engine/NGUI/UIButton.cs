@@ -6,15 +6,11 @@ using UnityEngine;
 public class UIButton : MonoBehaviour
 {
 	public List<EventDelegate> onClick = new List<EventDelegate>();
-	string mNormalSprite;
-	Color mDefaultColor = Color.white;
 
 	public string normalSprite
 	{
-		get { return mNormalSprite; }
 		set
 		{
-			mNormalSprite = value;
 			UISprite sprite = GetComponent<UISprite>();
 			if (sprite != null) sprite.spriteName = value;
 		}
@@ -22,10 +18,8 @@ public class UIButton : MonoBehaviour
 
 	public Color defaultColor
 	{
-		get { return mDefaultColor; }
 		set
 		{
-			mDefaultColor = value;
 			UIWidget widget = GetComponent<UIWidget>();
 			if (widget != null) widget.color = value;
 		}

@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UIGrid: Reposition lays out the active children in cells, maxPerLine to a line.
+// Stand-in for NGUI's UIGrid: Reposition lays out the active children in cells, all on one line.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -9,7 +9,6 @@ public class UIGrid : MonoBehaviour
 	public Arrangement arrangement = Arrangement.Horizontal;
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
-	public int maxPerLine;
 
 	public void Reposition()
 	{
@@ -18,12 +17,10 @@ public class UIGrid : MonoBehaviour
 			if (child.gameObject.activeSelf) items.Add(child);
 		for (int i = 0; i < items.Count; i++)
 		{
-			int along = maxPerLine > 0 ? i % maxPerLine : i;
-			int across = maxPerLine > 0 ? i / maxPerLine : 0;
 			float z = items[i].localPosition.z;
 			items[i].localPosition = arrangement == Arrangement.Horizontal
-				? new Vector3(cellWidth * along, -cellHeight * across, z)
-				: new Vector3(cellWidth * across, -cellHeight * along, z);
+				? new Vector3(cellWidth * i, 0f, z)
+				: new Vector3(0f, -cellHeight * i, z);
 		}
 	}
 }

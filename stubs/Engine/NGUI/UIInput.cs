@@ -15,7 +15,6 @@ public class UIInput : MonoBehaviour
 
 	public string defaultText
 	{
-		get { return mDefaultText; }
 		set { mDefaultText = value; UpdateLabel(); }
 	}
 

@@ -1,5 +1,5 @@
-// Stand-in for NGUI's UITweener: moves a factor 0..1 over duration (after delay) while enabled, samples it
-// into the target each Update, and at the end disables itself and runs onFinished (play once).
+// Stand-in for NGUI's UITweener: moves a factor 0..1 over duration (after delay; unscaled time) while enabled,
+// samples it into the target each Update, and at the end disables itself and runs onFinished (play once).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -7,7 +7,6 @@ public abstract class UITweener : MonoBehaviour
 {
 	public float duration = 1f;
 	public float delay;
-	public bool ignoreTimeScale = true;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 
 	float mFactor;
@@ -16,12 +15,6 @@ public abstract class UITweener : MonoBehaviour
 	bool mStarted;
 
 	public Transform cachedTransform { get { return transform; } }
-
-	public float tweenFactor
-	{
-		get { return mFactor; }
-		set { mFactor = Mathf.Clamp01(value); }
-	}
 
 	public void Play(bool forward)
 	{
@@ -48,7 +41,7 @@ public abstract class UITweener : MonoBehaviour
 
 	protected virtual void Update()
 	{
-		float dt = ignoreTimeScale ? RealTime.deltaTime : Time.deltaTime;
+		float dt = RealTime.deltaTime;
 		if (!mStarted)
 		{
 			mStarted = true;
@@ -65,12 +58,12 @@ public abstract class UITweener : MonoBehaviour
 		{
 			mStarted = false;
 			enabled = false;
-			// Callbacks added while finishing wait for the next end, as in NGUI.
+			// Callbacks added while finishing wait for the next end, as in NGUI; Execute has dropped the one-shot ones.
 			List<EventDelegate> finished = onFinished;
 			onFinished = new List<EventDelegate>();
 			EventDelegate.Execute(finished);
 			foreach (EventDelegate d in finished)
-				if (!d.oneShot && !onFinished.Contains(d)) onFinished.Add(d);
+				if (!onFinished.Contains(d)) onFinished.Add(d);
 		}
 	}
 

@@ -11,17 +11,12 @@ namespace Spine
 		internal Dictionary<string, Animation> animations;
 		// null: any skin name is accepted
 		internal List<string> skins;
-		readonly Dictionary<string, Animation> defaults = new Dictionary<string, Animation>();
 
 		public Animation FindAnimation(string animationName)
 		{
+			if (animations == null) return new Animation { name = animationName, duration = 1f };
 			Animation animation;
-			if (animations != null) {
-				animations.TryGetValue(animationName, out animation);
-				return animation;
-			}
-			if (!defaults.TryGetValue(animationName, out animation))
-				defaults[animationName] = animation = new Animation { name = animationName, duration = 1f };
+			animations.TryGetValue(animationName, out animation);
 			return animation;
 		}
 	}
@@ -54,8 +49,6 @@ namespace Spine
 	public class Skeleton
 	{
 		readonly SkeletonData data;
-		internal string skinName;
-		internal float r = 1f, g = 1f, b = 1f, a = 1f;
 
 		internal Skeleton(SkeletonData data)
 		{
@@ -65,7 +58,6 @@ namespace Spine
 		public void SetSkin(string skinName)
 		{
 			if (data.skins != null && !data.skins.Contains(skinName)) throw new ArgumentException("Skin not found: " + skinName);
-			this.skinName = skinName;
 		}
 	}
 }

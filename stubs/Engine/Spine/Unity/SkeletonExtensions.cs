@@ -1,16 +1,11 @@
-// Stand-in for spine-unity's SkeletonExtensions: SetColor tints the whole skeleton.
+// Stand-in for spine-unity's SkeletonExtensions: SetColor tints the whole skeleton; nothing is drawn here, so
+// the tint goes nowhere.
 using UnityEngine;
 
 namespace Spine.Unity
 {
 	public static class SkeletonExtensions
 	{
-		public static void SetColor(this Skeleton skeleton, Color color)
-		{
-			skeleton.r = color.r;
-			skeleton.g = color.g;
-			skeleton.b = color.b;
-			skeleton.a = color.a;
-		}
+		public static void SetColor(this Skeleton skeleton, Color color) { }
 	}
 }
