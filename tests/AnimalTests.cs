@@ -5,35 +5,16 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Object = UnityEngine.Object;
 
 public class AnimalTests
 {
-	static void Lobby()
-	{
-		TestGame.ToLobby();
-		foreach (string h in new[] { "AttendancePopup.onClickConfrim", "EANicknamePopup.OnClickCancel" })
-			if (TestGame.Screen.Contains(h)) TestGame.Tap(h);
-	}
-
-	static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
-
-	static List<T> Live<T>() where T : Component { return Object.FindObjectsOfType(typeof(T)).Cast<T>().ToList(); }
-
 	// The cells of a list in the order shown: rows top to bottom, cells left to right.
 	static List<C> Rows<R, C>(Func<R, C[]> cells) where R : ListObjectBase where C : Component
 	{
-		return Live<R>().OrderByDescending(r => r.transform.localPosition.y).SelectMany(cells).Where(c => c.gameObject.activeSelf).ToList();
+		return TestGame.Live<R>().OrderByDescending(r => r.transform.localPosition.y).SelectMany(cells).Where(c => c.gameObject.activeSelf).ToList();
 	}
 
 	static List<EAAnimalInventoryCell> Inventory() { return Rows<EAAnimalInventoryRowCell, EAAnimalInventoryCell>(r => r.m_cells); }
-
-	static EAAnimal Add(int id, int enchant = 0)
-	{
-		EAAnimal a = new EAAnimal(EAAnimalTable.GetData(id), EAUser.Instance.UseAnimalKey()) { enchant = enchant };
-		EAUser.Instance.AddAnimal(a, true);
-		return a;
-	}
 
 	static void Click(Action handler)
 	{
@@ -46,16 +27,16 @@ public class AnimalTests
 	{
 		EAUser.Instance.EquipAnimal(a);
 		TestGame.Tap("EALobbyUI.onClickEnchantButton");
-		return Find<EAAnimalEnchantPopup>();
+		return TestGame.Find<EAAnimalEnchantPopup>();
 	}
 
 	[Fact]
 	public void ShopListsEveryAnimalByGradeLocksAboveTheTowerAndSellsForGold()
 	{
-		Lobby();
+		TestGame.Lobby(true);
 		TestGame.Tap("EALobbyUI.onClickBuyAnimalButton");
 		EnginePlayer.Advance(2f);
-		EABuyAnimalPopup shop = Find<EABuyAnimalPopup>();
+		EABuyAnimalPopup shop = TestGame.Find<EABuyAnimalPopup>();
 		List<EABuyAnimalCell> cells = Rows<EABuyAnimalRowCell, EABuyAnimalCell>(r => r.m_cells);
 		Assert.Equal(EAAnimalTable.Datas.OrderBy(d => d.Grade).ThenBy(d => d.id).Select(d => d.id), cells.Select(c => c.animalData.id));
 		Assert.All(cells, c => Assert.Equal(c.animalData.Lock > 1 || c.animalData.Lock == -1, c.m_lockFrame.activeSelf));
@@ -84,14 +65,14 @@ public class AnimalTests
 	[Fact]
 	public void InventorySortsShowsTheSelectedAnimalAndKeepsTheRepresentative()
 	{
-		Lobby();
-		EAAnimal deer = Add(25, 3);
-		Add(2);
+		TestGame.Lobby(true);
+		EAAnimal deer = TestGame.NewAnimal(25, 3);
+		TestGame.NewAnimal(2);
 		TestGame.Tap("EALobbyUI.onClickInventoryButton");
 		EnginePlayer.Advance(1f);
 		List<EAAnimalInventoryCell> cells = Inventory();
 		Assert.Equal(new[] { 25, 2, 1 }, cells.Select(c => c.Animal.Data.id));
-		EAAnimalInfoUI info = Find<EAAnimalInventoryPopup>().m_animalInfoUI;
+		EAAnimalInfoUI info = TestGame.Find<EAAnimalInventoryPopup>().m_animalInfoUI;
 		Click(cells[2].onClickButton);
 		Assert.Equal("Rabbit", info.m_nameLabel.text);
 		Assert.Equal("+0.5", info.m_defenceIncreLabel.text);
@@ -111,8 +92,8 @@ public class AnimalTests
 	[Fact]
 	public void SellingOneOrManyPaysTheirPricesAndRemovesExactlyThem()
 	{
-		Lobby();
-		EAAnimal deer = Add(25, 5), sparrow = Add(3), gecko = Add(2);
+		TestGame.Lobby(true);
+		EAAnimal deer = TestGame.NewAnimal(25, 5), sparrow = TestGame.NewAnimal(3), gecko = TestGame.NewAnimal(2);
 		TestGame.Tap("EALobbyUI.onClickInventoryButton");
 		EnginePlayer.Advance(1f);
 		Click(Inventory()[0].onClickButton);
@@ -127,7 +108,7 @@ public class AnimalTests
 		List<EAAnimalInventoryCell> cells = Inventory();
 		Click(cells.First(c => c.Animal == sparrow).onClickButton);
 		Click(cells.First(c => c.Animal == gecko).onClickButton);
-		Assert.Equal((sparrow.Price + gecko.Price).ToString(), Find<EAAnimalInventoryTotalSellUI>().m_valueLabelRolling.m_label.text);
+		Assert.Equal((sparrow.Price + gecko.Price).ToString(), TestGame.Find<EAAnimalInventoryTotalSellUI>().m_valueLabelRolling.m_label.text);
 		gold = EAUser.Instance.gold;
 		TestGame.Tap("EAAnimalInventoryTotalSellUI.onClickSell");
 		TestGame.Tap("EAAnimalSellPopup.OnClickOK");
@@ -139,7 +120,7 @@ public class AnimalTests
 	[Fact]
 	public void EnchantTakesThePriceRaisesOrLowersByChanceAndStonesAddToIt()
 	{
-		Lobby();
+		TestGame.Lobby(true);
 		EAAnimal rabbit = EAUser.Instance.Animals[1][0];
 		EAAnimalEnchantPopup popup = Enchant(rabbit);
 		EAAnimalInfoUI info = popup.m_animalInfoUI;
@@ -154,7 +135,7 @@ public class AnimalTests
 		EAUser.Instance.AddItem(12, 1);
 		popup.Refresh();
 		Assert.Equal("Success 50.0%", info.m_enchantProbabilityLabel.text);
-		Click(Live<StoneCell>().First(c => c.ItemData.id == 12).onClickButton);
+		Click(TestGame.Live<StoneCell>().First(c => c.ItemData.id == 12).onClickButton);
 		Assert.Equal("Success [00ff00]100.0%[-]", info.m_enchantProbabilityLabel.text);
 		TestGame.Tap("EAAnimalEnchantPopup.onClickEnchantButton");
 		Assert.Equal(21, rabbit.enchant);
@@ -183,11 +164,11 @@ public class AnimalTests
 	[Fact]
 	public void ClassUpNeedsTheGemsThenReplacesTheAnimalAsRepresentative()
 	{
-		Lobby();
-		EAAnimal rabbit = Add(1, 30);
+		TestGame.Lobby(true);
+		EAAnimal rabbit = TestGame.NewAnimal(1, 30);
 		Enchant(rabbit);
 		TestGame.Tap("EAAnimalEnchantPopup.onClickAdvancementButton");
-		Assert.False(Find<EAAnimalAdvancementPopup>().m_advanButton.Button.enabled);
+		Assert.False(TestGame.Find<EAAnimalAdvancementPopup>().m_advanButton.Button.enabled);
 		TestGame.Tap("EAAnimalAdvancementPopup.OnClickOK");
 		EnginePlayer.Advance(2f);
 		Assert.Same(rabbit, EAUser.Instance.GetAnimal(rabbit.Key));
@@ -199,18 +180,18 @@ public class AnimalTests
 		Assert.Null(EAUser.Instance.GetAnimal(rabbit.Key));
 		Assert.Equal(25, EAUser.Instance.RepresentativeAnimal.Data.id);
 		Assert.Equal(0, EAUser.Instance.GetItemCount(1));
-		Assert.Equal("Deer", Find<EAAnimalEnchantPopup>().m_animalInfoUI.m_nameLabel.text);
+		Assert.Equal("Deer", TestGame.Find<EAAnimalEnchantPopup>().m_animalInfoUI.m_nameLabel.text);
 		Assert.Empty(EnginePlayer.Errors);
 	}
 
 	[Fact]
 	public void FusionMakesOneAnimalOfTheNextGradeFromTwoMaxAnimals()
 	{
-		Lobby();
-		EAAnimal a = Add(1, 30), b = Add(1, 30);
+		TestGame.Lobby(true);
+		EAAnimal a = TestGame.NewAnimal(1, 30), b = TestGame.NewAnimal(1, 30);
 		Enchant(a);
 		TestGame.Tap("EAAnimalEnchantPopup.onClickFusionButton");
-		EAAnimalFusionCell cell = Assert.Single(Live<EAAnimalFusionCell>());
+		EAAnimalFusionCell cell = Assert.Single(TestGame.Live<EAAnimalFusionCell>());
 		Assert.Same(b, cell.Animal);
 		Click(cell.onClickButton);
 		TestGame.Tap("EAAnimalFusionPopup.onClickFusionButton");
@@ -225,8 +206,8 @@ public class AnimalTests
 	[Fact]
 	public void ReleaseGrantsOneItemOfTheGradeAndTheAdDoublesIt()
 	{
-		Lobby();
-		EAAnimal rabbit = Add(1, 30);
+		TestGame.Lobby(true);
+		EAAnimal rabbit = TestGame.NewAnimal(1, 30);
 		int[] ids = EAParceOutTable.GetDataWithGrade(1).ItemIds;
 		int[] before = ids.Select(EAUser.Instance.GetItemCount).ToArray();
 		Enchant(rabbit);
@@ -236,19 +217,19 @@ public class AnimalTests
 		int[] gained = ids.Select((id, i) => EAUser.Instance.GetItemCount(id) - before[i]).ToArray();
 		Assert.Equal(1, gained.Sum());
 		EAItemData item = EAItemTable.GetData(ids[Array.IndexOf(gained, 1)]);
-		Assert.Equal("You got " + item.name + "!", Find<EAParceOutRewardPopup>().m_itemNameLabel.text);
+		Assert.Equal("You got " + item.name + "!", TestGame.Find<EAParceOutRewardPopup>().m_itemNameLabel.text);
 		TestGame.Tap("EAParceOutRewardPopup.onClickShowAD");
 		Assert.Equal(before[Array.IndexOf(gained, 1)] + 2, EAUser.Instance.GetItemCount(item.id));
 		TestGame.Tap("EAParceOutRewardPopup.OnClickOK");
 		EnginePlayer.Advance(1f);
-		Assert.Null(Find<EAAnimalEnchantPopup>());
+		Assert.Null(TestGame.Find<EAAnimalEnchantPopup>());
 		Assert.Empty(EnginePlayer.Errors);
 	}
 
 	[Fact]
 	public void FruitSlotsEquipReplaceUnequipAndAddToTheStats()
 	{
-		Lobby();
+		TestGame.Lobby(true);
 		EAAnimal rabbit = EAUser.Instance.Animals[1][0];
 		FruitItem power = new FruitItem(EAFruitItemTable.GetData(2), EAFruitItemManager.Instance.UseFruitItemKey(), 1, 0, 0.1f);
 		FruitItem health = new FruitItem(EAFruitItemTable.GetData(1), EAFruitItemManager.Instance.UseFruitItemKey(), 1, 0, 0.2f);
@@ -256,14 +237,14 @@ public class AnimalTests
 		EAFruitItemManager.Instance.AddFruitItem(health, true);
 		Enchant(rabbit);
 		TestGame.Tap("EAAnimalEnchantPopup.onClickEquipFruitItem");
-		Click(Live<EAEquipFruitItemCell>().First(c => c.fruitItem == power).onClickButton);
+		Click(TestGame.Live<EAEquipFruitItemCell>().First(c => c.fruitItem == power).onClickButton);
 		Assert.Same(power, rabbit.GetEquipFruitItem(0));
 		Assert.Equal(11f, rabbit.attack, 3);
-		Click(Live<EAEquipFruitItemCell>().First(c => c.fruitItem == health).onClickButton);
+		Click(TestGame.Live<EAEquipFruitItemCell>().First(c => c.fruitItem == health).onClickButton);
 		Assert.Same(health, rabbit.GetEquipFruitItem(0));
 		Assert.Null(power.EquipAnimal);
 		TestGame.Tap("EAEquipFruitItemPopup.OnClickCancel");
-		Assert.Equal("120.0", Find<EAAnimalEnchantPopup>().m_animalInfoUI.m_hpLabel.text);
+		Assert.Equal("120.0", TestGame.Find<EAAnimalEnchantPopup>().m_animalInfoUI.m_hpLabel.text);
 
 		TestGame.ToLobby(false);
 		rabbit = EAUser.Instance.RepresentativeAnimal;
@@ -279,11 +260,11 @@ public class AnimalTests
 	[Fact]
 	public void EvolutionChainShowsEachStepWithArrowsAndLocks()
 	{
-		Lobby();
+		TestGame.Lobby(true);
 		TestGame.Tap("EALobbyUI.onClickInventoryButton");
 		EnginePlayer.Advance(1f);
 		TestGame.Tap("EAAnimalInfoUI.onClickUpgrade");
-		List<AdvancementCell> steps = Live<AdvancementCell>();
+		List<AdvancementCell> steps = TestGame.Live<AdvancementCell>();
 		Assert.Equal(new[] { "Rabbit", "Deer", "Boar", "Bear", "Mammoth" }, steps.Select(s => s.m_nameLabel.text));
 		Assert.Equal("Step 5", steps[4].m_stepLabel.text);
 		Assert.Equal(new[] { true, true, true, true, false }, steps.Select(s => s.m_arrowObject.activeSelf));
@@ -294,11 +275,11 @@ public class AnimalTests
 	[Fact]
 	public void ItemsShowCountsAndStoneCombinationUsesTheMaterials()
 	{
-		Lobby();
+		TestGame.Lobby(true);
 		EAUser.Instance.AddItem(1, 3);
 		EAUser.Instance.AddItem(9, 4);
 		TestGame.Tap("EALobbyUI.onClickItemInventoryButton");
-		EAItemlInventoryPopup popup = Find<EAItemlInventoryPopup>();
+		EAItemlInventoryPopup popup = TestGame.Find<EAItemlInventoryPopup>();
 		Assert.Equal("[e83a21ff]3[-][3d312dff]/999[-]", popup.m_cells[0].m_valueLabel.text);
 		TestGame.Tap("EAItemlInventoryPopup.onClickShowStoneCombination");
 		Click(popup.m_cells[8].onClickButton);
@@ -307,19 +288,19 @@ public class AnimalTests
 		TestGame.Tap("EnchantStoneCombinationUI.onClickCombination");
 		Assert.Equal(1, EAUser.Instance.GetItemCount(9));
 		Assert.Equal(product + 1, EAUser.Instance.GetItemCount(10));
-		Assert.NotNull(Find<EAParceOutRewardPopup>());
+		Assert.NotNull(TestGame.Find<EAParceOutRewardPopup>());
 		TestGame.Tap("EAParceOutRewardPopup.onClickEmpty");
 		TestGame.Tap("EnchantStoneCombinationUI.onClickCombination");
 		Assert.Equal(1, EAUser.Instance.GetItemCount(9));
-		Assert.Null(Find<EAParceOutRewardPopup>());
+		Assert.Null(TestGame.Find<EAParceOutRewardPopup>());
 		Assert.Empty(EnginePlayer.Errors);
 	}
 
 	[Fact]
 	public void TiersListRangesAndRewardsAndTheLobbyShowsTheTierScoreAndRecord()
 	{
-		Lobby();
-		TierUI tier = Find<TierUI>();
+		TestGame.Lobby(true);
+		TierUI tier = TestGame.Find<TierUI>();
 		Assert.Equal(EATierTable.GetData(1).IconFileName, tier.m_iconSprite.spriteName);
 		EARankManager.Instance.Win(EATierTable.GetData(2));
 		EALobbyUI.Instance.Refresh();
@@ -328,7 +309,7 @@ public class AnimalTests
 		Assert.Equal(EATierTable.GetDataWithScore(20).IconFileName, tier.m_iconSprite.spriteName);
 
 		TestGame.Tap("EALobbyUI.onClickTierInfoButton");
-		List<TierInfoCell> cells = Live<TierInfoCell>();
+		List<TierInfoCell> cells = TestGame.Live<TierInfoCell>();
 		Assert.Equal(EATierTable.Datas.Skip(1).Select(d => d.name), cells.Select(c => c.m_nameLabel.text));
 		Assert.Equal("0 ~ 99", cells[0].m_scoreLabel.text);
 		Assert.Equal(EATierTable.Datas.Last().Min + "~", cells.Last().m_scoreLabel.text);

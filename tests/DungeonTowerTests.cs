@@ -11,16 +11,9 @@ public class DungeonTowerTests
 	static EAAnimal Equip(int animalId)
 	{
 		TestGame.ToLobby();
-		EAAnimal animal = new EAAnimal(EAAnimalTable.GetData(animalId), EAUser.Instance.UseAnimalKey());
-		EAUser.Instance.AddAnimal(animal, true);
+		EAAnimal animal = TestGame.NewAnimal(animalId);
 		EAUser.Instance.EquipAnimal(animal);
 		return animal;
-	}
-
-	static void Until(Func<bool> done, float seconds)
-	{
-		for (float t = 0; t < seconds && !done(); t += 0.5f) EnginePlayer.Advance(0.5f);
-		Assert.True(done(), TestGame.Screen);
 	}
 
 	static T Top<T>() where T : PopupUI { return PopupUI.popupStack.Last() as T; }
@@ -40,13 +33,13 @@ public class DungeonTowerTests
 		EADungeonPopup popup = OpenDungeon();
 		Assert.Contains("m_floorLabel: \"Floor 1\"", TestGame.Screen);
 		TestGame.Tap("EADungeonPopup.onClickStart");
-		Until(() => popup.status == EADungeonPopup.Status.Play, 2);
+		TestGame.Until(() => popup.status == EADungeonPopup.Status.Play, 2);
 		EAAnimal enemy = popup.m_duelLayer.m_enemyDuelAnimal.Animal;
 		float hp = enemy.CurreentHP;
 		Assert.True(EngineConsole.Tap("TouchArea"));
 		Assert.True(enemy.CurreentHP < hp);
 
-		Until(() => TestGame.Screen.Contains("Floor 3"), 60);
+		TestGame.Until(() => TestGame.Screen.Contains("Floor 3"), 60);
 		EnginePlayer.Advance(0.6f);
 		Assert.Contains("RewardGold: \"30\"", TestGame.Screen);
 		long gold = EAUser.Instance.gold;
@@ -74,9 +67,9 @@ public class DungeonTowerTests
 
 		TestGame.Tap("EADungeonPopup.onClickStart");
 		Assert.Equal(3f, Time.timeScale);
-		Until(() => Top<EACommonRewardPopup>() != null, 120);
+		TestGame.Until(() => Top<EACommonRewardPopup>() != null, 120);
 		Assert.Equal(1f, Time.timeScale);
-		Until(() => popup.status == EADungeonPopup.Status.Play, 5);
+		TestGame.Until(() => popup.status == EADungeonPopup.Status.Play, 5);
 		Assert.Equal(3f, Time.timeScale);
 		Assert.Contains("Floor 1", TestGame.Screen);
 	}
@@ -95,7 +88,7 @@ public class DungeonTowerTests
 		Action<AttackData> showMe = me.ChangeHpCallback, showEnemy = enemy.ChangeHpCallback;
 		me.ChangeHpCallback = a => { onMe.Add(a); showMe(a); };
 		enemy.ChangeHpCallback = a => { onEnemy.Add(a); showEnemy(a); };
-		Until(() => popup.m_timer.isPlay(), 10);
+		TestGame.Until(() => popup.m_timer.isPlay(), 10);
 		TestGame.Tap("RockPaperScissorObject.onClickButton [Paper]");
 		for (int i = 0; i < 90 && !popup.m_rpsResultSprite.gameObject.activeSelf; i++) EnginePlayer.Step();
 
@@ -107,7 +100,7 @@ public class DungeonTowerTests
 		if (result == "draw") return;
 		var hits = result == "win" ? onEnemy : onMe;
 		int before = hits.Count;
-		Until(() => hits.Count > before, 2);
+		TestGame.Until(() => hits.Count > before, 2);
 		Assert.True(hits[before].isCritical);
 		Assert.Empty(EnginePlayer.Errors);
 	}
@@ -121,7 +114,7 @@ public class DungeonTowerTests
 		TestGame.Tap("EALobbyUI.onClickTowerButton");
 		Assert.Contains("m_floorLabel: \"" + string.Format(LangPack.Get("TowerFloor"), 1) + "\"", TestGame.Screen);
 		TestGame.Tap("StartButton");
-		Until(() => Top<EADungeonRewardPopup>() != null, 60);
+		TestGame.Until(() => Top<EADungeonRewardPopup>() != null, 60);
 		Assert.Equal(gold + 200, EAUser.Instance.gold);
 		Assert.Single(EAUser.Instance.Animals[2]);
 		Assert.Equal(gems + 2, EAUser.Instance.GetItemCount(EAItemTable.GetItemID(EAAnimalData.UnitType.Reptile)));
@@ -135,7 +128,7 @@ public class DungeonTowerTests
 		EAUser.Instance.tower = 3;
 		TestGame.Tap("EALobbyUI.onClickTowerButton");
 		TestGame.Tap("StartButton");
-		Until(() => Top<EADungeonRewardPopup>() != null, 120);
+		TestGame.Until(() => Top<EADungeonRewardPopup>() != null, 120);
 		Assert.Contains("NextButton: \"" + LangPack.Get("Retry") + "\"", TestGame.Screen);
 		Assert.Equal(3, EAUser.Instance.tower);
 		Assert.Equal(gold + 200, EAUser.Instance.gold);

@@ -1,57 +1,23 @@
 // Lobby jobs played through the handlers: the tutorial, daily attendance across server days, settings toggles and
 // language, reset, coupons, links and help, the SNS share reward and the test buttons.
 using System;
-using System.IO;
 using System.Linq;
-using System.Net.Http;
 using UnityEngine;
 using Xunit;
-using Object = UnityEngine.Object;
 
 public class LobbyTests
 {
-	static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
-
-	static void Lobby()
-	{
-		TestGame.ToLobby();
-		TestGame.Tap("AttendancePopup.onClickConfrim");
-	}
-
-	static void Nickname()
-	{
-		Find<EANicknamePopup>().m_nameLabel.text = "lobby" + Guid.NewGuid().ToString("N").Substring(0, 8);
-		TestGame.Tap("EANicknamePopup.onClickConfirmButton");
-	}
-
-	static void ShiftServerClock(double hours)
-	{
-		Assert.NotNull(TestGame.Server);
-		new HttpClient().GetStringAsync("http://clock.example/__clock?addHours=" + hours).Wait();
-	}
-
-	// What the engine stand-in prints (Application.OpenURL, plug-ins) while the action runs.
-	static string Printed(Action action, bool errors = false)
-	{
-		TextWriter saved = errors ? Console.Error : Console.Out;
-		StringWriter into = new StringWriter();
-		if (errors) Console.SetError(into); else Console.SetOut(into);
-		try { action(); }
-		finally { if (errors) Console.SetError(saved); else Console.SetOut(saved); }
-		return into.ToString();
-	}
-
 	static int Item(int id) { return EAUser.Instance.GetItemCount(id); }
 
 	[Fact]
 	public void TutorialRunsStepByStepResumesAtTheSavedStepAndEnds()
 	{
-		Lobby();
-		Nickname();
-		Assert.Equal(LangPack.Get("Tutorial_1"), Find<EATutorialMessagePopup>().m_label.text);
+		TestGame.Lobby();
+		TestGame.ConfirmNickname(TestGame.Unique("lobby"));
+		Assert.Equal(LangPack.Get("Tutorial_1"), TestGame.Find<EATutorialMessagePopup>().m_label.text);
 		TestGame.Tap("EATutorialMessagePopup.OnClickOK");
 		Assert.Equal(2, EAUser.Instance.selectTutorialData.id);
-		Assert.NotNull(Find<TutorialPositionPopup>());
+		Assert.NotNull(TestGame.Find<TutorialPositionPopup>());
 		TestGame.Tap("EALobbyUI.onClickInventoryButton");
 		TestGame.Tap("EAAnimalInventoryPopup.onClickRepresentativeAnimalButton");
 		Assert.Equal(4, EAUser.Instance.selectTutorialData.id);
@@ -63,19 +29,19 @@ public class LobbyTests
 
 		TestGame.ToLobby(false);
 		Assert.Equal(7, EAUser.Instance.selectTutorialData.id);
-		Assert.NotNull(Find<TutorialPositionPopup>());
+		Assert.NotNull(TestGame.Find<TutorialPositionPopup>());
 		TestGame.Tap("TutorialPositionPopup.onClick");
 		Assert.Equal(8, EAUser.Instance.selectTutorialData.id);
 		TestGame.Tap("TutorialPositionPopup.onClick");
-		Assert.Equal(LangPack.Get("Tutorial_9"), Find<EATutorialMessagePopup>().m_label.text);
+		Assert.Equal(LangPack.Get("Tutorial_9"), TestGame.Find<EATutorialMessagePopup>().m_label.text);
 		TestGame.Tap("EATutorialMessagePopup.OnClickOK");
 		Assert.Null(EAUser.Instance.selectTutorialData);
 		Assert.Equal(-10, PlayerPrefs.GetInt(EAUser.SAVE_SELECTTUTORIAL_KEY));
 
 		TestGame.ToLobby(false);
 		Assert.Null(EAUser.Instance.selectTutorialData);
-		Assert.Null(Find<TutorialPositionPopup>());
-		Assert.Null(Find<EATutorialMessagePopup>());
+		Assert.Null(TestGame.Find<TutorialPositionPopup>());
+		Assert.Null(TestGame.Find<EATutorialMessagePopup>());
 		Assert.Empty(EnginePlayer.Errors);
 	}
 
@@ -93,7 +59,7 @@ public class LobbyTests
 				if (day > 1)
 				{
 					gold = EAUser.Instance.gold; stones = EAUser.Instance.godStone; items = Item(reward.RewardID);
-					ShiftServerClock(24);
+					TestGame.ShiftServerClock(24);
 					shifted += 24;
 				}
 				TestGame.ToLobby(day == 1);
@@ -101,7 +67,7 @@ public class LobbyTests
 				Assert.Equal(gold + (reward.rewardType == RewardType.Gold ? reward.RewardValue : 0), EAUser.Instance.gold);
 				Assert.Equal(stones + (reward.rewardType == RewardType.GodStone ? reward.RewardValue : 0), EAUser.Instance.godStone);
 				if (reward.rewardType == RewardType.Item) Assert.Equal(items + reward.RewardValue, Item(reward.RewardID));
-				AttendancePopup popup = Find<AttendancePopup>();
+				AttendancePopup popup = TestGame.Find<AttendancePopup>();
 				Assert.Equal(30, popup.m_cells.Length);
 				Assert.Equal(day == 31 ? 1 : day, popup.m_cells.Count(c => c.m_spineObject.activeSelf));
 
@@ -109,54 +75,54 @@ public class LobbyTests
 				{
 					gold = EAUser.Instance.gold; stones = EAUser.Instance.godStone;
 					TestGame.ToLobby(false);
-					Assert.Null(Find<AttendancePopup>());
+					Assert.Null(TestGame.Find<AttendancePopup>());
 					Assert.Equal(gold, EAUser.Instance.gold);
 					Assert.Equal(stones, EAUser.Instance.godStone);
 					TestGame.Tap("EALobbyUI.onClickAttendance");
-					Assert.Equal(30, Find<AttendancePopup>().m_cells.Length);
-					if (day == 2) Assert.Equal(2, Find<AttendancePopup>().m_cells.Count(c => c.m_spineObject.activeSelf));
+					Assert.Equal(30, TestGame.Find<AttendancePopup>().m_cells.Length);
+					if (day == 2) Assert.Equal(2, TestGame.Find<AttendancePopup>().m_cells.Count(c => c.m_spineObject.activeSelf));
 				}
 			}
 		}
-		finally { ShiftServerClock(-shifted); }
+		finally { TestGame.ShiftServerClock(-shifted); }
 	}
 
 	[Fact]
 	public void SettingsTogglesKeepTheirValuesAndLanguageChangesTheTexts()
 	{
-		Lobby();
+		TestGame.Lobby();
 		TestGame.Tap("EALobbyUI.onClickSettingButton");
-		dhToggleButtons[] toggles = Find<EASettingPopup>().m_toggleButtons;
+		dhToggleButtons[] toggles = TestGame.Find<EASettingPopup>().m_toggleButtons;
 		foreach (dhToggleButtons t in toggles.Take(3)) t.m_buttons[1].onClick();
 		Assert.False(PlayerPrefsManager.IsOnMusic());
 		Assert.False(PlayerPrefsManager.IsOnSFX());
 		Assert.Equal(60, Application.targetFrameRate);
 		toggles[2].m_buttons[0].onClick();
 		Assert.Equal(30, Application.targetFrameRate);
-		Assert.Equal("0 wins in a row", Find<TierUI>().m_consecutiveLabel.text);
+		Assert.Equal("0 wins in a row", TestGame.Find<TierUI>().m_consecutiveLabel.text);
 		toggles[3].m_buttons[0].onClick();
 		Assert.Equal(LangPack.LangType.KOR, LangPack.langType);
-		Assert.Equal(string.Format(LangPack.Get("ConsecutiveCount"), 0), Find<TierUI>().m_consecutiveLabel.text);
-		Assert.NotEqual("0 wins in a row", Find<TierUI>().m_consecutiveLabel.text);
+		Assert.Equal(string.Format(LangPack.Get("ConsecutiveCount"), 0), TestGame.Find<TierUI>().m_consecutiveLabel.text);
+		Assert.NotEqual("0 wins in a row", TestGame.Find<TierUI>().m_consecutiveLabel.text);
 
 		TestGame.ToLobby(false);
 		Assert.Equal(30, Application.targetFrameRate);
 		TestGame.Tap("EALobbyUI.onClickSettingButton");
-		string[] selected = Find<EASettingPopup>().m_toggleButtons.Select(t => string.Join(",", t.m_buttons.Select(b => b.Sprite.spriteName))).ToArray();
+		string[] selected = TestGame.Find<EASettingPopup>().m_toggleButtons.Select(t => string.Join(",", t.m_buttons.Select(b => b.Sprite.spriteName))).ToArray();
 		Assert.Equal(new[] { "btn_gray,btn_yellow_m", "btn_gray,btn_yellow_m", "btn_yellow_m,btn_gray", "btn_yellow_m,btn_gray,btn_gray,btn_gray" }, selected);
-		Find<EASettingPopup>().m_toggleButtons[3].m_buttons[1].onClick();
-		Assert.Equal("0 wins in a row", Find<TierUI>().m_consecutiveLabel.text);
+		TestGame.Find<EASettingPopup>().m_toggleButtons[3].m_buttons[1].onClick();
+		Assert.Equal("0 wins in a row", TestGame.Find<TierUI>().m_consecutiveLabel.text);
 	}
 
 	[Fact]
 	public void ResetWipesProgressAndKeepsTheLanguage()
 	{
-		Lobby();
+		TestGame.Lobby();
 		TestGame.Tap("EALobbyUI.onClickSettingButton");
-		Find<EASettingPopup>().m_toggleButtons[3].m_buttons[2].onClick();
+		TestGame.Find<EASettingPopup>().m_toggleButtons[3].m_buttons[2].onClick();
 		TestGame.Tap("EASettingPopup.onClickAddGold");
 		TestGame.Tap("EASettingPopup.onClickReset");
-		Assert.Equal(LangPack.Get("ResetDataConfirmTitle"), Find<CommonConfirmPopup>().m_titleLabel.text);
+		Assert.Equal(LangPack.Get("ResetDataConfirmTitle"), TestGame.Find<CommonConfirmPopup>().m_titleLabel.text);
 		TestGame.Tap("CommonConfirmPopup.OnClickOK");
 		EnginePlayer.Advance(1f);
 		Assert.Equal("TitleScene", EnginePlayer.SceneName);
@@ -166,7 +132,7 @@ public class LobbyTests
 		Assert.Equal(5000, EAUser.Instance.gold);
 		Assert.Equal(0, EAUser.Instance.godStone);
 		Assert.Equal("", EAUser.Instance.Nickname);
-		Assert.NotNull(Find<EANicknamePopup>());
+		Assert.NotNull(TestGame.Find<EANicknamePopup>());
 		Assert.Equal(LangPack.LangType.JPN, LangPack.langType);
 		Assert.Empty(EnginePlayer.Errors);
 		LangPack.ChangeLangType(LangPack.LangType.ENG);
@@ -175,15 +141,15 @@ public class LobbyTests
 	[Fact]
 	public void CouponsGrantOnceAndTheSpecialCodeUsesItsOwnServer()
 	{
-		Lobby();
-		Nickname();
+		TestGame.Lobby();
+		TestGame.ConfirmNickname(TestGame.Unique("lobby"));
 		TestGame.Tap("EALobbyUI.onClickSettingButton");
 		Func<string, string> submit = code =>
 		{
-			if (Find<EACouponPopup>() == null) TestGame.Tap("EASettingPopup.onClickCoupon");
-			Find<EACouponPopup>().m_input.value = code;
+			if (TestGame.Find<EACouponPopup>() == null) TestGame.Tap("EASettingPopup.onClickCoupon");
+			TestGame.Find<EACouponPopup>().m_input.value = code;
 			TestGame.Tap("EACouponPopup.onClickOK");
-			CommonConfirmPopup answer = Find<CommonConfirmPopup>();
+			CommonConfirmPopup answer = TestGame.Find<CommonConfirmPopup>();
 			if (answer == null) return null;
 			string text = answer.m_titleLabel.text;
 			TestGame.Tap("CommonConfirmPopup.OnClickOK");
@@ -191,7 +157,7 @@ public class LobbyTests
 		};
 		Assert.Null(submit(""));
 		Assert.Equal(LangPack.Get("CouponSuccess"), submit("GODSTONE50"));
-		Assert.Null(Find<EACouponPopup>());
+		Assert.Null(TestGame.Find<EACouponPopup>());
 		Assert.Equal(60, EAUser.Instance.godStone);
 		Assert.Equal(LangPack.Get("CouponSuccess"), submit("GEM5"));
 		Assert.Equal(5, Item(1));
@@ -207,9 +173,9 @@ public class LobbyTests
 	[Fact]
 	public void LinksOpenTheirAddressesAndHelpOpens()
 	{
-		Lobby();
+		TestGame.Lobby();
 		TestGame.Tap("EALobbyUI.onClickSettingButton");
-		string printed = Printed(() =>
+		string printed = TestGame.Printed(() =>
 		{
 			foreach (string b in new[] { "FacebookButton", "MailButton", "CafeButton", "ReviewButton", "MoreGames", "HelpButton" })
 				TestGame.Tap("EASettingPopup.onClick" + b);
@@ -223,19 +189,19 @@ public class LobbyTests
 		TestGame.Tap("EASettingPopup.OnClickOK");
 		Assert.DoesNotContain(PopupUI.popupStack, p => p is EAHelpPopup || p is EASettingPopup);
 		TestGame.Tap("EALobbyUI.onClickTipButton");
-		Assert.NotNull(Find<EAHelpPopup>());
+		Assert.NotNull(TestGame.Find<EAHelpPopup>());
 	}
 
 	[Fact]
 	public void SnsShareRewardsOnceAndHidesItsButton()
 	{
-		Lobby();
+		TestGame.Lobby();
 		GameObject button = EALobbyUI.Instance.m_snsObject;
 		Assert.True(button.activeSelf);
-		Assert.Contains("facebook.com/sharer", Printed(() => TestGame.Tap("EALobbyUI.onClickSns")));
+		Assert.Contains("facebook.com/sharer", TestGame.Printed(() => TestGame.Tap("EALobbyUI.onClickSns")));
 		Assert.False(button.activeSelf);
 		Assert.Equal(10, Item(10));
-		Assert.Equal("", Printed(() => TestGame.Tap("EALobbyUI.onClickSns")));
+		Assert.Equal("", TestGame.Printed(() => TestGame.Tap("EALobbyUI.onClickSns")));
 		Assert.Equal(10, Item(10));
 		TestGame.ToLobby(false);
 		Assert.False(EALobbyUI.Instance.m_snsObject.activeSelf);
@@ -244,7 +210,7 @@ public class LobbyTests
 	[Fact]
 	public void TestButtonsAddWealthAnimalsItemsSetSpeedAndRunTheDuel()
 	{
-		Lobby();
+		TestGame.Lobby();
 		TestGame.Tap("EALobbyUI.onClickSettingButton");
 		EAUser.Instance.tower = 5;
 		foreach (string b in new[] { "AddGold", "AppendAnimal1", "AppendAnimal2", "AppendAnimal3", "AppendAnimal4", "AppendAnimal5", "ResetTower", "Item" })
@@ -266,7 +232,7 @@ public class LobbyTests
 		TestGame.Tap("EALobbyUI.onClickEnemyDown");
 		Assert.Equal("103", EALobbyUI.Instance.m_myCountLabel.text);
 		Assert.Equal("104", EALobbyUI.Instance.m_enemyCountLabel.text);
-		string[] log = Printed(() => TestGame.Tap("EALobbyUI.onClickTestButton"), true).Split('\n').Where(l => l.StartsWith("[Lion]")).ToArray();
+		string[] log = TestGame.Printed(() => TestGame.Tap("EALobbyUI.onClickTestButton"), true).Split('\n').Where(l => l.StartsWith("[Lion]")).ToArray();
 		Assert.Equal(8, log.Length);
 		Assert.All(log, l => Assert.Equal(1000, l.Split(':').Skip(1).Sum(p => int.Parse(new string(p.Trim().TakeWhile(char.IsDigit).ToArray())))));
 	}

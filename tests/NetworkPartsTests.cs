@@ -21,12 +21,6 @@ public class NetworkPartsTests
 				if (!field.IsLiteral && !field.IsInitOnly && !field.FieldType.IsValueType) field.SetValue(null, null);
 	}
 
-	static void StepUntil(Func<bool> done)
-	{
-		for (int i = 0; i < 600 && !done(); ++i) EnginePlayer.Step();
-		Assert.True(done());
-	}
-
 	static string Serve(string name, byte[] data)
 	{
 		Directory.CreateDirectory(TestGame.Server.FilesDir);
@@ -46,7 +40,7 @@ public class NetworkPartsTests
 		JSON.Post("http://api.game.example/cookie", new Dictionary<string, string> { { "nickname", "kim" } }, keep);
 		HttpManager.Post("http://api.game.example/cookie", Encoding.UTF8.GetBytes("{\"a\":1}"), keep);
 		HttpManager.Get("http://cdn.example/files/missing.png", null, keep);
-		StepUntil(() => answers.Count == 4);
+		TestGame.Until(() => answers.Count == 4, 20);
 
 		JSONObject first = new JSONObject(answers[0].Value);
 		Assert.Equal("GET", first.GetString("method"));
@@ -76,7 +70,7 @@ public class NetworkPartsTests
 		ImageLoader.DisplayImage(first, url, 0, true, true, ok => shown++);
 		ImageLoader.DisplayImage(second, url, 0, true, false, ok => shown++);
 		Assert.Same(ImageLoader.defaultPhoto, second.mainTexture);
-		StepUntil(() => shown == 2);
+		TestGame.Until(() => shown == 2, 20);
 		Assert.Equal(new[] { 3, 2 }, new[] { first.width, first.height });
 		Assert.Equal(png, ((Texture2D)first.mainTexture).EncodeToPNG());
 		Assert.Same(first.mainTexture, second.mainTexture);
@@ -87,7 +81,7 @@ public class NetworkPartsTests
 		NewProcess(typeof(ImageLoader));
 		UITexture again = new GameObject("c").AddComponent<UITexture>();
 		ImageLoader.DisplayImage(again, url, 0, true, false, ok => shown++);
-		StepUntil(() => shown == 3);
+		TestGame.Until(() => shown == 3, 20);
 		Assert.Equal(png, ((Texture2D)again.mainTexture).EncodeToPNG());
 		Assert.Empty(EnginePlayer.Errors);
 	}
@@ -112,7 +106,7 @@ public class NetworkPartsTests
 			PatchInfo p = list.patchInfos[name];
 			int result = -2;
 			AssetManager.LoadAsset(new AssetManager.AssetBundleRef(p.patchType, p.name, p.url, p.version), null, r => result = (int)r);
-			StepUntil(() => result != -2);
+			TestGame.Until(() => result != -2, 20);
 			return result;
 		};
 

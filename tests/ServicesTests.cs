@@ -1,7 +1,6 @@
 // The jobs that go through the server stand-in (nickname, mail, server time, the server stopped) and through the
 // plug-in stand-ins (cloud backup, leaderboard, rewarded ads, an unpaid purchase), played through the game's code.
 using System;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -11,16 +10,6 @@ using Xunit;
 
 public class ServicesTests
 {
-	static string Unique(string name) { return name + Guid.NewGuid().ToString("N").Substring(0, 8); }
-
-	static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
-
-	static void ConfirmNickname(string name)
-	{
-		Find<EANicknamePopup>().m_nameLabel.text = name;
-		TestGame.Tap("EANicknamePopup.onClickConfirmButton");
-	}
-
 	// Popups close with a 1 s tween, then run their OK action.
 	static void Confirm()
 	{
@@ -28,7 +17,7 @@ public class ServicesTests
 		EnginePlayer.Advance(1f);
 	}
 
-	static string Alert() { return Find<CommonAlertPopup>() ? Find<CommonAlertPopup>().m_descLabel.text : null; }
+	static string Alert() { return TestGame.Find<CommonAlertPopup>() ? TestGame.Find<CommonAlertPopup>().m_descLabel.text : null; }
 
 	// The title asks for the mail list on a process's first start only; these tests share one process.
 	static void LoadMail()
@@ -37,35 +26,26 @@ public class ServicesTests
 		EnginePlayer.Advance(1f);
 	}
 
-	static string Printed(Action act)
-	{
-		TextWriter stdout = Console.Out;
-		StringWriter printed = new StringWriter();
-		Console.SetOut(printed);
-		try { act(); } finally { Console.SetOut(stdout); }
-		return printed.ToString();
-	}
-
 	[Fact]
 	public void NicknameIsStoredTakenOneAlertsOneLetterIsNeverSent()
 	{
-		string taken = Unique("Ann");
+		string taken = TestGame.Unique("Ann");
 		TestGame.ToLobby();
-		ConfirmNickname(taken);
+		TestGame.ConfirmNickname(taken);
 		Assert.Equal(taken, EAUser.Instance.Nickname);
 		Assert.Equal(taken, EALobbyUI.Instance.m_nicknameLabel.text);
 		Assert.Equal(10, EAUser.Instance.godStone);
 		EnginePlayer.Advance(1f);
-		Assert.False(Find<EANicknamePopup>());
+		Assert.False(TestGame.Find<EANicknamePopup>());
 
 		TestGame.ToLobby();
-		ConfirmNickname("Z");
+		TestGame.ConfirmNickname("Z");
 		Assert.Null(Alert());
 		Assert.Equal("", EAUser.Instance.Nickname);
-		ConfirmNickname(taken);
+		TestGame.ConfirmNickname(taken);
 		Assert.Equal(LangPack.Get("EqualsNickname"), Alert());
 		Assert.Equal("", EAUser.Instance.Nickname);
-		Assert.True(Find<EANicknamePopup>());
+		Assert.True(TestGame.Find<EANicknamePopup>());
 		Assert.Empty(EnginePlayer.Errors);
 	}
 
@@ -78,7 +58,7 @@ public class ServicesTests
 		Assert.Equal(5, EAMessageManager.Instance.messages.Count);
 		Assert.True(EALobbyUI.Instance.m_messageBadge.activeSelf);
 		TestGame.Tap("EALobbyUI.onClickMessage");
-		Assert.Equal(5, Find<EAMessagePopup>().GetComponentsInChildren<EAMessageCell>().Length);
+		Assert.Equal(5, TestGame.Find<EAMessagePopup>().GetComponentsInChildren<EAMessageCell>().Length);
 
 		long gold = EAUser.Instance.gold;
 		int stones = EAUser.Instance.GetItemCount(8), gems = EAUser.Instance.GetItemCount(1);
@@ -92,21 +72,20 @@ public class ServicesTests
 		Assert.Empty(EAMessageManager.Instance.messages);
 		Assert.False(EALobbyUI.Instance.m_messageBadge.activeSelf);
 		Assert.DoesNotContain("EAMessageCell.onClickReward", TestGame.Screen);
-		Assert.False(Find<CommonIndicatorPopup>());
+		Assert.False(TestGame.Find<CommonIndicatorPopup>());
 	}
 
 	[Fact]
 	public void ServerTimeIsTheStandInsDateHeader()
 	{
-		HttpClient client = new HttpClient();
-		client.GetStringAsync("http://clock.example/__clock?addHours=48").Wait();
+		TestGame.ShiftServerClock(48);
 		try
 		{
 			TestGame.NewGame();
 			DateTime served = EAWWW.instance.GetServerTime().ToUniversalTime();
 			Assert.InRange((served - DateTime.UtcNow.AddHours(48)).TotalSeconds, -60, 60);
 		}
-		finally { client.GetStringAsync("http://clock.example/__clock?addHours=-48").Wait(); }
+		finally { TestGame.ShiftServerClock(-48); }
 	}
 
 	[Fact]
@@ -129,9 +108,9 @@ public class ServicesTests
 			Assert.Equal(5, EAMessageManager.Instance.messages.Count);
 			Assert.Equal(gold, EAUser.Instance.gold);
 			TestGame.Tap("CommonAlertPopup.OnClickOK");
-			Assert.False(Find<CommonIndicatorPopup>());
+			Assert.False(TestGame.Find<CommonIndicatorPopup>());
 
-			ConfirmNickname(Unique("Off"));
+			TestGame.ConfirmNickname(TestGame.Unique("Off"));
 			Assert.Equal("Server Error", Alert());
 			Assert.Equal("", EAUser.Instance.Nickname);
 			TestGame.Tap("CommonAlertPopup.OnClickOK");
@@ -149,12 +128,12 @@ public class ServicesTests
 	{
 		TestGame.ToLobby();
 		CloudManager.Instance.init(); // as the title does on a process's first start
-		ConfirmNickname(Unique("Bak"));
+		TestGame.ConfirmNickname(TestGame.Unique("Bak"));
 		EAUser.Instance.AddGold(1234);
 		TestGame.Tap("EALobbyUI.onClickSettingButton");
 		TestGame.Tap("EASettingPopup.onClickBackDataButton");
 		Confirm();
-		Assert.Equal(LangPack.Get("DataBackup_Success"), Find<CommonConfirmPopup>().m_titleLabel.text);
+		Assert.Equal(LangPack.Get("DataBackup_Success"), TestGame.Find<CommonConfirmPopup>().m_titleLabel.text);
 		Confirm();
 
 		TestGame.Tap("EASettingPopup.onClickReset");
@@ -162,7 +141,7 @@ public class ServicesTests
 		Assert.Equal("TitleScene", EnginePlayer.SceneName);
 		TestGame.Tap("EATitle.onClickLoadDataButton");
 		Confirm();
-		Assert.Equal(LangPack.Get("DataLoad_Success"), Find<CommonConfirmPopup>().m_titleLabel.text);
+		Assert.Equal(LangPack.Get("DataLoad_Success"), TestGame.Find<CommonConfirmPopup>().m_titleLabel.text);
 		Confirm();
 		TestGame.Tap("EATitle.onClickButton");
 		Assert.Equal(6234, EAUser.Instance.gold);
@@ -175,7 +154,7 @@ public class ServicesTests
 	{
 		TestGame.ToLobby();
 		Assert.False(UM_GameServiceManager.Instance.IsConnected);
-		string printed = Printed(() => TestGame.Tap("EALobbyUI.onClickRankingButton"));
+		string printed = TestGame.Printed(() => TestGame.Tap("EALobbyUI.onClickRankingButton"));
 		Assert.True(UM_GameServiceManager.Instance.IsConnected);
 		Assert.Contains("[Leaderboard leaderboard_ranking]", printed);
 	}
@@ -187,7 +166,7 @@ public class ServicesTests
 		int stones30 = EAUser.Instance.GetItemCount(10), stones40 = EAUser.Instance.GetItemCount(11);
 		TestGame.Tap("EALobbyUI.onClickEnchantStoneAD");
 		Assert.Equal(stones30 + 1, EAUser.Instance.GetItemCount(10));
-		Assert.True(Find<EAParceOutRewardPopup>());
+		Assert.True(TestGame.Find<EAParceOutRewardPopup>());
 		Assert.StartsWith("59 : 5", EALobbyUI.Instance.m_enchantStoneAdTimerUI.m_timerLabel.text);
 		TestGame.Tap("EALobbyUI.onClickEnchantStoneAD");
 		Assert.Equal(stones30 + 1, EAUser.Instance.GetItemCount(10));
@@ -203,7 +182,7 @@ public class ServicesTests
 		TestGame.ToLobby();
 		TestGame.Tap("EALobbyUI.onClickShopButton");
 		TestGame.Tap("EAShopCell.onClickBuyButton [GodStone10]");
-		Assert.Equal("USD 0.99", Find<EAProductConfirmPopup>().m_priceLabel.text);
+		Assert.Equal("USD 0.99", TestGame.Find<EAProductConfirmPopup>().m_priceLabel.text);
 		long godStones = EAUser.Instance.godStone;
 		TestGame.Tap("EAProductConfirmPopup.onClickBuyButton");
 		Assert.Equal(godStones, EAUser.Instance.godStone);

@@ -1,12 +1,11 @@
 // Fruit items, gift boxes, achievements and the shop, played through the game's own handlers.
+using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
 using UnityEngine;
 using Xunit;
 
 public class ShopTests
 {
-	static T Find<T>() where T : Component { return Object.FindObjectOfType<T>(); }
 	static PopupType Top { get { return PopupUI.popupStack.Last().popupType; } }
 	static int FruitCount { get { return EAFruitItemManager.Instance.GetFruitItemList().Count; } }
 
@@ -18,22 +17,16 @@ public class ShopTests
 		return f;
 	}
 
-	static void Lobby()
-	{
-		TestGame.ToLobby();
-		TestGame.Tap("AttendancePopup.onClickConfrim");
-	}
-
 	[Fact]
 	public void FruitInventorySortsSelectsUnequipsAndBulkSells()
 	{
-		Lobby();
+		TestGame.Lobby();
 		FruitItem low = AddFruit(0, 1), top = AddFruit(1, 3), mid = AddFruit(0, 2);
 		EAUser.Instance.Animals.Values.First()[0].EquipFruitItem(0, top);
 		TestGame.Tap("EALobbyUI.onClickFruitItemInventory");
-		EAFruitItemInventoryCell[] cells = Find<EAFruitItemInventoryRowCell>().m_cells;
+		EAFruitItemInventoryCell[] cells = TestGame.Find<EAFruitItemInventoryRowCell>().m_cells;
 		Assert.Equal(new[] { top, mid, low }, cells.Take(3).Select(c => c.fruitItem));
-		Assert.Equal(top.Data.name, Find<EAFruitItemInfoUI>().m_nameLabel.text);
+		Assert.Equal(top.Data.name, TestGame.Find<EAFruitItemInfoUI>().m_nameLabel.text);
 		TestGame.Tap("EAFruitItemInventoryPopup.onClickUnequip");
 		Assert.Null(top.EquipAnimal);
 
@@ -41,7 +34,7 @@ public class ShopTests
 		TestGame.Tap("EAFruitItemInventoryPopup.onClickTotalSell");
 		TestGame.Tap("EAFruitItemInventoryCell.onClickButton [Cell2]");
 		TestGame.Tap("EAFruitItemInventoryCell.onClickButton [Cell3]");
-		Assert.Equal((mid.Price + low.Price).ToString(), Find<EAFruitItemInventoryTotalSellUI>().m_valueLabelRolling.m_label.text);
+		Assert.Equal((mid.Price + low.Price).ToString(), TestGame.Find<EAFruitItemInventoryTotalSellUI>().m_valueLabelRolling.m_label.text);
 		TestGame.Tap("EAFruitItemInventoryTotalSellUI.onClickSell");
 		TestGame.Tap("EAAnimalSellPopup.OnClickOK");
 		Assert.Equal(gold + mid.Price + low.Price, EAUser.Instance.gold);
@@ -52,7 +45,7 @@ public class ShopTests
 	[Fact]
 	public void FruitEnchantWithAndWithoutStoneAutoAndSell()
 	{
-		Lobby();
+		TestGame.Lobby();
 		FruitItem fruit = AddFruit(2, 1);
 		EAUser.Instance.AddGold(1000000);
 		EAUser.Instance.AddItem(12, 100);
@@ -83,7 +76,7 @@ public class ShopTests
 	[Fact]
 	public void FruitAdvancementAndFusionAtMaxEnchant()
 	{
-		Lobby();
+		TestGame.Lobby();
 		FruitItem fruit = AddFruit(0, 1, 30);
 		EAUser.Instance.AddItem(fruit.AdvancementID, fruit.AdvancementValue);
 		int have = EAUser.Instance.GetItemCount(fruit.AdvancementID);
@@ -102,7 +95,7 @@ public class ShopTests
 		TestGame.Tap("EALobbyUI.onClickFruitItemInventory");
 		TestGame.Tap("EAFruitItemInventoryPopup.onClickDetailInfoButton");
 		TestGame.Tap("EAFruitItemEnchantPopup.onClickFusionButton");
-		EAFruitItemFusionCell[] cells = Find<EAFruitItemFusionRowCell>().m_cells;
+		EAFruitItemFusionCell[] cells = TestGame.Find<EAFruitItemFusionRowCell>().m_cells;
 		Assert.Equal(new[] { b }, cells.Where(c => c.gameObject.activeSelf).Select(c => c.fruitItem));
 		TestGame.Tap("EAFruitItemFusionCell.onClickButton");
 		TestGame.Tap("EAFruitItemFusionPopup.onClickFusionButton");
@@ -116,7 +109,7 @@ public class ShopTests
 	[Fact]
 	public void FruitGachaNeedsTenGodStonesAndKeepsThreeFruits()
 	{
-		Lobby();
+		TestGame.Lobby();
 		TestGame.Tap("EALobbyUI.onClickFruitGachaBox");
 		Assert.Equal(PopupType.CommonConfirmPopup, Top);
 		TestGame.Tap("CommonConfirmPopup.OnClickOK");
@@ -129,27 +122,27 @@ public class ShopTests
 		for (int i = 0; i < 3; i++) TestGame.Tap("TouchScreen");
 		EnginePlayer.Advance(3f);
 		Assert.Equal(3, FruitCount);
-		Assert.All(Find<EAGiftBoxPopup>().m_giftCards, c => Assert.Contains(c.m_fruitItemCell.fruitItem, EAFruitItemManager.Instance.GetFruitItemList()));
-		Assert.False(Find<EAGiftBoxPopup>().m_adButtonObject.activeSelf);
+		Assert.All(TestGame.Find<EAGiftBoxPopup>().m_giftCards, c => Assert.Contains(c.m_fruitItemCell.fruitItem, EAFruitItemManager.Instance.GetFruitItemList()));
+		Assert.False(TestGame.Find<EAGiftBoxPopup>().m_adButtonObject.activeSelf);
 		Assert.Empty(EnginePlayer.Errors);
 	}
 
 	[Fact]
 	public void GiftBoxGivesThreeCardsOnceEveryThreeHoursAndAdDoubles()
 	{
-		Lobby();
+		TestGame.Lobby();
 		long gold = EAUser.Instance.gold;
 		TestGame.Tap("GiftBoxButton");
 		for (int i = 0; i < 3; i++) TestGame.Tap("TouchScreen");
 		EnginePlayer.Advance(3f);
 		long won = EAUser.Instance.gold - gold;
 		Assert.True(won >= 100);
-		Assert.Equal(3, Find<EAGiftBoxPopup>().m_giftCards.Count(c => c.gameObject.activeSelf));
+		Assert.Equal(3, TestGame.Find<EAGiftBoxPopup>().m_giftCards.Count(c => c.gameObject.activeSelf));
 		TestGame.Tap("EAGiftBoxPopup.onClickAd");
 		Assert.Equal(gold + 2 * won, EAUser.Instance.gold);
 		TestGame.Tap("EAGiftBoxPopup.onClickGetReward");
 
-		UILabel timer = Find<EAGiftBoxUI>().m_timer.m_timerLabel;
+		UILabel timer = TestGame.Find<EAGiftBoxUI>().m_timer.m_timerLabel;
 		Assert.StartsWith("02:59:", timer.text);
 		Assert.DoesNotContain("GiftBoxButton", TestGame.Screen);
 		TestGame.Tap("EAGiftBoxUI.onClickGiftBox");
@@ -157,22 +150,21 @@ public class ShopTests
 		Assert.Equal(gold + 2 * won, EAUser.Instance.gold);
 		TestGame.Tap("EAGiftBoxPopup.OnClickOK");
 
-		HttpClient http = new HttpClient();
-		http.GetStringAsync("http://www.google.com/__clock?addHours=3").Wait();
+		TestGame.ShiftServerClock(3);
 		try
 		{
 			EnginePlayer.Advance(310f);
 			Assert.Equal("FREE", timer.text);
 			Assert.Contains("GiftBoxButton", TestGame.Screen);
 		}
-		finally { http.GetStringAsync("http://www.google.com/__clock?addHours=-3").Wait(); }
+		finally { TestGame.ShiftServerClock(-3); }
 		Assert.Empty(EnginePlayer.Errors);
 	}
 
 	[Fact]
 	public void AchievementProgressRewardBadgeAndReviewOnce()
 	{
-		Lobby();
+		TestGame.Lobby();
 		PlayerPrefs.DeleteKey(EAUser.SAVE_SHOW_REVIEW_POPUP_KEY);
 		EAAchievement ads = EAUser.Instance.achievements[EAAchievementData.AchievementType.ShowAd];
 		TestGame.Tap("EALobbyUI.onClickShopButton");
@@ -185,7 +177,7 @@ public class ShopTests
 
 		long stones = EAUser.Instance.godStone;
 		TestGame.Tap("EALobbyUI.onClickAchievement");
-		EAAchievementCell[] cells = Object.FindObjectsOfType(typeof(EAAchievementCell)).Cast<EAAchievementCell>().ToArray();
+		List<EAAchievementCell> cells = TestGame.Live<EAAchievementCell>();
 		cells.Single(c => c.m_nameLabel.text == ads.Data.name).onClickReward();
 		Assert.Equal(stones + 5, EAUser.Instance.godStone);
 		Assert.Equal((1, EAAchievement.Status.Progress), (ads.level, ads.status));
@@ -202,15 +194,15 @@ public class ShopTests
 	[Fact]
 	public void ShopListsRowsInfoAdCellsAndBossTicket()
 	{
-		Lobby();
+		TestGame.Lobby();
 		TestGame.Tap("EALobbyUI.onClickShopButton");
-		EAShopCell[] cells = Find<EAShopPopup>().m_cells;
+		EAShopCell[] cells = TestGame.Find<EAShopPopup>().m_cells;
 		Assert.Equal(EAShopTable.Datas.Select(d => d.name).Where((n, i) => i != 5), cells.Select(c => c.m_nameLabel.text).Where((n, i) => i != 5));
 		Assert.Equal("Free 100 Gold", cells[5].m_nameLabel.text);
 		for (int i = 0; i < 5; i++) Assert.Contains(EAShopTable.Datas[i].priceUsd.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture), cells[i].m_priceLabel.text);
 
 		TestGame.Tap("EAShopCell.onClickInfoButton [StonePack]");
-		Assert.Equal(new[] { "Stone +10% x10", "Stone +20% x5" }, Find<EAProductInfoPopup>().m_cells.Where(c => c.gameObject.activeSelf).Select(c => c.Label.text));
+		Assert.Equal(new[] { "Stone +10% x10", "Stone +20% x5" }, TestGame.Find<EAProductInfoPopup>().m_cells.Where(c => c.gameObject.activeSelf).Select(c => c.Label.text));
 		TestGame.Tap("EAProductInfoPopup.OnClickOK");
 		TestGame.Tap("EAShopCell.onClickInfoButton [GodStone130]");
 		Assert.Equal(PopupType.ShopGodStoneInfoPopup, Top);
@@ -230,7 +222,7 @@ public class ShopTests
 		PopupUI.HideAllPopup();
 
 		TestGame.Tap("EALobbyUI.onClickShopButton");
-		Assert.False(Find<EAShopPopup>().m_cells[5].m_button.Button.enabled);
+		Assert.False(TestGame.Find<EAShopPopup>().m_cells[5].m_button.Button.enabled);
 		TestGame.Tap("EAShopCell.onClickBuyButton [BossTicket]");
 		Assert.Equal(PopupType.CommonAlertPopup, Top);
 		TestGame.Tap("CommonAlertPopup.OnClickOK");

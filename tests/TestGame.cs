@@ -1,7 +1,9 @@
 // Test helper: plays the game in-process on the engine stand-in, the way the start command does, with the server
 // stand-in listening on 127.0.0.1 behind the proxy setting. Each NewGame starts from a fresh data folder.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Reflection;
@@ -89,4 +91,55 @@ public static class TestGame
 	}
 
 	public static string Screen { get { return EngineConsole.Screen(); } }
+
+	// A new player in the lobby with the day's attendance popup closed (and the nickname popup, if asked).
+	public static void Lobby(bool skipNickname = false)
+	{
+		ToLobby();
+		Tap("AttendancePopup.onClickConfrim");
+		if (skipNickname) Tap("EANicknamePopup.OnClickCancel");
+	}
+
+	public static void ConfirmNickname(string name)
+	{
+		Find<EANicknamePopup>().m_nameLabel.text = name;
+		Tap("EANicknamePopup.onClickConfirmButton");
+	}
+
+	public static string Unique(string name) { return name + Guid.NewGuid().ToString("N").Substring(0, 8); }
+
+	public static EAAnimal NewAnimal(int id, int enchant = 0)
+	{
+		EAAnimal animal = new EAAnimal(EAAnimalTable.GetData(id), EAUser.Instance.UseAnimalKey()) { enchant = enchant };
+		EAUser.Instance.AddAnimal(animal, true);
+		return animal;
+	}
+
+	public static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
+
+	public static List<T> Live<T>() where T : Component { return UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().ToList(); }
+
+	public static void Until(Func<bool> done, float seconds)
+	{
+		for (float t = 0; t < seconds && !done(); t += 0.5f) EnginePlayer.Advance(0.5f);
+		Assert.True(done(), Screen);
+	}
+
+	// What the game and the stand-ins print (Application.OpenURL, plug-ins; Debug.Log with errors) while the action runs.
+	public static string Printed(Action action, bool errors = false)
+	{
+		TextWriter saved = errors ? Console.Error : Console.Out;
+		StringWriter into = new StringWriter();
+		if (errors) Console.SetError(into); else Console.SetOut(into);
+		try { action(); }
+		finally { if (errors) Console.SetError(saved); else Console.SetOut(saved); }
+		return into.ToString();
+	}
+
+	// Moves the server stand-in's clock (the game's server time).
+	public static void ShiftServerClock(double hours)
+	{
+		Assert.NotNull(Server);
+		new HttpClient().GetStringAsync("http://clock.example/__clock?addHours=" + hours.ToString(System.Globalization.CultureInfo.InvariantCulture)).Wait();
+	}
 }

@@ -11,25 +11,10 @@ public class VsRaidPuzzleTests
 	// A new player in the lobby whose first animal leads the team.
 	static void Lead()
 	{
-		TestGame.ToLobby();
-		foreach (string t in new[] { "AttendancePopup.onClickConfrim", "EANicknamePopup.OnClickCancel", "EALobbyUI.onClickInventoryButton", "EAAnimalInventoryPopup.onClickRepresentativeAnimalButton", "EAAnimalInventoryPopup.OnClickCancel" })
+		TestGame.Lobby(true);
+		foreach (string t in new[] { "EALobbyUI.onClickInventoryButton", "EAAnimalInventoryPopup.onClickRepresentativeAnimalButton", "EAAnimalInventoryPopup.OnClickCancel" })
 			TestGame.Tap(t);
 		Assert.NotNull(EAUser.Instance.RepresentativeAnimal);
-	}
-
-	static EAAnimal NewAnimal(int id, int enchant)
-	{
-		EAAnimal animal = new EAAnimal(EAAnimalTable.GetData(id), EAUser.Instance.UseAnimalKey()) { enchant = enchant };
-		EAUser.Instance.AddAnimal(animal, true);
-		return animal;
-	}
-
-	static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
-
-	static void Until(Func<bool> done, float maxSeconds)
-	{
-		for (float t = 0; t < maxSeconds && !done(); t += 1f) EnginePlayer.Advance(1f);
-		Assert.True(done(), TestGame.Screen);
 	}
 
 	// The only other VS entry on the server stand-in: the opponent every search gets.
@@ -44,51 +29,47 @@ public class VsRaidPuzzleTests
 	{
 		Lead();
 		TestGame.Tap("EALobbyUI.onClickRankingButton"); // signs in to the game service
-		EAUser.Instance.EquipAnimal(NewAnimal(146, 10));
+		EAUser.Instance.EquipAnimal(TestGame.NewAnimal(146, 10));
 		Foe(1, 0);
 		TestGame.Tap("EALobbyUI.onClickVSButton");
-		Until(() => Find<EAvsPopup>() && Find<EAvsPopup>().m_enemyNicknameLabel.text == "Player vs-foe", 5);
+		TestGame.Until(() => TestGame.Find<EAvsPopup>() && TestGame.Find<EAvsPopup>().m_enemyNicknameLabel.text == "Player vs-foe", 5);
 		long gold = EAUser.Instance.gold;
 		TestGame.Tap("EAvsPopup.onClickStart");
 		Assert.Equal(gold - 50, EAUser.Instance.gold);
-		Until(() => Find<EADungeonRewardPopup>(), 60);
+		TestGame.Until(() => TestGame.Find<EADungeonRewardPopup>(), 60);
 		// a first win: +20 and the bronze tier, whose reward popup shows once
 		Assert.Equal(new[] { 20, 1, 0, 1, 2 }, new[] { EARankManager.Instance.score, EARankManager.Instance.win, EARankManager.Instance.lose, EARankManager.Instance.consecutive, EARankManager.Instance.Tier.id });
 		Assert.Equal(gold - 50 + 100 + 500, EAUser.Instance.gold);
-		Assert.NotNull(Find<EATierRewardPopup>());
+		Assert.NotNull(TestGame.Find<EATierRewardPopup>());
 		TestGame.Tap("EATierRewardPopup.OnClickOK");
 		// a loss with a weak animal: -20, the streak ends, no tier popup again
 		EAUser.Instance.EquipAnimal(EAUser.Instance.GetAnimal(1));
 		Foe(146, 10);
 		TestGame.Tap("EADungeonRewardPopup.OnClickOK");
-		Until(() => Find<EAvsPopup>().m_enemyNicknameLabel.text == "Player vs-foe" && !Find<EADungeonRewardPopup>(), 5);
+		TestGame.Until(() => TestGame.Find<EAvsPopup>().m_enemyNicknameLabel.text == "Player vs-foe" && !TestGame.Find<EADungeonRewardPopup>(), 5);
 		TestGame.Tap("EAvsPopup.onClickStart");
-		Until(() => Find<EADungeonRewardPopup>(), 60);
+		TestGame.Until(() => TestGame.Find<EADungeonRewardPopup>(), 60);
 		Assert.Equal(new[] { 0, 1, 1, 0 }, new[] { EARankManager.Instance.score, EARankManager.Instance.win, EARankManager.Instance.lose, EARankManager.Instance.consecutive });
-		Assert.Null(Find<EATierRewardPopup>());
+		Assert.Null(TestGame.Find<EATierRewardPopup>());
 		Assert.Empty(EnginePlayer.Errors);
 		// the leaderboard keeps the best submitted score
 		TestGame.Tap("EADungeonRewardPopup.OnClickCancel");
-		System.IO.TextWriter stdout = Console.Out;
-		System.IO.StringWriter printed = new System.IO.StringWriter();
-		Console.SetOut(printed);
-		try { TestGame.Tap("EALobbyUI.onClickRankingButton"); } finally { Console.SetOut(stdout); }
-		Assert.Contains("[Leaderboard leaderboard_ranking] your best score: 20", printed.ToString());
+		Assert.Contains("[Leaderboard leaderboard_ranking] your best score: 20", TestGame.Printed(() => TestGame.Tap("EALobbyUI.onClickRankingButton")));
 	}
 
 	[Fact]
 	public void RaidTeamBeatsTodaysBossAndIsRewardedByDamage()
 	{
 		Lead();
-		for (int i = 0; i < 5; i++) NewAnimal(146, 30);
+		for (int i = 0; i < 5; i++) TestGame.NewAnimal(146, 30);
 		TestGame.Tap("EALobbyUI.onClickWeekDungeon");
 		EnginePlayer.Advance(3f);
 		EARaidBossData boss = EARaidBossTable.GetData(DateTime.Now.DayOfWeek.ToString());
-		Assert.Equal(boss.name, Find<EARaidPopup>().m_bossNameLabel.text);
+		Assert.Equal(boss.name, TestGame.Find<EARaidPopup>().m_bossNameLabel.text);
 		// no team yet: the start opens the inventory's team mode
 		TestGame.Tap("EARaidPopup.onClickStart");
-		Assert.True(Find<SelectBossDeckUI>().gameObject.activeInHierarchy);
-		foreach (EAAnimalInventoryCell cell in UnityEngine.Object.FindObjectsOfType(typeof(EAAnimalInventoryCell)).Cast<EAAnimalInventoryCell>().Where(c => c.Animal != null && c.Animal.Data.id == 146).ToList())
+		Assert.True(TestGame.Find<SelectBossDeckUI>().gameObject.activeInHierarchy);
+		foreach (EAAnimalInventoryCell cell in TestGame.Live<EAAnimalInventoryCell>().Where(c => c.Animal != null && c.Animal.Data.id == 146).ToList())
 			cell.onClickButton();
 		Assert.Equal(5, EAUser.Instance.WeekRaidDeck.Count(a => a != null && a.Data.id == 146));
 		TestGame.Tap("EAAnimalInventoryPopup.OnClickCancel");
@@ -96,13 +77,13 @@ public class VsRaidPuzzleTests
 		long gold = EAUser.Instance.gold;
 		TestGame.Tap("EARaidPopup.onClickStart");
 		Assert.Equal(2, WeekRaidTicketManager.Instance.WeekRaidTicket);
-		Until(() => Find<EARaidRewardPopup>(), 120);
+		TestGame.Until(() => TestGame.Find<EARaidRewardPopup>(), 120);
 		// the boss hit back (its "hit" events) and died; all its HP dealt pays the most gold
 		Assert.Contains(EAUser.Instance.WeekRaidDeck, a => a.CurreentHP < a.hp);
 		Assert.Equal(boss.RewardMaxGold, EAUser.Instance.gold - gold);
 		Assert.Empty(EnginePlayer.Errors);
 		TestGame.Tap("EARaidPopup.onClickRewardInfoButton");
-		string[] titles = UnityEngine.Object.FindObjectsOfType(typeof(RaidBossRewardCell)).Cast<RaidBossRewardCell>().Select(c => c.m_titleLabel.text).ToArray();
+		string[] titles = TestGame.Live<RaidBossRewardCell>().Select(c => c.m_titleLabel.text).ToArray();
 		Assert.All(EARaidBossTable.Datas, b => Assert.Single(titles, t => t.EndsWith(" : " + b.name)));
 	}
 
@@ -117,13 +98,13 @@ public class VsRaidPuzzleTests
 		{
 			TestGame.Tap("EARaidPopup.onClickStart");
 			Assert.Equal(i, WeekRaidTicketManager.Instance.WeekRaidTicket);
-			Until(() => Find<EARaidRewardPopup>(), 90);
+			TestGame.Until(() => TestGame.Find<EARaidRewardPopup>(), 90);
 			TestGame.Tap("EARaidRewardPopup.OnClickOK");
 		}
 		Assert.DoesNotContain("NotEnoughTickets", TestGame.Screen);
 		TestGame.Tap("EARaidPopup.onClickStart");
 		Assert.Contains("NotEnoughTickets", TestGame.Screen);
-		Assert.Equal(RaidManager.Status.GameOver, Find<RaidManager>().status);
+		Assert.Equal(RaidManager.Status.GameOver, TestGame.Find<RaidManager>().status);
 		EAUser.Instance.AddGodStone(5);
 		TestGame.Tap("EARaidPopup.onClickBuyTicketButton");
 		Assert.True(EngineConsole.Tap("EAShopCell.onClickBuyButton [BossTicket]"));
@@ -141,8 +122,8 @@ public class VsRaidPuzzleTests
 		Lead();
 		long gold = EAUser.Instance.gold, godStone = EAUser.Instance.godStone;
 		TestGame.Tap("EALobbyUI.onClickPuzzleButton");
-		LZCardGame game = Find<LZCardGame>();
-		Until(() => game.gameStatus == LZCardGame.GameStatus.Start, 5);
+		LZCardGame game = TestGame.Find<LZCardGame>();
+		TestGame.Until(() => game.gameStatus == LZCardGame.GameStatus.Start, 5);
 		List<LZCardData> pairs = game.gameCards.Select(c => c.cardData).Where(d => d.reward != LZCardData.RewardType.fail).Distinct().ToList();
 		Assert.Equal(12, pairs.Count);
 		Action<int> flip = n => { foreach (LZCard card in game.gameCards.Where(c => c.cardData == pairs[n])) { card.OnClikCard(); EnginePlayer.Advance(0.5f); } EnginePlayer.Advance(1f); };
@@ -159,17 +140,16 @@ public class VsRaidPuzzleTests
 		Assert.Equal(godStone + won.Where(d => d.reward == LZCardData.RewardType.godstone).Sum(d => d.value), EAUser.Instance.godStone);
 		TestGame.Tap("LZCardGame.OnClickClose");
 		EnginePlayer.Advance(1f);
-		Assert.False(Find<LZCardGame>());
+		Assert.False(TestGame.Find<LZCardGame>());
 		TestGame.Tap("EALobbyUI.onClickPuzzleButton");
-		Assert.False(Find<LZCardGame>());
-		using (HttpClient client = new HttpClient())
-			try
-			{
-				client.GetAsync("http://www.google.com/__clock?addHours=2.1").Result.EnsureSuccessStatusCode();
-				EnginePlayer.Advance(300f);
-				TestGame.Tap("EALobbyUI.onClickPuzzleButton");
-				Assert.True(Find<LZCardGame>());
-			}
-			finally { client.GetAsync("http://www.google.com/__clock?addHours=-2.1").Wait(); }
+		Assert.False(TestGame.Find<LZCardGame>());
+		TestGame.ShiftServerClock(2.1);
+		try
+		{
+			EnginePlayer.Advance(300f);
+			TestGame.Tap("EALobbyUI.onClickPuzzleButton");
+			Assert.True(TestGame.Find<LZCardGame>());
+		}
+		finally { TestGame.ShiftServerClock(-2.1); }
 	}
 }
