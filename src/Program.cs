@@ -17,7 +17,7 @@ public static class Program
 	public static void RegisterScenes()
 	{
 		EnginePlayer.RegisterScene("SplashScene", typeof(SplashUI));
-		EnginePlayer.RegisterScene("TitleScene", typeof(EATitle));
-		EnginePlayer.RegisterScene("EALobby", typeof(EALobbyUI), typeof(EATopMenu), typeof(EAGiftBoxUI));
+		EnginePlayer.RegisterScene("TitleScene", typeof(UIManager), typeof(EATitle));
+		EnginePlayer.RegisterScene("EALobby", typeof(UIManager), typeof(EALobbyUI), typeof(EATopMenu), typeof(EAGiftBoxUI));
 	}
 }

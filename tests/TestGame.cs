@@ -73,6 +73,10 @@ public static class TestGame
 				else if (field.GetValue(null) is System.Collections.IList list && !list.IsFixedSize) list.Clear();
 				else if (field.GetValue(null) is System.Collections.IDictionary dict) dict.Clear();
 			}
+		// Generic bases made for one class (UI_Singleton<T>: its instance and "quitting" flag) start from their defaults.
+		foreach (Type type in typeof(EAUser).Assembly.GetTypes().Select(t => t.BaseType).Where(t => t != null && t.IsConstructedGenericType && t.Assembly == typeof(EAUser).Assembly).Distinct())
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (!field.IsLiteral && !field.IsInitOnly) field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
 	}
 
 	// A new player in the lobby, as after tapping the title.
