@@ -122,6 +122,10 @@ public class ShopTests
 		for (int i = 0; i < 3; i++) TestGame.Tap("TouchScreen");
 		EnginePlayer.Advance(3f);
 		Assert.Equal(3, FruitCount);
+		// each value is rolled within its grade's range, so they are not all at the minimum
+		List<FruitItem> fruits = EAFruitItemManager.Instance.GetFruitItemList();
+		Assert.All(fruits, f => Assert.InRange(f.Value, f.Data.MinValue[f.Grade - 1], f.Data.MaxValue[f.Grade - 1]));
+		Assert.Contains(fruits, f => f.Value > f.Data.MinValue[f.Grade - 1]);
 		Assert.All(TestGame.Find<EAGiftBoxPopup>().m_giftCards, c => Assert.Contains(c.m_fruitItemCell.fruitItem, EAFruitItemManager.Instance.GetFruitItemList()));
 		Assert.False(TestGame.Find<EAGiftBoxPopup>().m_adButtonObject.activeSelf);
 		Assert.Empty(EnginePlayer.Errors);
