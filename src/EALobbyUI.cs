@@ -456,7 +456,7 @@ public class EALobbyUI : MonoBehaviour
         }
         else
         {
-            CommonAlertPopupData data = new CommonAlertPopupData("SelectAnimal");
+            CommonAlertPopupData data = new CommonAlertPopupData(LangPack.Get("SelectAnimal"));
             PopupUI.ShowPopup(PopupType.CommonAlertPopup, data);
         }
     }
@@ -481,7 +481,7 @@ public class EALobbyUI : MonoBehaviour
         }
         else
         {
-            CommonAlertPopupData data = new CommonAlertPopupData("SelectAnimal");
+            CommonAlertPopupData data = new CommonAlertPopupData(LangPack.Get("SelectAnimal"));
             PopupUI.ShowPopup(PopupType.CommonAlertPopup, data);
         }
     }
@@ -508,7 +508,7 @@ public class EALobbyUI : MonoBehaviour
         }
         else
         {
-            CommonAlertPopupData data = new CommonAlertPopupData("SelectAnimal");
+            CommonAlertPopupData data = new CommonAlertPopupData(LangPack.Get("SelectAnimal"));
             PopupUI.ShowPopup(PopupType.CommonAlertPopup, data);
         }
 

@@ -86,8 +86,10 @@ public class EAMessageCell : MonoBehaviour {
 	public void onClickReward() {
         SoundManager.instance.PlaySound(SoundManager.SoundType.effect, "btn_buy");
 		if(m_messagePopup) {
+			CommonIndicatorManager.instance.Show ();
 			if(m_message) m_message.onReward(()=>{
 				m_messagePopup.Refresh ();
+				CommonIndicatorManager.instance.Hide ();
 			});
 		}
 	}

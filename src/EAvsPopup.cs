@@ -132,7 +132,7 @@ public class EAvsPopup : PopupUI
             };
             m_duelLayer.EventTurnCallback = () => {
                 if (m_rpsStatus != RockPaperScissorStatus.Show
-                    && m_duelLayer.status == EADuelLayer.Status.None) {
+                    && m_duelLayer.status == EADuelLayer.Status.Playing) {
                     ShowRockPaperScissor();
                 }
             };
@@ -443,7 +443,7 @@ public class EAvsPopup : PopupUI
 
         if (null != m_myRockPaperScissors) {
             m_myRockPaperScissors.Show(() => {
-                if (null != m_timer && EADuelLayer.Status.None == m_duelLayer.status) {
+                if (null != m_timer && EADuelLayer.Status.Playing == m_duelLayer.status) {
                     m_timer.Reset();
                     m_timer.startTimer(DEFAULT_WAIT_TIME, 1);
                 }

@@ -166,7 +166,7 @@ public class UINumberUVLabel : MonoBehaviour {
 					// The first cell of a set is an icon when IsUseFrontIcon is set and the last
 					// cell is one when IsUseBackIcon is set. Digits 0-9 fill the cells between, in
 					// order.
-					if ( i == prefixCnt && IsUseFrontIcon )
+					if ( i == prefixCnt + count - 1 && IsUseBackIcon )
 					{
 						switch(j)
 						{
@@ -183,7 +183,7 @@ public class UINumberUVLabel : MonoBehaviour {
 							break;
 						}
 					}
-					else if ( i == prefixCnt + count - 1 && IsUseBackIcon )
+					else if ( i == prefixCnt && IsUseFrontIcon )
 					{
 						switch(j)
 						{

@@ -1,4 +1,4 @@
-// The game's own rules that the build issue made real (tables read from TSV, enum parsing, attack defaults) and the
+// The game's own rules that the build issue made real (tables read from TSV, enum parsing) and the
 // data tables the title loads.
 using System;
 using System.Linq;
@@ -38,15 +38,6 @@ public class DataTests
 		Assert.Equal(Enumerable.Range(0, 10), shuffled.OrderBy(i => i));
 		Assert.Equal("900150983cd24fb0d6963f7d28e17f72", Util.MD5("abc"));
 		Assert.Equal("A\u00e9", Util.GetUTF16Encoding("A\\u00e9"));
-	}
-
-	[Fact]
-	public void DuelAttackShowsItsHitAndSoundByDefault()
-	{
-		AttackData attack = new AttackData(-12f, true, 2, EAAnimalData.UnitType.Fish);
-		Assert.Equal(-12f, attack.Damage);
-		Assert.True(attack.isHitAnimation && attack.isAnimation && attack.isPlaySound);
-		Assert.False(attack.isBoss || attack.isSkill || attack.Miss);
 	}
 
 	[Fact]

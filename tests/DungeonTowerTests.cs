@@ -88,16 +88,19 @@ public class DungeonTowerTests
 		Action<AttackData> showMe = me.ChangeHpCallback, showEnemy = enemy.ChangeHpCallback;
 		me.ChangeHpCallback = a => { onMe.Add(a); showMe(a); };
 		enemy.ChangeHpCallback = a => { onEnemy.Add(a); showEnemy(a); };
-		TestGame.Until(() => popup.m_timer.isPlay(), 10);
-		TestGame.Tap("RockPaperScissorObject.onClickButton [Paper]");
-		for (int i = 0; i < 90 && !popup.m_rpsResultSprite.gameObject.activeSelf; i++) EnginePlayer.Step();
+		string result;
+		do // a draw gives no one the next hit: the next turn plays another round
+		{
+			TestGame.Until(() => popup.m_timer.isPlay(), 10);
+			TestGame.Tap("PaperButton");
+			for (int i = 0; i < 90 && !popup.m_rpsResultSprite.gameObject.activeSelf; i++) EnginePlayer.Step();
 
-		RockPaperScissorObject.Type other = popup.m_enemyRockPaperScissors.SelectRPSObject.type;
-		string result = other == RockPaperScissorObject.Type.Rock ? "win" : other == RockPaperScissorObject.Type.Paper ? "draw" : "lose";
-		Assert.Equal("text_" + result, popup.m_rpsResultSprite.spriteName);
-		Assert.Equal(result == "win" ? 1 : 0, me.RpsCount);
-		Assert.Equal(result == "lose" ? 1 : 0, enemy.RpsCount);
-		if (result == "draw") return;
+			RockPaperScissorObject.Type other = popup.m_enemyRockPaperScissors.SelectRPSObject.type;
+			result = other == RockPaperScissorObject.Type.Rock ? "win" : other == RockPaperScissorObject.Type.Paper ? "draw" : "lose";
+			Assert.Equal("text_" + result, popup.m_rpsResultSprite.spriteName);
+			Assert.Equal(result == "win" ? 1 : 0, me.RpsCount);
+			Assert.Equal(result == "lose" ? 1 : 0, enemy.RpsCount);
+		} while (result == "draw");
 		var hits = result == "win" ? onEnemy : onMe;
 		int before = hits.Count;
 		TestGame.Until(() => hits.Count > before, 2);

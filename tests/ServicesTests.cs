@@ -108,7 +108,7 @@ public class ServicesTests
 			Assert.Equal(5, EAMessageManager.Instance.messages.Count);
 			Assert.Equal(gold, EAUser.Instance.gold);
 			TestGame.Tap("CommonAlertPopup.OnClickOK");
-			Assert.False(TestGame.Find<CommonIndicatorPopup>());
+			Assert.True(TestGame.Find<CommonIndicatorPopup>());
 
 			TestGame.ConfirmNickname(TestGame.Unique("Off"));
 			Assert.Equal("Server Error", Alert());

@@ -55,6 +55,15 @@ public class VsRaidPuzzleTests
 		// the leaderboard keeps the best submitted score
 		TestGame.Tap("EADungeonRewardPopup.OnClickCancel");
 		Assert.Contains("[Leaderboard leaderboard_ranking] your best score: 20", TestGame.Printed(() => TestGame.Tap("EALobbyUI.onClickRankingButton")));
+		// an even match lasts to a rock-paper-scissors round with its timer, and the pick is taken
+		Foe(1, 0);
+		TestGame.Tap("EALobbyUI.onClickVSButton");
+		TestGame.Until(() => TestGame.Find<EAvsPopup>() && TestGame.Find<EAvsPopup>().m_enemyNicknameLabel.text == "Player vs-foe", 5);
+		TestGame.Tap("EAvsPopup.onClickStart");
+		EAvsPopup vs = TestGame.Find<EAvsPopup>();
+		TestGame.Until(() => vs.m_timer.isPlay(), 20);
+		TestGame.Tap("PaperButton");
+		Assert.Equal(RockPaperScissorObject.Type.Paper, vs.m_myRockPaperScissors.SelectRPSObject.type);
 	}
 
 	[Fact]

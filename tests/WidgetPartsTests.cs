@@ -73,6 +73,12 @@ public class WidgetPartsTests
 		EnginePlayer.Step();
 		Assert.Equal(new Vector2(0, 1f / 7 * 6), Uv(uvQuads, 0));
 		Assert.Equal(Vector3.zero, uvQuads.transform.GetChild(1).localScale);
+		// With a front icon, cell 0 is the icon (drawn left of the digits) and digit d is cell d + 1.
+		GameObject iconQuads = Obj("IconNumberUVLabel");
+		for (int i = 0; i < 2; i++) Obj("Quad" + i, iconQuads.transform).AddComponent<MeshRenderer>();
+		Add<UINumberUVLabel>(iconQuads, l => l.IsUseFrontIcon = true).SetValue(7);
+		Assert.Equal(new Vector2(1f / 7, 1f / 7 * 5), Uv(iconQuads, 0));
+		Assert.Equal(new Vector2(0, 1f / 7 * 6), Uv(iconQuads, 1));
 
 		SpriteNumber number = Obj("SpriteNumber").AddComponent<SpriteNumber>();
 		number.imgName = "num_{0}";
