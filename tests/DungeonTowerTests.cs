@@ -75,7 +75,7 @@ public class DungeonTowerTests
 	}
 
 	[Fact]
-	public void RockPaperScissorsRoundShowsTheResultAndTheWinnersNextAttackIsCritical()
+	public void RockPaperScissorsRoundWithNoPickIsLostAndTheWinnersNextAttackIsCritical()
 	{
 		TestGame.ToLobby();
 		EAAnimal me = EAUser.Instance.Animals[1][0];
@@ -84,27 +84,16 @@ public class DungeonTowerTests
 		TestGame.Tap("EADungeonPopup.onClickStart");
 		EAAnimal enemy = popup.m_duelLayer.m_enemyDuelAnimal.Animal;
 		var onMe = new List<AttackData>();
-		var onEnemy = new List<AttackData>();
-		Action<AttackData> showMe = me.ChangeHpCallback, showEnemy = enemy.ChangeHpCallback;
+		Action<AttackData> showMe = me.ChangeHpCallback;
 		me.ChangeHpCallback = a => { onMe.Add(a); showMe(a); };
-		enemy.ChangeHpCallback = a => { onEnemy.Add(a); showEnemy(a); };
-		string result;
-		do // a draw gives no one the next hit: the next turn plays another round
-		{
-			TestGame.Until(() => popup.m_timer.isPlay(), 10);
-			TestGame.Tap("PaperButton");
-			for (int i = 0; i < 90 && !popup.m_rpsResultSprite.gameObject.activeSelf; i++) EnginePlayer.Step();
-
-			RockPaperScissorObject.Type other = popup.m_enemyRockPaperScissors.SelectRPSObject.type;
-			result = other == RockPaperScissorObject.Type.Rock ? "win" : other == RockPaperScissorObject.Type.Paper ? "draw" : "lose";
-			Assert.Equal("text_" + result, popup.m_rpsResultSprite.spriteName);
-			Assert.Equal(result == "win" ? 1 : 0, me.RpsCount);
-			Assert.Equal(result == "lose" ? 1 : 0, enemy.RpsCount);
-		} while (result == "draw");
-		var hits = result == "win" ? onEnemy : onMe;
-		int before = hits.Count;
-		TestGame.Until(() => hits.Count > before, 2);
-		Assert.True(hits[before].isCritical);
+		// no pick before the round's timer runs out loses the round
+		TestGame.Until(() => popup.m_timer.isPlay(), 10);
+		for (int i = 0; i < 120 && !popup.m_rpsResultSprite.gameObject.activeSelf; i++) EnginePlayer.Step();
+		Assert.Equal("text_lose", popup.m_rpsResultSprite.spriteName);
+		Assert.Equal((0, 1), (me.RpsCount, enemy.RpsCount));
+		int before = onMe.Count;
+		TestGame.Until(() => onMe.Count > before, 2);
+		Assert.True(onMe[before].isCritical);
 		Assert.Empty(EnginePlayer.Errors);
 	}
 

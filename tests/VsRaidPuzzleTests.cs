@@ -55,7 +55,7 @@ public class VsRaidPuzzleTests
 		// the leaderboard keeps the best submitted score
 		TestGame.Tap("EADungeonRewardPopup.OnClickCancel");
 		Assert.Contains("[Leaderboard leaderboard_ranking] your best score: 20", TestGame.Printed(() => TestGame.Tap("EALobbyUI.onClickRankingButton")));
-		// an even match lasts to a rock-paper-scissors round with its timer, and the pick is taken
+		// an even match lasts to a rock-paper-scissors round with its timer; the pick is taken and decides the round
 		Foe(1, 0);
 		TestGame.Tap("EALobbyUI.onClickVSButton");
 		TestGame.Until(() => TestGame.Find<EAvsPopup>() && TestGame.Find<EAvsPopup>().m_enemyNicknameLabel.text == "Player vs-foe", 5);
@@ -64,6 +64,10 @@ public class VsRaidPuzzleTests
 		TestGame.Until(() => vs.m_timer.isPlay(), 20);
 		TestGame.Tap("PaperButton");
 		Assert.Equal(RockPaperScissorObject.Type.Paper, vs.m_myRockPaperScissors.SelectRPSObject.type);
+		for (int i = 0; i < 90 && !vs.m_rpsResultSprite.gameObject.activeSelf; i++) EnginePlayer.Step();
+		RockPaperScissorObject.Type other = vs.m_enemyRockPaperScissors.SelectRPSObject.type;
+		string result = other == RockPaperScissorObject.Type.Rock ? "win" : other == RockPaperScissorObject.Type.Paper ? "draw" : "lose";
+		Assert.Equal("text_" + result, vs.m_rpsResultSprite.spriteName);
 	}
 
 	[Fact]
