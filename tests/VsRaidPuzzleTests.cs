@@ -24,6 +24,14 @@ public class VsRaidPuzzleTests
 		using (HttpClient client = new HttpClient()) client.PostAsync("http://rank.example/youranimal_rank.php", form).Result.EnsureSuccessStatusCode();
 	}
 
+	// The VS screen from the lobby, once the search has found that opponent.
+	static EAvsPopup OpenVs()
+	{
+		TestGame.Tap("EALobbyUI.onClickVSButton");
+		TestGame.Until(() => TestGame.Find<EAvsPopup>() && TestGame.Find<EAvsPopup>().m_enemyNicknameLabel.text == "Player vs-foe", 5);
+		return TestGame.Find<EAvsPopup>();
+	}
+
 	[Fact]
 	public void VsDuelPaysTheFeeAndRanksTheResult()
 	{
@@ -31,8 +39,7 @@ public class VsRaidPuzzleTests
 		TestGame.Tap("EALobbyUI.onClickRankingButton"); // signs in to the game service
 		EAUser.Instance.EquipAnimal(TestGame.NewAnimal(146, 10));
 		Foe(1, 0);
-		TestGame.Tap("EALobbyUI.onClickVSButton");
-		TestGame.Until(() => TestGame.Find<EAvsPopup>() && TestGame.Find<EAvsPopup>().m_enemyNicknameLabel.text == "Player vs-foe", 5);
+		OpenVs();
 		long gold = EAUser.Instance.gold;
 		TestGame.Tap("EAvsPopup.onClickStart");
 		Assert.Equal(gold - 50, EAUser.Instance.gold);
@@ -57,10 +64,8 @@ public class VsRaidPuzzleTests
 		Assert.Contains("[Leaderboard leaderboard_ranking] your best score: 20", TestGame.Printed(() => TestGame.Tap("EALobbyUI.onClickRankingButton")));
 		// an even match lasts to a rock-paper-scissors round with its timer; the pick is taken and decides the round
 		Foe(1, 0);
-		TestGame.Tap("EALobbyUI.onClickVSButton");
-		TestGame.Until(() => TestGame.Find<EAvsPopup>() && TestGame.Find<EAvsPopup>().m_enemyNicknameLabel.text == "Player vs-foe", 5);
+		EAvsPopup vs = OpenVs();
 		TestGame.Tap("EAvsPopup.onClickStart");
-		EAvsPopup vs = TestGame.Find<EAvsPopup>();
 		TestGame.Until(() => vs.m_timer.isPlay(), 20);
 		TestGame.Tap("PaperButton");
 		Assert.Equal(RockPaperScissorObject.Type.Paper, vs.m_myRockPaperScissors.SelectRPSObject.type);
