@@ -144,6 +144,8 @@ public class LobbyTests
 		TestGame.Lobby();
 		TestGame.ConfirmNickname(TestGame.Unique("lobby"));
 		TestGame.Tap("EALobbyUI.onClickSettingButton");
+		TestGame.Tap("EASettingPopup.onClickCoupon");
+		Assert.Contains("-- Popup EACouponPopup (top)", TestGame.Screen);
 		Func<string, string> submit = code =>
 		{
 			if (TestGame.Find<EACouponPopup>() == null) TestGame.Tap("EASettingPopup.onClickCoupon");
