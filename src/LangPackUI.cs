@@ -28,7 +28,7 @@ public class LangPackUI : MonoBehaviour
 		{
 			return fonts[(int)LangPack.langType];
 		}
-		return isChangeUpper ? LangPack.fonts["Title"] : LangPack.GetFont();
+		return isChangeUpper && LangPack.fonts.ContainsKey("Title") ? LangPack.fonts["Title"] : LangPack.GetFont();
 	}
 
 	public string value

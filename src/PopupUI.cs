@@ -202,7 +202,9 @@ public class PopupUI : MonoBehaviour
 		{
 			backGround.alpha = 1f;
 		}
-		boxArea.localScale = Vector3.one;
+		if(null != boxArea) {
+			boxArea.localScale = Vector3.one;
+		}
 		m_callBack = null;
 	}
 
@@ -352,11 +354,11 @@ public class PopupUI : MonoBehaviour
 	/// </summary>
 	public static void HidePopup()
 	{
+		if(s_popupStack.Contains((PopupUI)null)) {
+			s_popupStack.RemoveAll((PopupUI e) => { return e == null; });
+			}
 		if(s_popupStack.Count > 0)
 		{
-			if(s_popupStack.Contains((PopupUI)null)) {
-				s_popupStack.RemoveAll((PopupUI e) => { return e == null; });
-				}
 						if(s_popupStack[s_popupStack.Count-1].mPopupType != PopupType.CommonIndicatorPopup && 
 					s_popupStack[s_popupStack.Count-1].mPopupType != PopupType.EANicknamePopup && 
 					s_popupStack[s_popupStack.Count-1].mPopupType != PopupType.EAGiftBoxPopup && 

@@ -45,6 +45,12 @@ public class StartTests
 		PlayerPrefs.SetInt(EAUser.SAVE_SELECTTUTORIAL_KEY, -10);
 		TestGame.ToLobby(false);
 		Assert.DoesNotContain(PopupUI.popupStack, p => p != null);
+		// An entry the stack finds as null (as a destroyed popup is found on the engine's runtime): the back key passes over it.
+		PopupUI.popupStack.Add(null);
+		Input.PressKey(KeyCode.Escape);
+		EnginePlayer.Advance(1f);
+		Assert.Empty(PopupUI.popupStack);
+		Assert.Empty(EnginePlayer.Errors);
 		Input.PressKey(KeyCode.Escape);
 		EnginePlayer.Advance(1f);
 		Assert.Contains("m_titleLabel: \"" + LangPack.Get("QuitGameTitle") + "\"", TestGame.Screen);

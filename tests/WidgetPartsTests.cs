@@ -292,6 +292,27 @@ public class WidgetPartsTests
 	}
 
 	[Fact]
+	public void UppercaseLangPackLabelAndTweenedPopupWithoutABox()
+	{
+		Fresh();
+		UILabel title = Obj("Title").AddComponent<UILabel>();
+		Add<LangPackUI>(title.gameObject, l => { l.key = "Confirm"; l.isChangeUpper = true; });
+		EnginePlayer.Step();
+		Assert.Equal(LangPack.Get("Confirm").ToUpper(), title.text);
+
+		// A popup that slides in on its tween and has no box to scale shows and closes.
+		GameObject box = Obj("Popup");
+		TweenPosition slide = box.AddComponent<TweenPosition>();
+		PopupUI popup = Add<PopupUI>(box, p => p.movePosition = slide);
+		popup.SetPopupInfo(PopupType.CommonAlertPopup, null);
+		EnginePlayer.Advance(1f);
+		popup.HideUI();
+		EnginePlayer.Advance(1f);
+		Assert.True(popup == null);
+		Assert.Empty(EnginePlayer.Errors);
+	}
+
+	[Fact]
 	public void AxisControllerTurnsTouchesIntoAxisAndSwipes()
 	{
 		Fresh();
