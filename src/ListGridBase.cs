@@ -384,7 +384,7 @@ public abstract class ListGridBase : MonoBehaviour {
             mListObjectList[i].Hide();
         }
         mListObjectList.Clear();
-        mDataList = list;
+        mDataList = list ?? new List<ListDataBase>();
         mIndex = 0;
         if (currentMovement == UIScrollView.Movement.Horizontal) {
            // 横スクロール

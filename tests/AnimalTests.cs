@@ -84,6 +84,9 @@ public class AnimalTests
 		TestGame.Tap("EAAnimalInventoryPopup.onClickRepresentativeAnimalButton");
 		Assert.Same(deer, EAUser.Instance.RepresentativeAnimal);
 		Assert.True(cells[0].m_representative.activeSelf);
+		TestGame.Find<EAAnimalInventoryGrid>().UpdateData(null);
+		EnginePlayer.Advance(1f);
+		Assert.Empty(Inventory());
 		TestGame.ToLobby(false);
 		Assert.Equal(deer.Key, EAUser.Instance.RepresentativeAnimal.Key);
 		Assert.Empty(EnginePlayer.Errors);
