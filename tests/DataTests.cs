@@ -41,6 +41,26 @@ public class DataTests
 	}
 
 	[Fact]
+	public void SecureValuesReadBackWholeAndPassTheCheckTurnedOnAfterThem()
+	{
+		Assert.Equal(3000000000u, new SGuard.CSecureVar<uint>(3000000000u).Get());
+		Assert.Equal((ushort)40000, new SGuard.CSecureVar<ushort>(40000).Get());
+		Assert.Equal('\uAC00', new SGuard.CSecureVar<char>('\uAC00').Get());
+		Assert.Equal((sbyte)-5, new SGuard.CSecureVar<sbyte>(-5).Get());
+		SGuard.CSecureVar<int> early = new SGuard.CSecureVar<int>(7);
+		Type notify = typeof(SGuard.CSecureVarBase).Assembly.GetType("SGuard.NotifyEvent");
+		int alarms = 0;
+		Action alarm = () => alarms++;
+		notify.GetMethod("SetCallback").Invoke(null, new object[] { Delegate.CreateDelegate(notify.GetNestedType("CallbackFalsificationNotify"), alarm.Target, alarm.Method) });
+		try
+		{
+			Assert.Equal(7, early.Get());
+			Assert.Equal(0, alarms);
+		}
+		finally { notify.GetField("bEnable").SetValue(null, false); }
+	}
+
+	[Fact]
 	public void TitleLoadsEveryTable()
 	{
 		TestGame.NewGame();

@@ -306,10 +306,7 @@ namespace SGuard
 				m_pstStrg[nInactiveIndex].bActive = false;
 			}
 
-			if (NotifyEvent.bEnable == true)
-			{
-				SetIntegrityCheckValue(nActiveIndex);
-			}
+			SetIntegrityCheckValue(nActiveIndex);
 
 			return true;
 		}
@@ -367,12 +364,18 @@ namespace SGuard
 		public T ConvertInt16(byte[] acBuff)
 		{
 			Int16 nRet = BitConverter.ToInt16(acBuff, 0);
+			if (typeof(T).Equals(typeof(UInt16)) || typeof(T).Equals(typeof(Char)))
+				return (T)Convert.ChangeType((UInt16)nRet, typeof(T));
+			if (typeof(T).Equals(typeof(SByte)))
+				return (T)Convert.ChangeType((SByte)nRet, typeof(T));
 			return (T)Convert.ChangeType(nRet, typeof(T));
 		}
 
 		public T ConvertInt32(byte[] acBuff)
 		{
 			Int32 nRet = BitConverter.ToInt32(acBuff, 0);
+			if (typeof(T).Equals(typeof(UInt32)))
+				return (T)Convert.ChangeType((UInt32)nRet, typeof(T));
 			return (T)Convert.ChangeType(nRet, typeof(T));
 		}
 
