@@ -330,7 +330,7 @@ public class SoundManager : MonoBehaviour
             }
             m_prevBgm = name;
         }
-        else
+        else if (m_bgmOn)
         {
             PlayBgm();
         }
@@ -366,7 +366,7 @@ public class SoundManager : MonoBehaviour
 
 				if(activeSoundInfo.activeSoundObjList.Count > 0)
 				{
-					activeSoundInfo.activeSoundObjList[activeSoundInfo.index].StopSound();
+					activeSoundInfo.activeSoundObjList[Mathf.Min(activeSoundInfo.index, activeSoundInfo.activeSoundObjList.Count - 1)].StopSound();
 				}
 			}
 		}

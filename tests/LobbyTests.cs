@@ -92,9 +92,20 @@ public class LobbyTests
 	{
 		TestGame.Lobby();
 		TestGame.Tap("EALobbyUI.onClickSettingButton");
+		// Two plays of one clip: the first ends, then stopping the clip stops the second.
+		AudioClip clip = Resources.Load<AudioClip>("effect/btn_sub");
+		clip.length = 1f;
+		SoundManager.instance.PlayUISound(SoundManager.SoundType.effect, "btn_sub");
+		EnginePlayer.Advance(0.5f);
+		SoundManager.instance.PlayUISound(SoundManager.SoundType.effect, "btn_sub");
+		EnginePlayer.Advance(0.6f);
+		SoundManager.instance.StopSound(SoundManager.SoundType.effect, "btn_sub");
+		Assert.DoesNotContain(TestGame.Live<SoundObject>(), s => s.audioSource.clip == clip && s.audioSource.isPlaying);
 		dhToggleButtons[] toggles = TestGame.Find<EASettingPopup>().m_toggleButtons;
 		foreach (dhToggleButtons t in toggles.Take(3)) t.m_buttons[1].onClick();
 		Assert.False(PlayerPrefsManager.IsOnMusic());
+		SoundManager.instance.PlayBgm(SoundManager.SoundType.bgm, "bgm_main", 1f);
+		Assert.False(SoundManager.instance.bgmSource.isPlaying);
 		Assert.False(PlayerPrefsManager.IsOnSFX());
 		Assert.Equal(60, Application.targetFrameRate);
 		toggles[2].m_buttons[0].onClick();
