@@ -48,7 +48,10 @@ public class EAFruitItemData : LZEntity
 
     public EAFruitItemData(JSONObject data = null) : base(null)
     {
-        Init(data);
+        if (data != null)
+        {
+            Init(data);
+        }
     }
 
     public override void Init(JSONObject data)

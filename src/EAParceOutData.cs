@@ -4,7 +4,10 @@ public class EAParceOutData : LZEntity
 {
     public EAParceOutData(JSONObject data = null) : base(null)
     {
-        Init(data);
+        if (data != null)
+        {
+            Init(data);
+        }
     }
 
     public int AnimalGrade { get; protected set; }
