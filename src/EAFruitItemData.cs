@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 public class EAFruitItemData : LZEntity
@@ -81,35 +82,35 @@ public class EAFruitItemData : LZEntity
         if (1 < minvalues.Length)
         {
             MinValue = new float[minvalues.Length];
-            for (int i = 0; i < minvalues.Length; ++i){ MinValue[i] = float.Parse(minvalues[i]); }
+            for (int i = 0; i < minvalues.Length; ++i){ MinValue[i] = float.Parse(minvalues[i], CultureInfo.InvariantCulture); }
         }
 
         string[] maxvalues = data.GetString("MaxValue").Split('/');
         if (1 < maxvalues.Length)
         {
             MaxValue = new float[maxvalues.Length];
-            for (int i = 0; i < maxvalues.Length; ++i) { MaxValue[i] = float.Parse(maxvalues[i]); }
+            for (int i = 0; i < maxvalues.Length; ++i) { MaxValue[i] = float.Parse(maxvalues[i], CultureInfo.InvariantCulture); }
         }
 
         string[] incrementValues = data.GetString("IncrementValue").Split('/');
         if (1 < incrementValues.Length)
         {
             IncrementValues = new float[incrementValues.Length];
-            for (int i = 0; i < incrementValues.Length; ++i) { IncrementValues[i] = float.Parse(incrementValues[i]); }
+            for (int i = 0; i < incrementValues.Length; ++i) { IncrementValues[i] = float.Parse(incrementValues[i], CultureInfo.InvariantCulture); }
         }
 
         string[] triggerRates = data.GetString("TriggerRates").Split('/');
         if (1 < triggerRates.Length)
         {
             TriggerRates = new float[triggerRates.Length];
-            for (int i = 0; i < triggerRates.Length; ++i) { TriggerRates[i] = float.Parse(triggerRates[i]); }
+            for (int i = 0; i < triggerRates.Length; ++i) { TriggerRates[i] = float.Parse(triggerRates[i], CultureInfo.InvariantCulture); }
         }
 
         string[] triggerIncrements = data.GetString("TriggerIncrements").Split('/');
         if (1 < triggerIncrements.Length)
         {
             TriggerIncrements = new float[triggerIncrements.Length];
-            for (int i = 0; i < triggerIncrements.Length; ++i) { TriggerIncrements[i] = float.Parse(triggerIncrements[i]); }
+            for (int i = 0; i < triggerIncrements.Length; ++i) { TriggerIncrements[i] = float.Parse(triggerIncrements[i], CultureInfo.InvariantCulture); }
         }
 
         string[] advancementIDs = data.GetString("AdvancementIDs").Split('/');
@@ -136,7 +137,7 @@ public class EAFruitItemData : LZEntity
         if (1 < probabilitys.Length)
         {
             EnchantProbabilitys = new float[probabilitys.Length];
-            for (int i = 0; i < probabilitys.Length; ++i) { EnchantProbabilitys[i] = float.Parse(probabilitys[i]); }
+            for (int i = 0; i < probabilitys.Length; ++i) { EnchantProbabilitys[i] = float.Parse(probabilitys[i], CultureInfo.InvariantCulture); }
         }
 
         IconPrefixFileName = data.GetString("IconFileName");

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 public class EAParceOutData : LZEntity
@@ -43,7 +44,7 @@ public class EAParceOutData : LZEntity
         if(0 < arrTemp.Length)
         {
             itemRates = new float[arrTemp.Length];
-            for (int i = 0; i < arrTemp.Length; ++i) { itemRates[i] = float.Parse(arrTemp[i]); }
+            for (int i = 0; i < arrTemp.Length; ++i) { itemRates[i] = float.Parse(arrTemp[i], CultureInfo.InvariantCulture); }
         }
     }
 }

@@ -1,6 +1,7 @@
 // The game's own rules that the build issue made real (tables read from TSV, enum parsing) and the
 // data tables the title loads.
 using System;
+using System.Globalization;
 using System.Linq;
 using Xunit;
 
@@ -65,5 +66,18 @@ public class DataTests
 		Assert.Equal(30, AttendanceTable.Datas.Count);
 		Assert.Equal(5, EAAdvancementTable.Datas[0].AnimalIDs.Length);
 		Assert.NotEqual("QuitGameTitle", LangPack.Get("QuitGameTitle"));
+
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // a device whose decimal separator is a comma
+		try
+		{
+			EAFruitItemTable.Datas.Clear();
+			new EAFruitItemTable().loadDatas();
+			EAParceOutTable.Datas.Clear();
+			new EAParceOutTable().loadDatas();
+		}
+		finally { CultureInfo.CurrentCulture = culture; }
+		Assert.Equal(0.02f, EAFruitItemTable.GetData(1).MinValue[0]);
+		Assert.Equal(0.05f, EAParceOutTable.GetDataWithGrade(1).itemRates[2]);
 	}
 }
