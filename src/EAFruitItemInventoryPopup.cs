@@ -153,7 +153,7 @@ public class EAFruitItemInventoryPopup : PopupUI
 				{
 					if( x.Data.id == y.Data.id )
 					{
-						return (x.enchant > y.enchant) ? -1 : 1;
+						return y.enchant.CompareTo(x.enchant);
 					}
 					else
 					{

@@ -70,7 +70,7 @@ public class EAFruitItemManager : Nullable
             {
                 if(x.Data.id == y.Data.id)
                 {
-                    return x.enchant > y.enchant ? -1 : 1;
+                    return y.enchant.CompareTo(x.enchant);
                 }
                 return x.Data.id < y.Data.id ? -1 : 1;
             }
