@@ -104,7 +104,7 @@ public class EAGiftBoxPopup : PopupUI
 						{
 							int index = getSubRateRandomIndex();
 
-							int value = UnityEngine.Random.Range(giftBoxData.minValues[index], giftBoxData.maxValues[index]);
+							int value = UnityEngine.Random.Range(giftBoxData.minValues[index], giftBoxData.maxValues[index] + 1);
 
 							m_giftRewards.Add(new EAGiftBoxReward(GiftCard.GiftRewardType.Gold, 0, value));
 						}
@@ -124,7 +124,7 @@ public class EAGiftBoxPopup : PopupUI
 							}
 							else
 							{
-								value = UnityEngine.Random.Range(giftBoxData.minValues[index], giftBoxData.maxValues[index]);
+								value = UnityEngine.Random.Range(giftBoxData.minValues[index], giftBoxData.maxValues[index] + 1);
 							}
 								
 							int itemID = giftBoxData.itemID;
