@@ -49,9 +49,9 @@ public class EAMessageCell : MonoBehaviour {
 			rewardType = RewardType.Gold;
 		} else if(message.messageType == EAMessage.MessageType.Item) {
 			itemData = EAItemTable.GetData(message.ItemID);
-			if(itemData.itemType == EAItemData.ItemType.Gem) {
+			if(itemData && itemData.itemType == EAItemData.ItemType.Gem) {
 				rewardType = RewardType.Gem;
-			} else if(itemData.itemType == EAItemData.ItemType.EnhancedStone) {
+			} else if(itemData && itemData.itemType == EAItemData.ItemType.EnhancedStone) {
 				rewardType = RewardType.EnchantStone;
 			}
 		} else if(message.messageType == EAMessage.MessageType.GodStone) {
