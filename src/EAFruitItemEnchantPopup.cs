@@ -182,6 +182,11 @@ public class EAFruitItemEnchantPopup : PopupUI
         if( m_selectStoneCell == cell )
         {
             m_selectStoneCell = null;
+            if( null != m_fruitItemInfoUI )
+            {
+                m_fruitItemInfoUI.EquipStone( null );
+                m_fruitItemInfoUI.Refresh();
+            }
             return;
         }
         if( null != cell )
