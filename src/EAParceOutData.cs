@@ -1,10 +1,14 @@
+using System.Globalization;
 using UnityEngine;
 
 public class EAParceOutData : LZEntity
 {
     public EAParceOutData(JSONObject data = null) : base(null)
     {
-        Init(data);
+        if (data != null)
+        {
+            Init(data);
+        }
     }
 
     public int AnimalGrade { get; protected set; }
@@ -40,7 +44,7 @@ public class EAParceOutData : LZEntity
         if(0 < arrTemp.Length)
         {
             itemRates = new float[arrTemp.Length];
-            for (int i = 0; i < arrTemp.Length; ++i) { itemRates[i] = float.Parse(arrTemp[i]); }
+            for (int i = 0; i < arrTemp.Length; ++i) { itemRates[i] = float.Parse(arrTemp[i], CultureInfo.InvariantCulture); }
         }
     }
 }
