@@ -97,6 +97,7 @@ public class SkeletonRenderSize : MonoBehaviour {
 		if (isFlip != m_isflip)
 		{
 			modelOffset.x *= -1;
+			m_isflip = isFlip;
 		}
 		modelScale = modelScale * scale;
 		modelOffset = modelOffset * scale;

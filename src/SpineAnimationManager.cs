@@ -167,6 +167,7 @@ public class SpineAnimationManager : baseObject
             Play(speed);
 
         m_currentTrack = m_animationState.SetAnimation(track, animationName, loop);
+        m_skeletonAnimation.timeScale = speed * currentTimeScale;
         return true;
     }
 
@@ -178,7 +179,8 @@ public class SpineAnimationManager : baseObject
         if (m_isStop || m_isPause)
             Play();
 
-        m_currentTrack = m_animationState.AddAnimation(track, animationName, loop, (m_currentTrack != null ? m_currentTrack.endTime - m_currentTrack.time : 0));
+        m_currentTrack = m_animationState.AddAnimation(track, animationName, loop, (m_currentTrack != null ? m_currentTrack.endTime : 0) + delay);
+        m_currentTrack.timeScale = speed;
         return true;
     }
 

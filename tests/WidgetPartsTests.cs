@@ -292,6 +292,45 @@ public class WidgetPartsTests
 	}
 
 	[Fact]
+	public void SpineAndColliderPartsKeepSpeedDelayFlipAndSize()
+	{
+		Fresh();
+		GameObject model = Obj("Model");
+		model.AddComponent<MeshRenderer>();
+		Spine.Unity.SkeletonAnimation skeleton = model.AddComponent<Spine.Unity.SkeletonAnimation>();
+		SpineAnimationManager anim = model.AddComponent<SpineAnimationManager>();
+		EnginePlayer.Step();
+		anim.Play("walk", true);
+		anim.Play("attack", false, 2f);
+		Assert.Equal(2f, skeleton.timeScale);
+		// Queued mid-attack (1 s long) with a delay of 0.25: it starts 0.25 s after the attack ends, at its own speed.
+		anim.Play("attack");
+		EnginePlayer.Advance(0.5f);
+		anim.PlayQueued("idle", false, 2f, 0, 0.25f);
+		EnginePlayer.Advance(0.5f);
+		Assert.Equal("attack", skeleton.state.GetCurrent(0).animation.name);
+		EnginePlayer.Advance(0.3f);
+		Assert.Equal("idle", skeleton.state.GetCurrent(0).animation.name);
+		EnginePlayer.Advance(0.2f);
+		Assert.InRange(anim.currentTrack.time, 0.4f, 0.5f);
+
+		// Flipping twice in a row keeps the collider mirrored once.
+		SkeletonRenderSize size = Obj("Size").AddComponent<SkeletonRenderSize>();
+		CircleCollider2D circle = size.gameObject.AddComponent<CircleCollider2D>();
+		circle.offset = new Vector2(0.5f, 0);
+		size.SetInfo(circle);
+		size.SetScale(1f, true);
+		size.SetScale(1f, true);
+		Assert.Equal(-0.5f, circle.offset.x);
+
+		AlignItem item = Obj("Item").AddComponent<AlignItem>();
+		item.Type = AlignItem.ItemType.Collider;
+		item.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(40, 20);
+		Assert.Equal(new[] { 40f, 20f }, new[] { item.Width, item.Height });
+		Assert.Empty(EnginePlayer.Errors);
+	}
+
+	[Fact]
 	public void AxisControllerTurnsTouchesIntoAxisAndSwipes()
 	{
 		Fresh();

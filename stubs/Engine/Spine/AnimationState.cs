@@ -1,6 +1,6 @@
 // Stand-in for spine-csharp 3.1-3.4's AnimationState, TrackEntry and AnimationStateData: tracks of
-// entries advanced by Update, raising Event (keyed events passed), Complete (each loop end) and End
-// (entry replaced or cleared, and a one-shot entry that reached its end).
+// entries advanced by Update (each at its own timeScale), raising Event (keyed events passed),
+// Complete (each loop end) and End (entry replaced or cleared, and a one-shot entry that reached its end).
 using System;
 using System.Collections.Generic;
 
@@ -20,7 +20,7 @@ namespace Spine
 	public class TrackEntry
 	{
 		public Animation animation;
-		public float time, endTime, mix = 1f;
+		public float time, endTime, mix = 1f, timeScale = 1f;
 		public bool loop;
 		internal TrackEntry next;
 		internal float delay;
@@ -85,7 +85,7 @@ namespace Spine
 				TrackEntry entry = tracks[i];
 				if (entry == null) continue;
 				float from = entry.time, d = entry.endTime;
-				entry.time += delta;
+				entry.time += delta * entry.timeScale;
 				FireEvents(i, entry, from, entry.time);
 				if (GetCurrent(i) != entry) continue;
 				int loops = d > 0 ? (int)(entry.time / d) : 1;
