@@ -1,9 +1,10 @@
 /*
  * Draws queued full-screen colour fades through a GameObject that is created on demand and
  * destroys itself when done. Static Fade calls add entries to a queue. On each OnGUI call the
- * object either advances the current entry, drawing a 1x1 texture in that entry's colour over the
- * whole screen, or takes the next entry and recolours the texture. Once nothing is left it
- * destroys itself, and the next Fade call creates a fresh instance.
+ * object either advances the current entry (its timer and delay only on the once-a-frame repaint
+ * event), drawing a 1x1 texture in that entry's colour over the whole screen, or takes the next
+ * entry and recolours the texture. Once nothing is left it destroys itself, and the next Fade
+ * call creates a fresh instance.
  */
 using UnityEngine; 
 using System.Collections; 
@@ -89,7 +90,8 @@ public class CameraFade : MonoBehaviour
 	{
 		if (this.currentQueue != null) {
 			// Set color.
-			currentQueue.timer += Time.deltaTime;
+			if (Event.current.type == EventType.Repaint)
+				currentQueue.timer += Time.deltaTime;
 			
 			bool finished = false;
 			
@@ -101,7 +103,8 @@ public class CameraFade : MonoBehaviour
 			// The delay counts down only after t reaches 1, so it holds the final colour instead
 			// of putting off the start.
 			if (finished) {
-				currentQueue.delay -= Time.deltaTime;
+				if (Event.current.type == EventType.Repaint)
+					currentQueue.delay -= Time.deltaTime;
 				if (currentQueue.delay > 0) {
 					finished = false;
 				} else {
