@@ -130,7 +130,7 @@ public class TimerUI : MonoBehaviour {
             else
             {
                 // 시간을 갱신한다
-                m_time -= RealTime.deltaTime;
+                m_time -= RealTime.deltaTime * m_timeRate;
             }
 			
 			// 시간 출력한다

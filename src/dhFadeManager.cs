@@ -52,6 +52,7 @@ public class dhFadeManager : MonoBehaviour {
 		}
 		m_gameObejct.SetActive(true);
 		
+		StopCoroutine("Fade");
 		StartCoroutine("Fade");
 	}
 
@@ -69,6 +70,7 @@ public class dhFadeManager : MonoBehaviour {
 		}
 		m_gameObejct.SetActive(true);
 		
+		StopCoroutine("Fade");
 		StartCoroutine("Fade");
 	}
 	
