@@ -20,7 +20,7 @@ public class AttendancePopup : PopupUI
         AttendancePopupData attendanceData = popupData as AttendancePopupData;
 
         int defaultOrder = defaultDrawOrder + (popupStack.Count * 10) + 4;
-        int nowDay = AttendanceManager.Instance.AttendanceCount - 1;
+        int nowDay = (AttendanceManager.Instance.AttendanceCount == 0 && AttendanceManager.Instance.LastAttendanceDate != DateTime.MinValue ? AttendanceManager.DEFAULT_DAY : AttendanceManager.Instance.AttendanceCount) - 1; // day 30 is stored as 0
 
         if (attendanceData != null)
         {

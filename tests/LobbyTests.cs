@@ -45,7 +45,7 @@ public class LobbyTests
 		Assert.Empty(EnginePlayer.Errors);
 	}
 
-	// Day 30 is stored as count 0; the lobby used to look up day 0 and fail.
+	// Day 30 is stored as count 0; the lobby used to look up day 0 and fail, and the popup showed no day done.
 	[Fact]
 	public void AttendanceGrantsEachServerDayOnceThroughDay30ThenStartsOver()
 	{
@@ -80,7 +80,7 @@ public class LobbyTests
 					Assert.Equal(stones, EAUser.Instance.godStone);
 					TestGame.Tap("EALobbyUI.onClickAttendance");
 					Assert.Equal(30, TestGame.Find<AttendancePopup>().m_cells.Length);
-					if (day == 2) Assert.Equal(2, TestGame.Find<AttendancePopup>().m_cells.Count(c => c.m_spineObject.activeSelf));
+					Assert.Equal(day, TestGame.Find<AttendancePopup>().m_cells.Count(c => c.m_spineObject.activeSelf));
 				}
 			}
 		}
