@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 public class AttendanceManager : Nullable {
 
@@ -52,7 +53,10 @@ public class AttendanceManager : Nullable {
         {
             isLoadData = true;
             if (0 < PlayerPrefs.GetString(SAVE_ATTENDANCE_DATE_KEY).Length)
-                m_lastAttendanceDate = DateTime.Parse(PlayerPrefs.GetString(SAVE_ATTENDANCE_DATE_KEY));
+            {
+                if (!DateTime.TryParse(PlayerPrefs.GetString(SAVE_ATTENDANCE_DATE_KEY), CultureInfo.InvariantCulture, DateTimeStyles.None, out m_lastAttendanceDate))
+                    m_lastAttendanceDate = DateTime.Parse(PlayerPrefs.GetString(SAVE_ATTENDANCE_DATE_KEY)); // saved in the device's culture by older versions
+            }
             else
                 m_lastAttendanceDate = DateTime.MinValue;
 
@@ -61,7 +65,7 @@ public class AttendanceManager : Nullable {
 	}
 	public void SaveData(){
 
-		PlayerPrefs.SetString(SAVE_ATTENDANCE_DATE_KEY, m_lastAttendanceDate.ToString());
+		PlayerPrefs.SetString(SAVE_ATTENDANCE_DATE_KEY, m_lastAttendanceDate.ToString(CultureInfo.InvariantCulture));
 
 		m_attendanceCount = (m_attendanceCount % DEFAULT_DAY);
 		PlayerPrefs.SetInt(SAVE_ATTENDANCE_COUNT_KEY, m_attendanceCount);

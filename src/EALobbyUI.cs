@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using System.Collections.Generic;
 using Spine.Unity;
@@ -709,14 +710,15 @@ public class EALobbyUI : MonoBehaviour
 
     private void SaveEnchantStoneAdTime()
     {
-        PlayerPrefs.SetString(SAVE_ENCHANT_STONE_AD_TIME, m_enchantStoneAdTime.ToString());
+        PlayerPrefs.SetString(SAVE_ENCHANT_STONE_AD_TIME, m_enchantStoneAdTime.ToString(CultureInfo.InvariantCulture));
     }
 
     private void LoadEnchantStoneAdTime()
     {
         if (PlayerPrefs.HasKey(SAVE_ENCHANT_STONE_AD_TIME))
         {
-            m_enchantStoneAdTime = DateTime.Parse(PlayerPrefs.GetString(SAVE_ENCHANT_STONE_AD_TIME));
+            if (!DateTime.TryParse(PlayerPrefs.GetString(SAVE_ENCHANT_STONE_AD_TIME), CultureInfo.InvariantCulture, DateTimeStyles.None, out m_enchantStoneAdTime))
+                m_enchantStoneAdTime = DateTime.Parse(PlayerPrefs.GetString(SAVE_ENCHANT_STONE_AD_TIME)); // saved in the device's culture by older versions
         }
     }
 
@@ -795,14 +797,15 @@ public class EALobbyUI : MonoBehaviour
 
     private void SaveEnchantStone40AdTime()
     {
-        PlayerPrefs.SetString(SAVE_ENCHANT_STONE_AD_40_TIME, m_enchantStone40AdTime.ToString());
+        PlayerPrefs.SetString(SAVE_ENCHANT_STONE_AD_40_TIME, m_enchantStone40AdTime.ToString(CultureInfo.InvariantCulture));
     }
 
     private void LoadEnchantStone40AdTime()
     {
         if (PlayerPrefs.HasKey(SAVE_ENCHANT_STONE_AD_40_TIME))
         {
-            m_enchantStone40AdTime = DateTime.Parse(PlayerPrefs.GetString(SAVE_ENCHANT_STONE_AD_40_TIME));
+            if (!DateTime.TryParse(PlayerPrefs.GetString(SAVE_ENCHANT_STONE_AD_40_TIME), CultureInfo.InvariantCulture, DateTimeStyles.None, out m_enchantStone40AdTime))
+                m_enchantStone40AdTime = DateTime.Parse(PlayerPrefs.GetString(SAVE_ENCHANT_STONE_AD_40_TIME)); // saved in the device's culture by older versions
         }
     }
 
@@ -814,14 +817,15 @@ public class EALobbyUI : MonoBehaviour
 
     private void SavePuzzleTime()
     {
-        PlayerPrefs.SetString(Config.SAVE_PUZZLE_TIME, m_puzzleTime.ToString());
+        PlayerPrefs.SetString(Config.SAVE_PUZZLE_TIME, m_puzzleTime.ToString(CultureInfo.InvariantCulture));
     }
 
     private void LoadPuzzleTime()
     {
         if (PlayerPrefs.HasKey(Config.SAVE_PUZZLE_TIME))
         {
-            m_puzzleTime = DateTime.Parse(PlayerPrefs.GetString(Config.SAVE_PUZZLE_TIME));
+            if (!DateTime.TryParse(PlayerPrefs.GetString(Config.SAVE_PUZZLE_TIME), CultureInfo.InvariantCulture, DateTimeStyles.None, out m_puzzleTime))
+                m_puzzleTime = DateTime.Parse(PlayerPrefs.GetString(Config.SAVE_PUZZLE_TIME)); // saved in the device's culture by older versions
         }
     }
 

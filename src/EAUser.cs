@@ -11,6 +11,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using SGuard;
 using MiniJSON;
 
@@ -1227,14 +1228,16 @@ public class EAUser : Nullable
     }
     /// <summary>
     /// An empty value keeps MinValue. Saving with ToString and reading back with Parse both use the
-    /// current culture's format.
+    /// invariant culture's format; a value saved in the device's culture by older versions is read
+    /// with that culture.
     /// </summary>
     private void loadGiftBoxLastTime()
     {
         var savedTime = PlayerPrefs.GetString(SAVE_GIFT_BOX_KEY);
         if (0 < savedTime.Length)
         {
-            m_giftBoxLastTime = System.DateTime.Parse(savedTime);
+            if (!System.DateTime.TryParse(savedTime, CultureInfo.InvariantCulture, DateTimeStyles.None, out m_giftBoxLastTime))
+                m_giftBoxLastTime = System.DateTime.Parse(savedTime);
         }
     }
 
@@ -1248,7 +1251,7 @@ public class EAUser : Nullable
         if (serverTime != System.DateTime.MinValue)
         {
             m_giftBoxLastTime = serverTime;
-            PlayerPrefs.SetString(SAVE_GIFT_BOX_KEY, serverTime.ToString());
+            PlayerPrefs.SetString(SAVE_GIFT_BOX_KEY, serverTime.ToString(CultureInfo.InvariantCulture));
 
             return true;
         }

@@ -1,6 +1,7 @@
 // The jobs that go through the server stand-in (nickname, mail, server time, the server stopped) and through the
 // plug-in stand-ins (cloud backup, leaderboard, rewarded ads, an unpaid purchase), played through the game's code.
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -157,6 +158,34 @@ public class ServicesTests
 		string printed = TestGame.Printed(() => TestGame.Tap("EALobbyUI.onClickRankingButton"));
 		Assert.True(UM_GameServiceManager.Instance.IsConnected);
 		Assert.Contains("[Leaderboard leaderboard_ranking]", printed);
+	}
+
+	// Times are saved in one form whatever the device's culture; one saved in the device's culture by older versions still loads.
+	[Fact]
+	public void SavedTimesLoadAfterTheDeviceCultureChanges()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		try
+		{
+			CultureInfo.CurrentCulture = new CultureInfo("ko-KR");
+			TestGame.Lobby(true);
+			TestGame.Tap("EALobbyUI.onClickEnchantStoneAD");
+			TestGame.Tap("GiftBoxButton");
+			TestGame.Tap("TouchScreen");
+			CultureInfo.CurrentCulture = new CultureInfo("en-US");
+			TestGame.ToLobby(false);
+			Assert.Null(TestGame.Find<AttendancePopup>());
+			Assert.DoesNotContain("GiftBoxButton", TestGame.Screen);
+			int stones = EAUser.Instance.GetItemCount(10);
+			TestGame.Tap("EALobbyUI.onClickEnchantStoneAD");
+			Assert.Equal(stones, EAUser.Instance.GetItemCount(10));
+
+			CultureInfo.CurrentCulture = new CultureInfo("ko-KR");
+			PlayerPrefs.SetString(AttendanceManager.SAVE_ATTENDANCE_DATE_KEY, AttendanceManager.Instance.LastAttendanceDate.ToString());
+			TestGame.ToLobby(false);
+			Assert.Null(TestGame.Find<AttendancePopup>());
+		}
+		finally { CultureInfo.CurrentCulture = culture; }
 	}
 
 	[Fact]
