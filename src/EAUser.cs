@@ -171,10 +171,10 @@ public class EAUser : Nullable
 	/// </summary>
 	public void loadDatas()
 	{
-		// A first run is detected when neither the item list nor the gold key has ever been
-		// written.
+		// A first run is detected when neither the item list, the gold key nor the animal list
+		// has ever been written.
 		bool isFirstLoadData = true;
-		if (PlayerPrefs.HasKey (EA_ITEMS_KEY) || PlayerPrefs.HasKey (EA_WEALTH_KEY)) 
+		if (PlayerPrefs.HasKey (EA_ITEMS_KEY) || PlayerPrefs.HasKey (EA_WEALTH_KEY) || PlayerPrefs.HasKey (EA_SAVE_ANIMALS_KEY)) 
 		{
 			isFirstLoadData = false;
 		}

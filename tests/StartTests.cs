@@ -1,5 +1,7 @@
 // The start: splash to title to lobby, played as the console player does, and the back key in a returning player's lobby.
 using System.Linq;
+using System.Net;
+using System.Net.Http;
 using UnityEngine;
 using Xunit;
 
@@ -35,6 +37,23 @@ public class StartTests
 		EAUser.Instance.AddGold(1234);
 		TestGame.ToLobby(false);
 		Assert.Contains("m_goldLabel: \"6,234\"", TestGame.Screen);
+	}
+
+	// Offline the day's attendance grants nothing, so the first session saves no gold or items.
+	[Fact]
+	public void NewPlayerOfflineGetsTheStarterAnimalOnlyOnce()
+	{
+		Assert.NotNull(TestGame.Server);
+		WebProxy proxy = (WebProxy)HttpClient.DefaultProxy;
+		System.Uri server = proxy.Address;
+		proxy.Address = new System.Uri("http://127.0.0.1:9"); // nothing listens there
+		try
+		{
+			TestGame.ToLobby();
+			TestGame.ToLobby(false);
+		}
+		finally { proxy.Address = server; }
+		Assert.Single(EAUser.Instance.Animals[1]);
 	}
 
 	[Fact]
