@@ -531,6 +531,7 @@ public class EALobbyUI : MonoBehaviour
         else
         {
             Singleton<UM_GameServiceManager>.Instance.Connect();
+            UM_GameServiceManager.OnPlayerConnected -= onConnectedLeaderBoard;
             UM_GameServiceManager.OnPlayerConnected += onConnectedLeaderBoard;
         }
     }

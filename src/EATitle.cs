@@ -187,6 +187,7 @@ public class EATitle : MonoBehaviour
             }
             else {
                 Singleton<UM_GameServiceManager>.Instance.Connect();
+                UM_GameServiceManager.OnPlayerConnected -= onConnected;
                 UM_GameServiceManager.OnPlayerConnected += onConnected;
             }
         });
@@ -195,6 +196,10 @@ public class EATitle : MonoBehaviour
     void onConnected() {
         UM_GameServiceManager.OnPlayerConnected -= onConnected;
         LoadData();
+    }
+
+    void OnDestroy() {
+        UM_GameServiceManager.OnPlayerConnected -= onConnected;
     }
 
     void LoadData() {

@@ -150,14 +150,42 @@ public class ServicesTests
 		Assert.Empty(EnginePlayer.Errors);
 	}
 
+	// A new player taps load-data on the title and cancels the sign-in.
+	static void CancelLoadData()
+	{
+		TestGame.NewGame();
+		CloudManager.Instance.init();
+		UM_GameServiceManager.TestSignInFails = true;
+		try { TestGame.Tap("EATitle.onClickLoadDataButton"); Confirm(); }
+		finally { UM_GameServiceManager.TestSignInFails = false; }
+	}
+
 	[Fact]
-	public void RankingConnectsThenShowsTheLeaderboard()
+	public void LoadDataAfterACancelledSignInLoadsOnceAndNotFromTheLobby()
+	{
+		CancelLoadData();
+		TestGame.Tap("EATitle.onClickLoadDataButton");
+		Confirm();
+		Assert.Single(TestGame.Live<CommonConfirmPopup>());
+
+		CancelLoadData();
+		TestGame.Tap("EATitle.onClickButton");
+		TestGame.Tap("EALobbyUI.onClickRankingButton");
+		Assert.True(UM_GameServiceManager.Instance.IsConnected);
+		Assert.Empty(TestGame.Live<CommonConfirmPopup>());
+	}
+
+	[Fact]
+	public void RankingConnectsThenShowsTheLeaderboardOnceAfterACancelledSignIn()
 	{
 		TestGame.ToLobby();
+		UM_GameServiceManager.TestSignInFails = true;
+		try { TestGame.Tap("EALobbyUI.onClickRankingButton"); }
+		finally { UM_GameServiceManager.TestSignInFails = false; }
 		Assert.False(UM_GameServiceManager.Instance.IsConnected);
 		string printed = TestGame.Printed(() => TestGame.Tap("EALobbyUI.onClickRankingButton"));
 		Assert.True(UM_GameServiceManager.Instance.IsConnected);
-		Assert.Contains("[Leaderboard leaderboard_ranking]", printed);
+		Assert.Single(printed.Split('\n'), l => l.Contains("[Leaderboard leaderboard_ranking]"));
 	}
 
 	// Times are saved in one form whatever the device's culture; one saved in the device's culture by older versions still loads.

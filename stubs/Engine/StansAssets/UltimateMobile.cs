@@ -24,10 +24,14 @@ public class UM_GameServiceManager : Singleton<UM_GameServiceManager>
 	// Callers subscribe to OnPlayerConnected right after Connect(), so sign-in completes on the next frame.
 	public void Connect() { m_connecting = true; }
 
+	// Only tests set TestSignInFails: sign-in is then cancelled (OnPlayerDisconnected).
+	public static bool TestSignInFails;
+
 	void Update()
 	{
 		if (!m_connecting) return;
 		m_connecting = false;
+		if (TestSignInFails) { if (OnPlayerDisconnected != null) OnPlayerDisconnected(); return; }
 		IsConnected = true;
 		if (OnPlayerConnected != null) OnPlayerConnected();
 	}
