@@ -245,7 +245,7 @@ public class PlayerPrefsManager
     // 언어 셋.. ---------------------
     public static int GetLang()
     {
-        return PlayerPrefs.GetInt("LangType", 0);
+        return PlayerPrefs.GetInt("LangType", (Application.systemLanguage == SystemLanguage.Korean)? 0:1 );
     }
     public static bool IsLangDefault()
     {
@@ -255,7 +255,7 @@ public class PlayerPrefsManager
         }
         else
         {
-            return PlayerPrefs.GetInt("LangType", 0) == 0;
+            return PlayerPrefs.GetInt("LangType", (Application.systemLanguage == SystemLanguage.Korean)? 0:1 ) == 0;
         }
     }
 
@@ -268,7 +268,7 @@ public class PlayerPrefsManager
     public static void SetLangType(int langType)
     {
         PlayerPrefs.SetInt("LangType", langType);
-        langType = 0;
+        PlayerPrefsManager.langType = langType;
     }
 
     // 음악 ------------------------

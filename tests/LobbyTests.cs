@@ -112,6 +112,16 @@ public class LobbyTests
 		Assert.Equal(new[] { "btn_gray,btn_yellow_m", "btn_gray,btn_yellow_m", "btn_yellow_m,btn_gray", "btn_yellow_m,btn_gray,btn_gray,btn_gray" }, selected);
 		TestGame.Find<EASettingPopup>().m_toggleButtons[3].m_buttons[1].onClick();
 		Assert.Equal("0 wins in a row", TestGame.Find<TierUI>().m_consecutiveLabel.text);
+
+		PlayerPrefsManager.RemoveData(); // the settings read into memory, no language saved
+		try
+		{
+			Assert.Equal(LangPack.langType == LangPack.LangType.KOR, PlayerPrefsManager.IsLangDefault());
+			LangPack.ChangeLangType(LangPack.LangType.KOR);
+			LangPack.ChangeLangType();
+			Assert.Equal(LangPack.LangType.ENG, LangPack.langType);
+		}
+		finally { PlayerPrefsManager.RemovePlayerPrefsData(); }
 	}
 
 	[Fact]
