@@ -698,6 +698,8 @@ public class EALobbyUI : MonoBehaviour
     {
         EAAdvertisements.instance.ShowAd(true, (bool success) =>
         {
+            if (!success)
+                return;
             m_enchantStoneAdTime = EAWWW.instance.GetServerTime();
             SaveEnchantStoneAdTime();
             updateEnchantStoneAd();
@@ -785,6 +787,8 @@ public class EALobbyUI : MonoBehaviour
     {
         EAAdvertisements.instance.ShowAd(true, (bool success) =>
         {
+            if (!success)
+                return;
             m_enchantStone40AdTime = EAWWW.instance.GetServerTime();
             SaveEnchantStone40AdTime();
             updateEnchantStone40Ad();

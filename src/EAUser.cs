@@ -1472,13 +1472,15 @@ public class EAUser : Nullable
         root.Add("SAVE_ATTENDANCE_DATE_KEY", PlayerPrefs.GetString(AttendanceManager.SAVE_ATTENDANCE_DATE_KEY));
 
         root.Add("SAVE_PUZZLE_TIME", PlayerPrefs.GetString(Config.SAVE_PUZZLE_TIME));
+        root.Add("SAVE_WEEK_RAID_DECK_KEY", PlayerPrefs.GetString(SAVE_WEEK_RAID_DECK_KEY));
 
         return Json.Serialize(root);
     }
     /// <summary>
     /// Writes every exported value back into PlayerPrefs; the in-memory profile changes only when
-    /// loadDatas() runs afterward. Every key except SAVE_PUZZLE_TIME must be present, or the
-    /// dictionary indexer throws. JSON that does not parse to an object writes nothing.
+    /// loadDatas() runs afterward. Every key except SAVE_PUZZLE_TIME and SAVE_WEEK_RAID_DECK_KEY must
+    /// be present, or the dictionary indexer throws; without the deck key the deck is emptied. JSON
+    /// that does not parse to an object writes nothing.
     /// </summary>
     public void loadDatas(string json)
     {
@@ -1508,6 +1510,7 @@ public class EAUser : Nullable
             {
                 PlayerPrefs.SetString(Config.SAVE_PUZZLE_TIME, (string)root["SAVE_PUZZLE_TIME"]);
             }
+            PlayerPrefs.SetString(SAVE_WEEK_RAID_DECK_KEY, root.ContainsKey("SAVE_WEEK_RAID_DECK_KEY") ? (string)root["SAVE_WEEK_RAID_DECK_KEY"] : string.Empty);
         }
     }
 

@@ -54,6 +54,7 @@ public class SplashUI : MonoBehaviour
             normalizedViewWidth = Mathf.RoundToInt((((float)Screen.height * (ManualWidth / ManualHeight)) / (float)Screen.width) * 1000f)/1000f;
             normalizedViewX = (1.0f - normalizedViewWidth) / 2.0f;
         }
+        Util.SetScissorRect(uiCamera, new Rect(normalizedViewX, normalizedViewY, normalizedViewWidth, normalizedViewHeight));
     }
     #endregion
 
