@@ -11,6 +11,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using SGuard;
 using MiniJSON;
 
@@ -170,10 +171,10 @@ public class EAUser : Nullable
 	/// </summary>
 	public void loadDatas()
 	{
-		// A first run is detected when neither the item list nor the gold key has ever been
-		// written.
+		// A first run is detected when neither the item list, the gold key nor the animal list
+		// has ever been written.
 		bool isFirstLoadData = true;
-		if (PlayerPrefs.HasKey (EA_ITEMS_KEY) || PlayerPrefs.HasKey (EA_WEALTH_KEY)) 
+		if (PlayerPrefs.HasKey (EA_ITEMS_KEY) || PlayerPrefs.HasKey (EA_WEALTH_KEY) || PlayerPrefs.HasKey (EA_SAVE_ANIMALS_KEY)) 
 		{
 			isFirstLoadData = false;
 		}
@@ -1227,14 +1228,16 @@ public class EAUser : Nullable
     }
     /// <summary>
     /// An empty value keeps MinValue. Saving with ToString and reading back with Parse both use the
-    /// current culture's format.
+    /// invariant culture's format; a value saved in the device's culture by older versions is read
+    /// with that culture.
     /// </summary>
     private void loadGiftBoxLastTime()
     {
         var savedTime = PlayerPrefs.GetString(SAVE_GIFT_BOX_KEY);
         if (0 < savedTime.Length)
         {
-            m_giftBoxLastTime = System.DateTime.Parse(savedTime);
+            if (!System.DateTime.TryParse(savedTime, CultureInfo.InvariantCulture, DateTimeStyles.None, out m_giftBoxLastTime))
+                m_giftBoxLastTime = System.DateTime.Parse(savedTime);
         }
     }
 
@@ -1248,7 +1251,7 @@ public class EAUser : Nullable
         if (serverTime != System.DateTime.MinValue)
         {
             m_giftBoxLastTime = serverTime;
-            PlayerPrefs.SetString(SAVE_GIFT_BOX_KEY, serverTime.ToString());
+            PlayerPrefs.SetString(SAVE_GIFT_BOX_KEY, serverTime.ToString(CultureInfo.InvariantCulture));
 
             return true;
         }
@@ -1469,13 +1472,15 @@ public class EAUser : Nullable
         root.Add("SAVE_ATTENDANCE_DATE_KEY", PlayerPrefs.GetString(AttendanceManager.SAVE_ATTENDANCE_DATE_KEY));
 
         root.Add("SAVE_PUZZLE_TIME", PlayerPrefs.GetString(Config.SAVE_PUZZLE_TIME));
+        root.Add("SAVE_WEEK_RAID_DECK_KEY", PlayerPrefs.GetString(SAVE_WEEK_RAID_DECK_KEY));
 
         return Json.Serialize(root);
     }
     /// <summary>
     /// Writes every exported value back into PlayerPrefs; the in-memory profile changes only when
-    /// loadDatas() runs afterward. Every key except SAVE_PUZZLE_TIME must be present, or the
-    /// dictionary indexer throws. JSON that does not parse to an object writes nothing.
+    /// loadDatas() runs afterward. Every key except SAVE_PUZZLE_TIME and SAVE_WEEK_RAID_DECK_KEY must
+    /// be present, or the dictionary indexer throws; without the deck key the deck is emptied. JSON
+    /// that does not parse to an object writes nothing.
     /// </summary>
     public void loadDatas(string json)
     {
@@ -1505,6 +1510,7 @@ public class EAUser : Nullable
             {
                 PlayerPrefs.SetString(Config.SAVE_PUZZLE_TIME, (string)root["SAVE_PUZZLE_TIME"]);
             }
+            PlayerPrefs.SetString(SAVE_WEEK_RAID_DECK_KEY, root.ContainsKey("SAVE_WEEK_RAID_DECK_KEY") ? (string)root["SAVE_WEEK_RAID_DECK_KEY"] : string.Empty);
         }
     }
 

@@ -45,7 +45,7 @@ public class LobbyTests
 		Assert.Empty(EnginePlayer.Errors);
 	}
 
-	// Day 30 is stored as count 0; the lobby used to look up day 0 and fail.
+	// Day 30 is stored as count 0; the lobby used to look up day 0 and fail, and the popup showed no day done.
 	[Fact]
 	public void AttendanceGrantsEachServerDayOnceThroughDay30ThenStartsOver()
 	{
@@ -80,7 +80,7 @@ public class LobbyTests
 					Assert.Equal(stones, EAUser.Instance.godStone);
 					TestGame.Tap("EALobbyUI.onClickAttendance");
 					Assert.Equal(30, TestGame.Find<AttendancePopup>().m_cells.Length);
-					if (day == 2) Assert.Equal(2, TestGame.Find<AttendancePopup>().m_cells.Count(c => c.m_spineObject.activeSelf));
+					Assert.Equal(day, TestGame.Find<AttendancePopup>().m_cells.Count(c => c.m_spineObject.activeSelf));
 				}
 			}
 		}
@@ -123,6 +123,16 @@ public class LobbyTests
 		Assert.Equal(new[] { "btn_gray,btn_yellow_m", "btn_gray,btn_yellow_m", "btn_yellow_m,btn_gray", "btn_yellow_m,btn_gray,btn_gray,btn_gray" }, selected);
 		TestGame.Find<EASettingPopup>().m_toggleButtons[3].m_buttons[1].onClick();
 		Assert.Equal("0 wins in a row", TestGame.Find<TierUI>().m_consecutiveLabel.text);
+
+		PlayerPrefsManager.RemoveData(); // the settings read into memory, no language saved
+		try
+		{
+			Assert.Equal(LangPack.langType == LangPack.LangType.KOR, PlayerPrefsManager.IsLangDefault());
+			LangPack.ChangeLangType(LangPack.LangType.KOR);
+			LangPack.ChangeLangType();
+			Assert.Equal(LangPack.LangType.ENG, LangPack.langType);
+		}
+		finally { PlayerPrefsManager.RemovePlayerPrefsData(); }
 	}
 
 	[Fact]
