@@ -116,7 +116,7 @@ public class AxisControllerBase : MonoBehaviour
 		if (this.checkMultiTouch == true )
 		{
 			//multiTouchMode
-			if (Input.touchCount < 2 )
+			if (Input.touchCount < 1 )
 			{
 				touchInfos[1].Reset();
 			}
@@ -391,10 +391,12 @@ public class AxisControllerBase : MonoBehaviour
 	/// Rejects moves shorter than MinimumSwipeDistance, measured in world units at depth 2 from
 	/// TouchCamera. It then snaps the screen move to whichever of up, down, left or right has the
 	/// largest positive dot product. For a move of (30, -50) the dots are -50, 50, -30 and 30, so
-	/// it returns (0, -1); on a tie, the strict comparison keeps the earlier direction.
+	/// it returns (0, -1); on a tie, the strict comparison keeps the earlier direction. Without a
+	/// TouchCamera there is no world distance, so it reports no swipe.
 	/// </summary>
 	protected Vector2 AnalyzeSwipe(CustomTouchInfo touchInfo)
 	{
+		if (TouchCamera == null) return Vector2.zero;
 		var beginWorld = TouchCamera.ScreenToWorldPoint (new Vector3(touchInfo.startPos.x, touchInfo.startPos.y, 2));
 		var endWorld = TouchCamera.ScreenToWorldPoint (new Vector3(touchInfo.currentPos.x, touchInfo.currentPos.y, 2));	
 		if (Vector3.Distance(endWorld, beginWorld) < MinimumSwipeDistance) return Vector2.zero;

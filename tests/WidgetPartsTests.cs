@@ -296,6 +296,8 @@ public class WidgetPartsTests
 	{
 		Fresh();
 		Camera cam = Obj("TouchCamera").AddComponent<Camera>();
+		// A controller with no touch camera takes the same touches (and swipes) without failing.
+		Obj("NoCamera").AddComponent<AxisControllerBase>();
 		AxisControllerBase stick = Add<AxisControllerBase>(Obj("Stick"), a => a.TouchCamera = cam);
 		List<Vector2> moves = new List<Vector2>(), swipes = new List<Vector2>();
 		stick.OnAxisMove += v => moves.Add(v);
@@ -324,6 +326,11 @@ public class WidgetPartsTests
 		Touch(Finger(0, TouchPhase.Stationary, 100, 100), Finger(1, TouchPhase.Moved, 560, 300));
 		Touch(Finger(0, TouchPhase.Stationary, 100, 100), Finger(1, TouchPhase.Ended, 500, 300));
 		Assert.Equal(new[] { new Vector2(-1, 0) }, swipes);
+		// The first finger lifts while the second stays: the second is still tracked and its flick counts.
+		Touch(Finger(0, TouchPhase.Stationary, 100, 100), Finger(2, TouchPhase.Began, 500, 300));
+		Touch(Finger(0, TouchPhase.Ended, 100, 100), Finger(2, TouchPhase.Moved, 500, 340));
+		Touch(Finger(2, TouchPhase.Ended, 500, 380));
+		Assert.Equal(new[] { new Vector2(-1, 0), new Vector2(0, 1) }, swipes);
 		Assert.Empty(EnginePlayer.Errors);
 	}
 
