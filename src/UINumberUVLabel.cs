@@ -235,7 +235,7 @@ public class UINumberUVLabel : MonoBehaviour {
 			return 1;
 		}
 
-		return (int)Mathf.Floor( Mathf.Log10( i ) ) + 1;
+		return (int)System.Math.Floor( System.Math.Log10( i ) ) + 1;
 	}
 	
 	private void ReDraw()
@@ -364,6 +364,7 @@ public class UINumberUVLabel : MonoBehaviour {
 		{
 			m_value = v;
 			m_currentType = type;
+			m_appliedValue = -1;
 
 			switch(m_currentType)
 			{

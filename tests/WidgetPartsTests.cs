@@ -62,7 +62,7 @@ public class WidgetPartsTests
 
 		// The UV label cuts a 7x7 sheet: digit d is cell d of the top row.
 		GameObject uvQuads = Obj("NumberUVLabel");
-		for (int i = 0; i < 3; i++) Obj("Quad" + i, uvQuads.transform).AddComponent<MeshRenderer>();
+		for (int i = 0; i < 8; i++) Obj("Quad" + i, uvQuads.transform).AddComponent<MeshRenderer>();
 		UINumberUVLabel uvLabel = Add<UINumberUVLabel>(uvQuads, l => l.size = Enumerable.Repeat(new Vector2(28, 32), 10).ToArray());
 		uvLabel.SetValue(42);
 		EnginePlayer.Step();
@@ -73,6 +73,12 @@ public class WidgetPartsTests
 		EnginePlayer.Step();
 		Assert.Equal(new Vector2(0, 1f / 7 * 6), Uv(uvQuads, 0));
 		Assert.Equal(Vector3.zero, uvQuads.transform.GetChild(1).localScale);
+		// A new type redraws the same value with its cells; 9,999,999 has seven digits, so the eighth cell collapses.
+		uvLabel.SetValue(0, 1);
+		Assert.Equal(uvLabel.offsets_type2[0], Uv(uvQuads, 0));
+		uvLabel.SetValue(10000000);
+		uvLabel.SetValue(9999999);
+		Assert.Equal(Vector3.zero, uvQuads.transform.GetChild(7).localScale);
 		// With a front icon, cell 0 is the icon (drawn left of the digits) and digit d is cell d + 1.
 		GameObject iconQuads = Obj("IconNumberUVLabel");
 		for (int i = 0; i < 2; i++) Obj("Quad" + i, iconQuads.transform).AddComponent<MeshRenderer>();
