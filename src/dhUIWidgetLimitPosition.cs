@@ -59,6 +59,10 @@ public class dhUIWidgetLimitPosition : MonoBehaviour
         }
 
         cachedTransform.localPosition = new Vector3(Mathf.Clamp(cachedTransform.localPosition.x + m_moveSpeed.x, minX, maxX), cachedTransform.localPosition.y, cachedTransform.localPosition.z);
+
+        // A drag delta moves the widget once; held still, the fling speed decays above.
+        if(isPressed)
+            m_moveSpeed = Vector2.zero;
     }
 
     void OnPress(bool isPressed)

@@ -177,7 +177,7 @@ public class WidgetPartsTests
 		EnginePlayer.Step();
 		Assert.Equal(0.5f, card.transform.position.x, 3);
 
-		// A handle relays press and drag to a strip that scrolls, flings on release and stops at its limits.
+		// A handle relays press and drag to a strip that scrolls (not while held still), flings on release and stops at its limits.
 		dhUIWidgetLimitPosition strip = Obj("Strip").AddComponent<dhUIWidgetLimitPosition>();
 		dhUIDrag handle = Obj("Handle").AddComponent<dhUIDrag>();
 		handle.target = strip.gameObject;
@@ -187,6 +187,7 @@ public class WidgetPartsTests
 			handle.SendMessage("OnDrag", new Vector2(-10, 0), SendMessageOptions.DontRequireReceiver);
 			EnginePlayer.Step();
 		}
+		EnginePlayer.Step();
 		Assert.Equal(-24f, strip.transform.localPosition.x, 3);
 		handle.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 		EnginePlayer.Advance(1f);
