@@ -22,7 +22,7 @@ public class dhUIWidgetAlign : MonoBehaviour
 
         if (1 != m_count && m_count > count)
         {
-            for (int i = (m_count - count - 1); i >= 0; --i )
+            for (int i = (m_count - Mathf.Max(count, 1) - 1); i >= 0; --i )
             {
                 DestroyImmediate(m_objects[i].gameObject);
                 m_objects.RemoveAt(i);
@@ -31,6 +31,7 @@ public class dhUIWidgetAlign : MonoBehaviour
             m_count = count;
         }
 
+        m_item.gameObject.SetActive((0 == count) ? false : true);
         if (1 < count)
         {
             for (int i = ((m_item.transform.parent == m_grid.transform) ? m_count : 1); i < count; ++i )
@@ -49,8 +50,7 @@ public class dhUIWidgetAlign : MonoBehaviour
 
         m_grid.Reposition();
 
-        m_count = count;
-        m_item.gameObject.SetActive((0 == count) ? false : true);
+        m_count = Mathf.Max(count, 1);
 
         switch (m_grid.arrangement)
         {

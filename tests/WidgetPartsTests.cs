@@ -286,6 +286,17 @@ public class WidgetPartsTests
 		for (int i = 0; i < 3; i++) pages.PreviousSelect();
 		Assert.Equal(new[] { true, false, false }, dots());
 
+		// A star row shows count copies of its template in a grid: three, none, then two.
+		UIGrid stars = Obj("Stars").AddComponent<UIGrid>();
+		dhUIWidgetAlign row = stars.gameObject.AddComponent<dhUIWidgetAlign>();
+		row.m_grid = stars;
+		row.m_item = Child<UISprite>(stars, "Star");
+		row.Show(3);
+		row.Show(0);
+		Assert.False(row.m_item.gameObject.activeSelf);
+		row.Show(2);
+		Assert.Equal(new[] { 0f, 200f }, stars.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.localPosition.x));
+
 		ListScrollBar scroll = Obj("Scroll").AddComponent<ListScrollBar>();
 		scroll.scrollLength = 200;
 		scroll.SetValue(0f);
