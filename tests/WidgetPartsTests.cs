@@ -62,7 +62,7 @@ public class WidgetPartsTests
 
 		// The UV label cuts a 7x7 sheet: digit d is cell d of the top row.
 		GameObject uvQuads = Obj("NumberUVLabel");
-		for (int i = 0; i < 3; i++) Obj("Quad" + i, uvQuads.transform).AddComponent<MeshRenderer>();
+		for (int i = 0; i < 8; i++) Obj("Quad" + i, uvQuads.transform).AddComponent<MeshRenderer>();
 		UINumberUVLabel uvLabel = Add<UINumberUVLabel>(uvQuads, l => l.size = Enumerable.Repeat(new Vector2(28, 32), 10).ToArray());
 		uvLabel.SetValue(42);
 		EnginePlayer.Step();
@@ -73,6 +73,12 @@ public class WidgetPartsTests
 		EnginePlayer.Step();
 		Assert.Equal(new Vector2(0, 1f / 7 * 6), Uv(uvQuads, 0));
 		Assert.Equal(Vector3.zero, uvQuads.transform.GetChild(1).localScale);
+		// A new type redraws the same value with its cells; 9,999,999 has seven digits, so the eighth cell collapses.
+		uvLabel.SetValue(0, 1);
+		Assert.Equal(uvLabel.offsets_type2[0], Uv(uvQuads, 0));
+		uvLabel.SetValue(10000000);
+		uvLabel.SetValue(9999999);
+		Assert.Equal(Vector3.zero, uvQuads.transform.GetChild(7).localScale);
 		// With a front icon, cell 0 is the icon (drawn left of the digits) and digit d is cell d + 1.
 		GameObject iconQuads = Obj("IconNumberUVLabel");
 		for (int i = 0; i < 2; i++) Obj("Quad" + i, iconQuads.transform).AddComponent<MeshRenderer>();
@@ -171,7 +177,7 @@ public class WidgetPartsTests
 		EnginePlayer.Step();
 		Assert.Equal(0.5f, card.transform.position.x, 3);
 
-		// A handle relays press and drag to a strip that scrolls, flings on release and stops at its limits.
+		// A handle relays press and drag to a strip that scrolls (not while held still), flings on release and stops at its limits.
 		dhUIWidgetLimitPosition strip = Obj("Strip").AddComponent<dhUIWidgetLimitPosition>();
 		dhUIDrag handle = Obj("Handle").AddComponent<dhUIDrag>();
 		handle.target = strip.gameObject;
@@ -181,6 +187,7 @@ public class WidgetPartsTests
 			handle.SendMessage("OnDrag", new Vector2(-10, 0), SendMessageOptions.DontRequireReceiver);
 			EnginePlayer.Step();
 		}
+		EnginePlayer.Step();
 		Assert.Equal(-24f, strip.transform.localPosition.x, 3);
 		handle.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 		EnginePlayer.Advance(1f);
@@ -279,6 +286,17 @@ public class WidgetPartsTests
 		for (int i = 0; i < 3; i++) pages.PreviousSelect();
 		Assert.Equal(new[] { true, false, false }, dots());
 
+		// A star row shows count copies of its template in a grid: three, none, then two.
+		UIGrid stars = Obj("Stars").AddComponent<UIGrid>();
+		dhUIWidgetAlign row = stars.gameObject.AddComponent<dhUIWidgetAlign>();
+		row.m_grid = stars;
+		row.m_item = Child<UISprite>(stars, "Star");
+		row.Show(3);
+		row.Show(0);
+		Assert.False(row.m_item.gameObject.activeSelf);
+		row.Show(2);
+		Assert.Equal(new[] { 0f, 200f }, stars.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.localPosition.x));
+
 		ListScrollBar scroll = Obj("Scroll").AddComponent<ListScrollBar>();
 		scroll.scrollLength = 200;
 		scroll.SetValue(0f);
@@ -356,6 +374,8 @@ public class WidgetPartsTests
 	{
 		Fresh();
 		Camera cam = Obj("TouchCamera").AddComponent<Camera>();
+		// A controller with no touch camera takes the same touches (and swipes) without failing.
+		Obj("NoCamera").AddComponent<AxisControllerBase>();
 		AxisControllerBase stick = Add<AxisControllerBase>(Obj("Stick"), a => a.TouchCamera = cam);
 		List<Vector2> moves = new List<Vector2>(), swipes = new List<Vector2>();
 		stick.OnAxisMove += v => moves.Add(v);
@@ -384,6 +404,11 @@ public class WidgetPartsTests
 		Touch(Finger(0, TouchPhase.Stationary, 100, 100), Finger(1, TouchPhase.Moved, 560, 300));
 		Touch(Finger(0, TouchPhase.Stationary, 100, 100), Finger(1, TouchPhase.Ended, 500, 300));
 		Assert.Equal(new[] { new Vector2(-1, 0) }, swipes);
+		// The first finger lifts while the second stays: the second is still tracked and its flick counts.
+		Touch(Finger(0, TouchPhase.Stationary, 100, 100), Finger(2, TouchPhase.Began, 500, 300));
+		Touch(Finger(0, TouchPhase.Ended, 100, 100), Finger(2, TouchPhase.Moved, 500, 340));
+		Touch(Finger(2, TouchPhase.Ended, 500, 380));
+		Assert.Equal(new[] { new Vector2(-1, 0), new Vector2(0, 1) }, swipes);
 		Assert.Empty(EnginePlayer.Errors);
 	}
 
