@@ -127,7 +127,7 @@ public class UINumberLabel : MonoBehaviour {
 			return 1;
 		}
 
-		return (int)Mathf.Floor( Mathf.Log10( i ) ) + 1;
+		return (int)System.Math.Floor( System.Math.Log10( i ) ) + 1;
 	}
 	
 	private void ReDraw()

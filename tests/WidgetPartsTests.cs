@@ -59,6 +59,7 @@ public class WidgetPartsTests
 		EnginePlayer.Step();
 		Assert.Equal(label.offsets[0], Uv(quads, 0));
 		Assert.Equal(Vector3.zero, quads.transform.GetChild(1).localScale);
+		Assert.Equal(7, label.intLen(9999999));
 
 		// The UV label cuts a 7x7 sheet: digit d is cell d of the top row.
 		GameObject uvQuads = Obj("NumberUVLabel");
