@@ -279,7 +279,7 @@ public class EAAnimal : ListDataBase {
     }
 
 	public void AddHP(float v) {
-		_currentHP += v;
+		_currentHP = Mathf.Min(hp, _currentHP + v);
 		if (null != ChangeHpCallback) {
 			ChangeHpCallback(new AttackData(v, false, 1, EAAnimalData.UnitType.None, false, false, true, true));
 		}
@@ -445,7 +445,7 @@ public class EAAnimal : ListDataBase {
 			}
 		}
 
-		dmg = Mathf.Max(1, dmg + fruitItemDamageIncrease);
+		dmg = Mathf.Max(1, dmg * (1f + fruitItemDamageIncrease));
 
 		if (callback != null) {
 			callback(isCritical, dmg);
