@@ -148,7 +148,8 @@ public class EAAnimalDetailPopup : PopupUI {
 
 	public void onClickSellButton() {
 		if(m_animal) {
-			EAUser.Instance.AddGold(m_animal.Price);
+			EAUser.Instance.SellAnimal(m_animal, HideUI);
+			m_animal = null;
 			Refresh();
 		}
 	}

@@ -155,6 +155,8 @@ public class EAAnimalInventoryTotalSellUI : MonoBehaviour
                 animalCell.Show(null, list[i].Animal);
 
                 m_cells.Add(animalCell);
+
+                addPrice(list[i].Animal.Price);
             }
 
             m_scrollViewGrid.reposition();
