@@ -80,7 +80,7 @@ public class EAAnimalFusionPopup : PopupUI
 
             m_selectCell = cell;
 
-            SelectAnimal = cell.Animal;
+            SelectAnimal = cell ? cell.Animal : null;
         }
 
         updateFusionButton();

@@ -183,7 +183,7 @@ public class EAAnimalInventoryPopup : PopupUI
                 if (x.Data.unitType == y.Data.unitType || type == EAAnimalData.UnitType.None)
                 {
                     if (x.Data.id == y.Data.id)
-                        return x.enchant > y.enchant ? -1 : 1;
+                        return y.enchant.CompareTo(x.enchant);
 
                     return x.Data.id > y.Data.id ? -1 : 1;
                 }
@@ -198,14 +198,14 @@ public class EAAnimalInventoryPopup : PopupUI
                 else
                 {
                     if (x.Data.Grade == y.Data.Grade)
-                        return x.enchant > y.enchant ? -1 : 1;
+                        return y.enchant.CompareTo(x.enchant);
 
                     return x.Data.Grade > y.Data.Grade ? -1 : 1;
                 }
             }
             else
             {
-                return x.enchant > y.enchant ? -1 : 1;
+                return y.enchant.CompareTo(x.enchant);
             }
         });
 
@@ -361,7 +361,8 @@ public class EAAnimalInventoryPopup : PopupUI
                 if (EAUser.Instance.WeekRaidDeck[i] != null
                     && EAUser.Instance.WeekRaidDeck[i].Key == cell.Animal.Key)
                 {
-                    m_sellSelectCells.Add(cell);
+                    if (!m_sellSelectCells.Contains(cell))
+                        m_sellSelectCells.Add(cell);
                     return true;
                 }
             }
@@ -378,6 +379,7 @@ public class EAAnimalInventoryPopup : PopupUI
             {
                 m_sellSelectCells[i].Unselect();
                 m_sellSelectCells.Remove(m_sellSelectCells[i]);
+                --i;
             }
         }
     }

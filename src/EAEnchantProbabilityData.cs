@@ -35,6 +35,8 @@ public class EAEnchantProbabilityData : LZEntity
         StatusIncrement = data.GetFloat("StatusIncrement");
         Status = data.GetFloat("Status");
 
+        EnchantProbabilitys.Clear();
+        SellPrices.Clear();
         EnchantProbabilitys.Add(data.GetFloat("EnchantProbability_1"));
         EnchantProbabilitys.Add(data.GetFloat("EnchantProbability_2"));
         EnchantProbabilitys.Add(data.GetFloat("EnchantProbability_3"));
