@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -114,6 +115,25 @@ public class AnimalTests
 		TestGame.Tap("EAAnimalSellPopup.OnClickOK");
 		Assert.Equal(gold + sparrow.Price + gecko.Price, EAUser.Instance.gold);
 		Assert.Equal(new[] { 1 }, EAUser.Instance.Animals.SelectMany(p => p.Value).Select(a => a.Data.id));
+
+		// the total-sell panel filled through SetList adds up its animals' prices
+		EnginePlayer.Advance(1f);
+		TestGame.Tap("EAAnimalInventoryPopup.onClickTotalSell");
+		EAAnimalInventoryTotalSellUI total = TestGame.Find<EAAnimalInventoryTotalSellUI>();
+		total.SetList(Inventory());
+		EnginePlayer.Advance(1f);
+		Assert.Equal(EAUser.Instance.Animals[1][0].Price.ToString(), total.m_valueLabelRolling.m_label.text);
+
+		// the detail popup's sell button sells the animal once
+		EAAnimal deer2 = TestGame.NewAnimal(25, 5);
+		EAAnimalDetailPopup detail = new GameObject("Detail").AddComponent<EAAnimalDetailPopup>();
+		detail.m_alignTools = new AlignTools[0];
+		detail.SetPopupInfo(PopupType.EAAnimalSellPopup, new EAAnimalDetailPopupData(deer2));
+		gold = EAUser.Instance.gold;
+		detail.onClickSellButton();
+		detail.onClickSellButton();
+		Assert.Equal(gold + deer2.Price, EAUser.Instance.gold);
+		Assert.Null(EAUser.Instance.GetAnimal(deer2.Key));
 		Assert.Empty(EnginePlayer.Errors);
 	}
 
@@ -158,6 +178,12 @@ public class AnimalTests
 		Assert.Equal(1, rabbit.enchant);
 		Assert.Equal(15, EAUser.Instance.gold);
 		Assert.False(popup.m_stopAutoEnchantObject.activeSelf);
+
+		// a table row updated with new data reads the new chances
+		EAEnchantProbabilityTable.GetData(1).Update(new JSONObject("{\"ID\": 1, \"Price\": 1, \"StatusIncrement\": 1, \"Status\": 1, \"EnchantProbability_1\": 0.5}"));
+		rabbit.enchant = 0;
+		popup.Refresh();
+		Assert.Equal("Success 50.0%", info.m_enchantProbabilityLabel.text);
 		Assert.Empty(EnginePlayer.Errors);
 	}
 
@@ -194,12 +220,35 @@ public class AnimalTests
 		EAAnimalFusionCell cell = Assert.Single(TestGame.Live<EAAnimalFusionCell>());
 		Assert.Same(b, cell.Animal);
 		Click(cell.onClickButton);
+		EAAnimalFusionPopup fusion = TestGame.Find<EAAnimalFusionPopup>();
+		fusion.SelectCell(null);
+		Assert.Null(fusion.SelectAnimal);
+		Click(cell.onClickButton);
 		TestGame.Tap("EAAnimalFusionPopup.onClickFusionButton");
 		EnginePlayer.Advance(2f);
 		Assert.Null(EAUser.Instance.GetAnimal(a.Key));
 		Assert.Null(EAUser.Instance.GetAnimal(b.Key));
 		Assert.Equal(2, EAUser.Instance.RepresentativeAnimal.Data.Grade);
 		Assert.Equal(2, EAUser.Instance.Animals.SelectMany(p => p.Value).Count());
+		Assert.Empty(EnginePlayer.Errors);
+	}
+
+	[Fact]
+	public void TeamModeKeepsADeckAnimalMarkedOnceAndAnUnpickedOneCanBePickedAgain()
+	{
+		TestGame.Lobby(true);
+		EAAnimal rabbit = EAUser.Instance.Animals[1][0];
+		EAUser.Instance.InsertWeekRaidDeck(0, rabbit);
+		PopupUI.ShowPopup(PopupType.EAAnimalInventoryPopup, new EAAnimalInventoryPopupData(EAAnimalInventoryPopupData.ViewMode.Team));
+		EnginePlayer.Advance(1f);
+		EAAnimalInventoryPopup popup = TestGame.Find<EAAnimalInventoryPopup>();
+		Click(popup.Refresh);
+		Click(popup.Refresh);
+		Assert.Single((List<EAAnimalInventoryCell>)typeof(EAAnimalInventoryPopup).GetField("m_sellSelectCells", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(popup));
+		Click(popup.m_selectBossDeckUI.m_cells[0].onClick);
+		Assert.Null(EAUser.Instance.WeekRaidDeck[0]);
+		Click(Inventory()[0].onClickButton);
+		Assert.Same(rabbit, EAUser.Instance.WeekRaidDeck[0]);
 		Assert.Empty(EnginePlayer.Errors);
 	}
 
@@ -254,6 +303,16 @@ public class AnimalTests
 		TestGame.Tap("AnimalEquipFruitItemCell.onClick");
 		Assert.Null(rabbit.GetEquipFruitItem(0));
 		Assert.Equal(100f, rabbit.hp, 3);
+
+		// healing stops at full HP; a +50% damage fruit against birds multiplies the damage (8..10 before it)
+		rabbit.ResetHP();
+		rabbit.AddHP(5f);
+		Assert.Equal(rabbit.hp, rabbit.CurreentHP);
+		FruitItem bane = new FruitItem(EAFruitItemTable.GetData(7), EAFruitItemManager.Instance.UseFruitItemKey(), 1, 0, 0.5f);
+		EAFruitItemManager.Instance.AddFruitItem(bane, true);
+		rabbit.EquipFruitItem(0, bane);
+		for (int i = 0; i < 10; i++)
+			rabbit.GetDamage(EAAnimalData.UnitType.Bird, 0f, (critical, damage) => Assert.True(damage >= 11.9f, damage.ToString()));
 		Assert.Empty(EnginePlayer.Errors);
 	}
 
