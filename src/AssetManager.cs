@@ -262,6 +262,7 @@ public class AssetManager : MonoBehaviour
                         if (assetRef.assetName == "prefab_unit")
                         {
                             string unitPath = Path.Combine(m_assetPath, (assetRef.assetName));
+                            System.IO.Compression.ZipFile.ExtractToDirectory(fullPath.ToString(), unitPath, true);
                             PlayerPrefsManager.IsUnzipUnitAsset = true;
                             string[] fileNames = Directory.GetFiles(unitPath);
                             foreach (string fileName in fileNames)
@@ -308,7 +309,7 @@ public class AssetManager : MonoBehaviour
                 if (assetRef.assetName == "prefab_unit")
                 {
                     string unitPath = Path.Combine(m_assetPath, (assetRef.assetName));
-                    if (!PlayerPrefsManager.IsUnzipUnitAsset == true)
+                    if (!PlayerPrefsManager.IsUnzipUnitAsset == true || !Directory.Exists(unitPath))
                     {
                         if (Directory.Exists(unitPath))
                         {
@@ -318,6 +319,7 @@ public class AssetManager : MonoBehaviour
                                 File.Delete(oldfileNames[i]);
                             }
                         }
+                        System.IO.Compression.ZipFile.ExtractToDirectory(fullPath.ToString(), unitPath, true);
                         PlayerPrefsManager.IsUnzipUnitAsset = true;
                     }
                     string[] fileNames = Directory.GetFiles(unitPath);
