@@ -186,7 +186,7 @@ public class HttpManager : MonoBehaviour
         HttpStatus status = HttpStatus.Ok;
 
         WWW www = null;
-        if (queue.param != null || queue.paramBytes != null || queue.bytes != null)
+        if (queue.Method == Method.Post && (queue.param != null || queue.paramBytes != null || queue.bytes != null))
         {
             WWWForm wwwFrom = new WWWForm();
             if (queue.paramBytes != null)
@@ -219,12 +219,21 @@ public class HttpManager : MonoBehaviour
             else
             {
                 Log.i(Log.Category.Http, "[HttpManager->_download_7] queue:" + queue + " wwwForm.data : " + wwwFrom.data + " Header : " + GetHeader());
-                www = new WWW(url, wwwFrom.data, GetHeader());
+                Dictionary<string, string> headers = GetHeader();
+                headers["Content-Type"] = wwwFrom.headers["Content-Type"];
+                www = new WWW(url, wwwFrom.data, headers);
             }
         }
         else
         {
             // WWW for GET 
+            if (queue.param != null)
+            {
+                foreach (KeyValuePair<string, string> param in queue.param)
+                {
+                    url += (url.Contains("?") ? "&" : "?") + Uri.EscapeDataString(param.Key) + "=" + Uri.EscapeDataString(param.Value);
+                }
+            }
             www = new WWW(url, null, GetHeader());
         }
 
@@ -280,7 +289,8 @@ public class HttpManager : MonoBehaviour
 
         if (queue.callBackByte != null)
         {
-            data = www.bytes;
+            if (!isTimeout)
+                data = www.bytes;
             queue.callBackByte(status, (byte[])data);
         }
         else if (queue.callBackString != null)
