@@ -479,7 +479,7 @@ public class ImageLoader : MonoBehaviour
         }
         
         for (int i = 0; i < threadNumber; i ++) {
-            Instance.StartCoroutine(Instance._cacheImages(i));
+            Instance.StartCoroutine("_cacheImages", i);
         }
     }
 
