@@ -99,7 +99,15 @@ public class EAWWW : MonoBehaviour
 			return m_serverTime.AddSeconds (m_elTime);
 		}
         HttpWebRequest request = (HttpWebRequest)WebRequest.Create ("http://www.google.com");
-        HttpWebResponse response = (HttpWebResponse)request.GetResponse ();
+        HttpWebResponse response;
+        try
+        {
+            response = (HttpWebResponse)request.GetResponse ();
+        }
+        catch (WebException)
+        {
+            return DateTime.MinValue;
+        }
         if (response.StatusCode == HttpStatusCode.OK) 
         {
             DateTime time = Convert.ToDateTime (response.Headers.Get("Date"));
