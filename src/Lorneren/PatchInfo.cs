@@ -55,8 +55,9 @@ namespace Lorneren
 				{
 					if(fi.Exists)
 					{
-						Debug.Log ("text : " + fi.OpenText ().ReadToEnd ());
-						Import(new JSONObject(fi.OpenText ().ReadToEnd ())); 
+						string text = File.ReadAllText (fi.FullName);
+						Debug.Log ("text : " + text);
+						Import(new JSONObject(text)); 
 					}
 				}
 			}
