@@ -90,6 +90,8 @@ public partial class JSONObject
 				} else if (typeof (T) == typeof (double)) {
 					return (T)(object)Convert.ToDouble (value);
 				}
+			} else if (typeof (T) == typeof (string)) {
+				return (T)(object)string.Format ("{0}", value);
 			}
 		} else if (value is T) {
 			return (T)value;

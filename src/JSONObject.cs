@@ -64,14 +64,16 @@ public partial class JSONObject
 				// key
 				builder.Append (string.Format ("\"{0}\":", fields [j]));
 
-				int number;
-				float floatNum;
 				bool boolVal;
 
-				if (int.TryParse (cells [j], out number) || float.TryParse (cells [j], out floatNum) || bool.TryParse (cells [j], out boolVal)) {
+				if (Regex.IsMatch (cells [j], @"^[ \t]*(-?(0|[1-9][0-9]*)(\.[0-9]+)?([eE][+-]?[0-9]+)?|true|false)[ \t]*$")) {
 					builder.Append (cells [j]);
+				} else if (bool.TryParse (cells [j], out boolVal)) {
+					builder.Append (boolVal ? "true" : "false");
 				} else {
-					builder.Append (string.Format ("\"{0}\"", cells [j]));
+					// A quoted cell loses its quotes and its doubled quotes; quotes are then escaped as in TsvToJson
+					string cell = cells [j].Length > 1 && cells [j].StartsWith ("\"") && cells [j].EndsWith ("\"") ? cells [j].Substring (1, cells [j].Length - 2).Replace ("\"\"", "\"") : cells [j];
+					builder.Append (string.Format ("\"{0}\"", cell.Replace ("\\\"", "\"").Replace ("\"", "\\\"")));
 				}
 
 				if (j < cells.Length - 1) {
@@ -121,12 +123,12 @@ public partial class JSONObject
 				// key
 				builder.Append (string.Format ("\"{0}\":", fields [j]));
 
-				int number;
-				float floatNum;
 				bool boolVal;
 
-				if (int.TryParse (cells [j], out number) || float.TryParse (cells [j], out floatNum) || bool.TryParse (cells [j], out boolVal)) {
+				if (Regex.IsMatch (cells [j], @"^[ \t]*(-?(0|[1-9][0-9]*)(\.[0-9]+)?([eE][+-]?[0-9]+)?|true|false)[ \t]*$")) {
 					builder.Append (cells [j]);
+				} else if (bool.TryParse (cells [j], out boolVal)) {
+					builder.Append (boolVal ? "true" : "false");
 				} else {
 					// 문자열 내의 이중따옴표 이스케이프 문자와 이중따옴표 모두 치환
 					builder.Append (string.Format ("\"{0}\"",  cells [j].Replace ("\\\"", "\"").Replace ("\"", "\\\""))); 
