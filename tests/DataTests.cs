@@ -28,6 +28,17 @@ public class DataTests
 	}
 
 	[Fact]
+	public void TableTextBecomesJsonKeepingEachCell()
+	{
+		JSONObject tsv = new JSONObject("{\"t\":" + JSONObject.TsvToJson("id\tshown\trate\tnote\n7\tTRUE\t.5\tNaN") + "}").GetJSONList("t")[0];
+		Assert.True(tsv.GetBoolean("shown"));
+		Assert.Equal(new[] { "7", ".5", "NaN" }, new[] { tsv.GetString("id", "none"), tsv.GetString("rate"), tsv.GetString("note") });
+		JSONObject csv = new JSONObject("{\"t\":" + JSONObject.CsvToJson("name,shown,text\n\"Kim, J\",False,\"say \"\"hi\"\"\"") + "}").GetJSONList("t")[0];
+		Assert.Equal(new[] { "Kim, J", "say \"hi\"" }, new[] { csv.GetString("name"), csv.GetString("text") });
+		Assert.False(csv.GetBoolean("shown", true));
+	}
+
+	[Fact]
 	public void UtilParsesEnumsAndDrawsWithinBounds()
 	{
 		Assert.Equal(EAAnimalData.UnitType.Reptile, Util.Parse<EAAnimalData.UnitType>("Reptile"));

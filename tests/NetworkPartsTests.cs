@@ -1,9 +1,13 @@
 // Parts no screen calls yet, used as a program would: HttpManager's request queue and cookie, ImageLoader's photo
-// cache, AssetManager's downloads checked against the patch list's versions, and encrypted downloaded tables.
+// cache, AssetManager's downloads checked against the patch list's versions (the unit archive extracted), and
+// encrypted downloaded tables; also EAWWW's server time while its server is out of reach.
 // Requests go through the proxy setting to the server stand-in (/cookie echoes, /files/<name> serves FilesDir).
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Net;
 using System.Reflection;
 using System.Text;
 using Lorneren;
@@ -36,14 +40,15 @@ public class NetworkPartsTests
 		PlayerPrefsManager.SetCookieInfo(string.Empty);
 		var answers = new List<KeyValuePair<HttpManager.HttpStatus, string>>();
 		HttpManager.CallbackByte keep = (status, data) => answers.Add(new KeyValuePair<HttpManager.HttpStatus, string>(status, Encoding.UTF8.GetString(data)));
-		HttpManager.Get("http://api.game.example/cookie", null, keep);
+		HttpManager.Get("http://api.game.example/cookie", new Dictionary<string, string> { { "page", "2" } }, keep);
 		JSON.Post("http://api.game.example/cookie", new Dictionary<string, string> { { "nickname", "kim" } }, keep);
 		HttpManager.Post("http://api.game.example/cookie", Encoding.UTF8.GetBytes("{\"a\":1}"), keep);
 		HttpManager.Get("http://cdn.example/files/missing.png", null, keep);
-		TestGame.Until(() => answers.Count == 4, 20);
+		JSON.Post("http://rewards.example/youranimal_coupon.php", new Dictionary<string, string> { { "nickname", TestGame.Unique("kim") } }, keep);
+		TestGame.Until(() => answers.Count == 5, 20);
 
 		JSONObject first = new JSONObject(answers[0].Value);
-		Assert.Equal("GET", first.GetString("method"));
+		Assert.Equal(new[] { "GET", "" }, new[] { first.GetString("method"), first.GetString("body") });
 		Assert.Null(first.Get("cookie"));
 		string cookie = PlayerPrefsManager.GetCookieInfo();
 		Assert.StartsWith("session=", cookie);
@@ -53,7 +58,20 @@ public class NetworkPartsTests
 		Assert.Equal(new[] { "POST", cookie, "{\"a\":1}" }, new[] { third.GetString("method"), third.GetString("cookie"), third.GetString("body") });
 		Assert.Equal(HttpManager.HttpStatus.Ok, answers[2].Key);
 		Assert.Equal(HttpManager.HttpStatus.NotFound, answers[3].Key);
+		Assert.Equal(1, new JSONObject(answers[4].Value).GetInt("result"));
 		Assert.Empty(EnginePlayer.Errors);
+	}
+
+	[Fact]
+	public void ServerTimeIsMinValueWhileTheTimeServerCannotBeReached()
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", TestGame.FreshDir());
+		NewProcess();
+		IWebProxy proxy = WebRequest.DefaultWebProxy;
+		WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:1");
+		try { Assert.Equal(DateTime.MinValue, EAWWW.instance.GetServerTime()); }
+		finally { WebRequest.DefaultWebProxy = proxy; }
+		Assert.NotEqual(DateTime.MinValue, EAWWW.instance.GetServerTime());
 	}
 
 	[Fact]
@@ -87,6 +105,21 @@ public class NetworkPartsTests
 	}
 
 	[Fact]
+	public void ImageLoaderCallsBackABatchOnlyOnceAllOfItIsCached()
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", TestGame.FreshDir());
+		NewProcess(typeof(ImageLoader));
+		string url = Serve("batch-" + Guid.NewGuid().ToString("N") + ".png", new Texture2D(2, 2).EncodeToPNG());
+		string[] batch = Enumerable.Range(0, 11).Select(i => i % 5 == 0 ? url + "?" + i : "").ToArray();
+		bool? allCached = null;
+		ImageLoader.CacheImages(new[] { url + "?old" }, () => allCached = false);
+		ImageLoader.CacheImages(batch, () => allCached = batch.All(u => u == "" || File.Exists(Path.Combine(Application.temporaryCachePath, "fb_photo_cache", Util.MD5(u)))));
+		TestGame.Until(() => allCached != null, 20);
+		Assert.True(allCached);
+		Assert.Empty(EnginePlayer.Errors);
+	}
+
+	[Fact]
 	public void PatchListVersionsDecideWhetherACachedAssetIsFetchedAgain()
 	{
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", TestGame.FreshDir());
@@ -102,6 +135,7 @@ public class NetworkPartsTests
 				+ "\"assetVersions\":[{\"name\":\"" + name + "\",\"url\":\"" + url + "\",\"version\":\"" + version + "\"}]}"));
 			VersionInfo list = new VersionInfo();
 			list.Load();
+			File.Open(list.fullPath, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
 			Assert.Equal(AssetManager.AssetType.Table, list.patchInfos["EAItems"].patchType);
 			PatchInfo p = list.patchInfos[name];
 			int result = -2;
@@ -123,6 +157,31 @@ public class NetworkPartsTests
 		File.Delete(Path.Combine(TestGame.Server.FilesDir, name + ".unity3d"));
 		Assert.Equal(0, load("changed"));
 		Assert.False(File.Exists(local));
+		Assert.Empty(EnginePlayer.Errors);
+	}
+
+	[Fact]
+	public void UnitArchiveIsExtractedAndItsBundlesFoundAgainFromTheCachedArchive()
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", TestGame.FreshDir());
+		MemoryStream zip = new MemoryStream();
+		using (ZipArchive archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
+		using (Stream entry = archive.CreateEntry("lion.unity3d").Open()) entry.Write(new byte[] { 1, 2 }, 0, 2);
+		string url = Serve("units" + Guid.NewGuid().ToString("N") + ".zip", zip.ToArray());
+		Func<string, int> load = version =>
+		{
+			NewProcess();
+			int result = -2;
+			AssetManager.LoadAsset(new AssetManager.AssetBundleRef(AssetManager.AssetType.AssetBundle, "prefab_unit", url, version), null, r => result = (int)r);
+			TestGame.Until(() => result != -2, 20);
+			return AssetManager.LoadUnitAssetBundle("lion") == null ? -1 : result;
+		};
+		string units = Path.Combine(Application.temporaryCachePath, "Assets", "prefab_unit");
+		Assert.Equal(1, load("new"));
+		Directory.Delete(units, true);
+		Assert.Equal(1, load(Util.MD5File(units + ".zip")));
+		PlayerPrefsManager.IsUnzipUnitAsset = false;
+		Assert.Equal(1, load(Util.MD5File(units + ".zip")));
 		Assert.Empty(EnginePlayer.Errors);
 	}
 
