@@ -206,6 +206,8 @@ public class EADamageUI : RHMonoBehaviour
                 m_label.cachedGameObject.SetActive(0 >= attackData.Damage);
             if (m_damageBlueLabel)
                 m_damageBlueLabel.cachedGameObject.SetActive(0 < attackData.Damage);
+            if (m_missObject)
+                m_missObject.SetActive(false);
 
             if (showLabel)
             {

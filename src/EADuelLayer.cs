@@ -118,7 +118,7 @@ public class EADuelLayer : MonoBehaviour {
 	public void ShowEnemyAnimal(EAAnimal enemy, bool isShowMove = false, Action showFinishedCallback = null) {
 		m_enemyAnimal = enemy;
 		if (m_enemyAnimal) {
-			m_myDuelAnimal.cacheGameObject.SetActive(true);
+			m_enemyDuelAnimal.cacheGameObject.SetActive(true);
 
 			m_enemyAnimal.DeathCallback = (duelAnimal) => {
 				EndDuel(true, m_enemyDeathSpine);

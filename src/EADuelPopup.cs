@@ -20,6 +20,8 @@ public class EADuelPopup : PopupUI {
             m_duelLayer.FinishedCallback = (bool isWin) => {
                 EndDuel(isWin);
             };
+            m_duelLayer.Show(myAnimal, enemyAnimal);
+            m_duelLayer.Play();
         }
 
         if (m_endPopup) {

@@ -83,7 +83,7 @@ public class EADungeonRewardPopup : PopupUI
             }
         }
 
-        if ( data.type == EADungeonRewardPopup.Type.VS)
+        if ( null != data && data.type == EADungeonRewardPopup.Type.VS)
         {
             if (null != m_rankScoreLabelRolling)
             {
@@ -105,7 +105,7 @@ public class EADungeonRewardPopup : PopupUI
 
         if( null != m_rankObject )
         {
-            m_rankObject.SetActive( EADungeonRewardPopup.Type.VS == data.type );
+            m_rankObject.SetActive( null != data && EADungeonRewardPopup.Type.VS == data.type );
         }
 
 		base.SetPopupInfo( popupType, popupData, okAction, cancelAction, param );

@@ -38,6 +38,12 @@ public class DungeonTowerTests
 		float hp = enemy.CurreentHP;
 		Assert.True(EngineConsole.Tap("TouchArea"));
 		Assert.True(enemy.CurreentHP < hp);
+		// a pooled damage number that showed a miss shows damage without the miss
+		EADamageUI ui = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("EA/EADamageUI")).GetComponent<EADamageUI>();
+		ui.Show(new AttackData(0, false, 1, enemy.Data.unitType, miss: true), Vector3.zero);
+		TestGame.Until(() => ui.status == EADamageUI.Status.Cache, 3);
+		ui.Show(new AttackData(-10, false, 1, enemy.Data.unitType), Vector3.zero);
+		Assert.False(ui.m_missObject.activeSelf);
 
 		TestGame.Until(() => TestGame.Screen.Contains("Floor 3"), 60);
 		EnginePlayer.Advance(0.6f);
@@ -124,6 +130,18 @@ public class DungeonTowerTests
 		Assert.Contains("NextButton: \"" + LangPack.Get("Retry") + "\"", TestGame.Screen);
 		Assert.Equal(3, EAUser.Instance.tower);
 		Assert.Equal(gold + 200, EAUser.Instance.gold);
+		Assert.NotNull(PopupUI.ShowPopup(PopupType.EADungeonRewardPopup)); // with no data: no rewards, no rank
+		Assert.Empty(EnginePlayer.Errors);
+	}
+
+	[Fact]
+	public void DuelPopupFightsTheTowerFloorToAResult()
+	{
+		Equip(59);
+		EADuelPopup popup = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("EA/Popup/EADuelPopup")).GetComponent<EADuelPopup>();
+		EnginePlayer.Step();
+		TestGame.Until(() => popup.m_endPopup.activeSelf, 60);
+		Assert.Equal(EADuelLayer.Status.End, popup.m_duelLayer.status);
 		Assert.Empty(EnginePlayer.Errors);
 	}
 
