@@ -357,12 +357,13 @@ public class DuelAnimal : MonoBehaviour
 	List<DebufferData> m_debuffers = new List<DebufferData>();
 	public void Turn()
 	{
-		for (int i = 0; i < m_debuffers.Count; i++) {
-			m_debuffers [i].Turn (delegate() {
+		for (int i = m_debuffers.Count - 1; i >= 0; i--) {
+			DebufferData debuffer = m_debuffers [i];
+			debuffer.Turn (delegate() {
 				if( null != FinishedDefferCallback ){
-					FinishedDefferCallback( m_debuffers[i] ,this);
+					FinishedDefferCallback( debuffer ,this);
 				}
-				m_debuffers.Remove (m_debuffers [i]);
+				m_debuffers.Remove (debuffer);
 			});
 		}
 	}

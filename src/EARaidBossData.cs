@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 public class EARaidBossData : LZEntity
 {
@@ -65,75 +66,75 @@ public class EARaidBossData : LZEntity
 
 		unitType = Util.Parse<EAAnimalData.UnitType>(data.GetString("UnitType"));
 		
-		string[] tmpSkills = data.GetString("Skills").Split('/');
-		if(0 < tmpSkills.Length)
+		string[] tmpSkills = data.GetString("Skills").Split(new char[] { '/' }, System.StringSplitOptions.RemoveEmptyEntries);
+		if(0 <= tmpSkills.Length)
 		{
 			Skills = new int[tmpSkills.Length];
 			for(int i = 0; i < tmpSkills.Length; i++)
 				Skills[i] = int.Parse(tmpSkills[i]);
 		}
-		string[] tmpSkillTriggerRates = data.GetString("SkillTriggerRates").Split('/');
-		if(0 < tmpSkillTriggerRates.Length)
+		string[] tmpSkillTriggerRates = data.GetString("SkillTriggerRates").Split(new char[] { '/' }, System.StringSplitOptions.RemoveEmptyEntries);
+		if(0 <= tmpSkillTriggerRates.Length)
 		{
 			SkillTriggerRates = new float[tmpSkillTriggerRates.Length];
 			for(int i = 0; i < tmpSkillTriggerRates.Length; i++)
-				SkillTriggerRates[i] = float.Parse(tmpSkillTriggerRates[i]);
+				SkillTriggerRates[i] = float.Parse(tmpSkillTriggerRates[i], CultureInfo.InvariantCulture);
 		}
 
 		RewardMinGold = data.GetInt("RewardMinGold");
 		RewardMaxGold = data.GetInt("RewardMaxGold");
 		RewardMinGodStoneRate = data.GetFloat("RewardMinGodStoneRate");
 		RewardMaxGodStoneRate = data.GetFloat("RewardMaxGodStoneRate");
-		string[] tmpRewardItemIDs = data.GetString("RewardItemIDs").Split('/');
-		if(0 < tmpRewardItemIDs.Length)
+		string[] tmpRewardItemIDs = data.GetString("RewardItemIDs").Split(new char[] { '/' }, System.StringSplitOptions.RemoveEmptyEntries);
+		if(0 <= tmpRewardItemIDs.Length)
 		{
 			RewardItemIDs = new int[tmpRewardItemIDs.Length];
 			for(int i = 0; i < tmpRewardItemIDs.Length; i++)
 				RewardItemIDs[i] = int.Parse(tmpRewardItemIDs[i]);
 		}
-		string[] tmpRewardItemMinRates = data.GetString("RewardItemMinRates").Split('/');
-		if(0 < tmpRewardItemMinRates.Length)
+		string[] tmpRewardItemMinRates = data.GetString("RewardItemMinRates").Split(new char[] { '/' }, System.StringSplitOptions.RemoveEmptyEntries);
+		if(0 <= tmpRewardItemMinRates.Length)
 		{
 			RewardItemMinRates = new float[tmpRewardItemMinRates.Length];
 			for(int i = 0; i < tmpRewardItemMinRates.Length; i++)
-				RewardItemMinRates[i] = float.Parse(tmpRewardItemMinRates[i]);
+				RewardItemMinRates[i] = float.Parse(tmpRewardItemMinRates[i], CultureInfo.InvariantCulture);
 		}
-		string[] tmpRewardItemMaxRates = data.GetString("RewardItemMaxRates").Split('/');
-		if(0 < tmpRewardItemMaxRates.Length)
+		string[] tmpRewardItemMaxRates = data.GetString("RewardItemMaxRates").Split(new char[] { '/' }, System.StringSplitOptions.RemoveEmptyEntries);
+		if(0 <= tmpRewardItemMaxRates.Length)
 		{
 			RewardItemMaxRates = new float[tmpRewardItemMaxRates.Length];
 			for(int i = 0; i < tmpRewardItemMaxRates.Length; i++)
-				RewardItemMaxRates[i] = float.Parse(tmpRewardItemMaxRates[i]);
+				RewardItemMaxRates[i] = float.Parse(tmpRewardItemMaxRates[i], CultureInfo.InvariantCulture);
 		}
-		string[] tmpRewardItemCounts = data.GetString("RewardItemCount").Split('/');
-		if(0 < tmpRewardItemCounts.Length)
+		string[] tmpRewardItemCounts = data.GetString("RewardItemCount").Split(new char[] { '/' }, System.StringSplitOptions.RemoveEmptyEntries);
+		if(0 <= tmpRewardItemCounts.Length)
 		{
 			RewardItemCount = new int[tmpRewardItemCounts.Length];
 			for(int i = 0; i < tmpRewardItemCounts.Length; i++)
 				RewardItemCount[i] = int.Parse(tmpRewardItemCounts[i]);
 		}
-		string[] tmpRewardFruitIDs = data.GetString("RewardFruitIDs").Split('/');
-		if(0 < tmpRewardFruitIDs.Length)
+		string[] tmpRewardFruitIDs = data.GetString("RewardFruitIDs").Split(new char[] { '/' }, System.StringSplitOptions.RemoveEmptyEntries);
+		if(0 <= tmpRewardFruitIDs.Length)
 		{
 			RewardFruitIDs = new int[tmpRewardFruitIDs.Length];
 			for(int i = 0; i < tmpRewardFruitIDs.Length; i++)
 				RewardFruitIDs[i] = int.Parse(tmpRewardFruitIDs[i]);
 		}
-		string[] tmpRewardFruitMinRates = data.GetString("RewardFruitMinRates").Split('/');
-		if(0 < tmpRewardFruitMinRates.Length)
+		string[] tmpRewardFruitMinRates = data.GetString("RewardFruitMinRates").Split(new char[] { '/' }, System.StringSplitOptions.RemoveEmptyEntries);
+		if(0 <= tmpRewardFruitMinRates.Length)
 		{
 			RewardFruitMinRates = new float[tmpRewardFruitMinRates.Length];
 			for(int i = 0; i < tmpRewardFruitMinRates.Length; i++)
-				RewardFruitMinRates[i] = float.Parse(tmpRewardFruitMinRates[i]);
+				RewardFruitMinRates[i] = float.Parse(tmpRewardFruitMinRates[i], CultureInfo.InvariantCulture);
 		}
-		string[] tmpRewardFruitMaxRates = data.GetString("RewardFruitMaxRates").Split('/');
-		if(0 < tmpRewardFruitMaxRates.Length)
+		string[] tmpRewardFruitMaxRates = data.GetString("RewardFruitMaxRates").Split(new char[] { '/' }, System.StringSplitOptions.RemoveEmptyEntries);
+		if(0 <= tmpRewardFruitMaxRates.Length)
 		{
 			RewardFruitMaxRates = new float[tmpRewardFruitMaxRates.Length];
 			for(int i = 0; i < tmpRewardFruitMaxRates.Length; i++)
-				RewardFruitMaxRates[i] = float.Parse(tmpRewardFruitMaxRates[i]);
+				RewardFruitMaxRates[i] = float.Parse(tmpRewardFruitMaxRates[i], CultureInfo.InvariantCulture);
 		}
-		string[] tmpRewardFruitGrades = data.GetString("RewardFruitGrades").Split('|');
+		string[] tmpRewardFruitGrades = data.GetString("RewardFruitGrades").Split(new char[] { '|' }, System.StringSplitOptions.RemoveEmptyEntries);
 		if(0 < tmpRewardFruitGrades.Length)
 		{
 			for(int i = 0; i < tmpRewardFruitGrades.Length; i++)
@@ -145,7 +146,7 @@ public class EARaidBossData : LZEntity
 				RewardFruitGrades.Add(rewardFruitGrade);
 			}
 		}
-		string[] tmpRewardFruitGradeRates = data.GetString("RewardFruitGradeRates").Split('|');
+		string[] tmpRewardFruitGradeRates = data.GetString("RewardFruitGradeRates").Split(new char[] { '|' }, System.StringSplitOptions.RemoveEmptyEntries);
 		if(0 < tmpRewardFruitGradeRates.Length)
 		{
 			for(int i = 0; i < tmpRewardFruitGradeRates.Length; i++)
@@ -153,7 +154,7 @@ public class EARaidBossData : LZEntity
 				string[] tmp = tmpRewardFruitGradeRates[i].Split('/');
 				List<float> rewardFruitGradeRate = new List<float>();
 				for(int j = 0; j < tmp.Length; j++)
-					rewardFruitGradeRate.Add(float.Parse(tmp[j]));
+					rewardFruitGradeRate.Add(float.Parse(tmp[j], CultureInfo.InvariantCulture));
 				RewardFruitGradeRates.Add(rewardFruitGradeRate);
 			}
 		}

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using Spine.Unity;
 using SA.Common.Pattern;
 using UnityEngine;
@@ -236,7 +237,7 @@ public class EAvsPopup : PopupUI
                 form.AddField(string.Format("fruitItem{0}_id",      (i + 1)), fruitItem.Data.id.ToString());
                 form.AddField(string.Format("fruitItem{0}_enchant", (i + 1)), fruitItem.enchant.ToString());
                 form.AddField(string.Format("fruitItem{0}_grade",   (i + 1)), fruitItem.Grade.ToString());
-                form.AddField(string.Format("fruitItem{0}_value",   (i + 1)), fruitItem.Value.ToString());
+                form.AddField(string.Format("fruitItem{0}_value",   (i + 1)), fruitItem.Value.ToString(CultureInfo.InvariantCulture));
             } else {
                 form.AddField(string.Format("fruitItem{0}_id",      (i + 1)), "0");
                 form.AddField(string.Format("fruitItem{0}_enchant", (i + 1)), "0");
@@ -261,7 +262,7 @@ public class EAvsPopup : PopupUI
                     if (0 < fruitItemid) {
                         int    fruitItemenchant = (int)((long)dic[string.Format("FruitItem{0}_enchant", (i + 1))]);
                         int    fruitItemgrade   = (int)((long)dic[string.Format("FruitItem{0}_grade",   (i + 1))]);
-                        float  fruitItemValue   = float.Parse((string)dic[string.Format("FruitItem{0}_value", (i + 1))]);
+                        float  fruitItemValue   = float.Parse((string)dic[string.Format("FruitItem{0}_value", (i + 1))], CultureInfo.InvariantCulture);
                         FruitItem fruitItem = new FruitItem(EAFruitItemTable.GetData(fruitItemid), 0, fruitItemgrade, fruitItemenchant, fruitItemValue);
                         m_enemyAnimal.EquipFruitItem(i, fruitItem);
                     }

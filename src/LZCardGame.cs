@@ -440,7 +440,7 @@ public class LZCardGame : MonoBehaviour
                         {
                             num = Util.Rand(temp.minValue, temp.maxValue);
                         }
-                        while (values.Contains(num));
+                        while (values.Contains(num) && values.FindAll(v => temp.minValue <= v && v <= temp.maxValue).Count <= temp.maxValue - temp.minValue);
 
                         values.Add(num);
                         }

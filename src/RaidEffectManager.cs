@@ -13,7 +13,7 @@ public class RaidEffectManager : MonoBehaviour
 	public Transform m_parent;
 	public ParticleSystem m_breatheParticle;
 
-	private System.Action			m_finishedCallback;
+	private Queue<System.Action>	m_finishedCallbacks = new Queue<System.Action>();
 	/// <summary>
 	/// Pool keyed by skill type. Any entry whose status is not Play is free to reuse, so an
 	/// instance goes back into circulation without being removed or re-added.
@@ -50,20 +50,21 @@ public class RaidEffectManager : MonoBehaviour
 			m_breatheParticle.gameObject.SetActive(false);
 		}
 
-		if (m_finishedCallback != null)
+		System.Action finishedCallback = m_finishedCallbacks.Dequeue();
+		if (finishedCallback != null)
 		{
-			m_finishedCallback();
+			finishedCallback();
 		}
 	}
 
 	public void Show(EASkillData.SkillType skillType, int depth, Vector3 pt, System.Action finishedCallback, DuelAnimal duelAnimal = null)
 	{
-		// Only the most recent callback is stored. If Show is called again within 0.8 seconds of a
-		// Breathe, endBreatheParticle invokes the newer callback.
-		m_finishedCallback = finishedCallback;
-
+		// Each Breathe queues its callback and endBreatheParticle invokes them in turn. Other
+		// skills hand theirs to their own effect.
 		if (skillType == EASkillData.SkillType.Breathe)
 		{
+			m_finishedCallbacks.Enqueue(finishedCallback);
+
 			if (m_breatheParticle)
 			{
 				m_breatheParticle.gameObject.SetActive(true);

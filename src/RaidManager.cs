@@ -485,7 +485,7 @@ public class RaidManager : MonoBehaviour
                                         {
                                             var duelAnimal =m_duelAnimals [indexs [i]];
 
-                                            m_raidBoss.GetDamage(m_raidBoss.Data.Attack, duelAnimal.Animal.Data.unitType, m_raidBoss.Data.Defence, 
+                                            m_raidBoss.GetDamage(m_raidBoss.Data.Attack, duelAnimal.Animal.Data.unitType, duelAnimal.Animal.defence, 
                                                 true, (bool isCritical, float damage) => {
                                                     duelAnimal.Animal.AddHP(new AttackData(-damage, isCritical, 1, m_raidBoss.Data.unitType, true, true, false, true),
                                                         (float reflectDamage) => {
@@ -509,7 +509,7 @@ public class RaidManager : MonoBehaviour
 											m_raidEffectManager.Show(skillData.skillType, duelAnimal.Depth + 5, pt, () =>
 												{
 												}, null);
-											m_raidBoss.GetDamage(m_raidBoss.Data.Attack, duelAnimal.Animal.Data.unitType, m_raidBoss.Data.Defence,
+											m_raidBoss.GetDamage(m_raidBoss.Data.Attack, duelAnimal.Animal.Data.unitType, duelAnimal.Animal.defence,
 												true, (bool isCritical, float damage) => {
 
 												duelAnimal.Animal.AddHP(new AttackData(-damage, isCritical, 1, m_raidBoss.Data.unitType, true, true),
@@ -533,7 +533,7 @@ public class RaidManager : MonoBehaviour
 										        for (int i = 0; i < indexs.Count; i++)
 										        {
 											        var duelAnimal = m_duelAnimals[indexs[i]];
-											        m_raidBoss.GetDamage(m_raidBoss.Data.Attack, duelAnimal.Animal.Data.unitType, m_raidBoss.Data.Defence,
+											        m_raidBoss.GetDamage(m_raidBoss.Data.Attack, duelAnimal.Animal.Data.unitType, duelAnimal.Animal.defence,
 												        true, (bool isCritical, float damage) => {
 
 												        duelAnimal.Animal.AddHP(new AttackData(-damage, isCritical, 1, m_raidBoss.Data.unitType, true, true),
@@ -578,7 +578,7 @@ public class RaidManager : MonoBehaviour
                                             {
                                                 var duelAnimal = m_duelAnimals[indexs[i]];
 
-                                                m_raidBoss.GetDamage(m_raidBoss.Data.Attack, duelAnimal.Animal.Data.unitType, m_raidBoss.Data.Defence,
+                                                m_raidBoss.GetDamage(m_raidBoss.Data.Attack, duelAnimal.Animal.Data.unitType, duelAnimal.Animal.defence,
                                                     true, (bool isCritical, float damage) => {
 
                                                         duelAnimal.Animal.AddHP(new AttackData(-damage, isCritical, 1, m_raidBoss.Data.unitType, true, true, false, true),

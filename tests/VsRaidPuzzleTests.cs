@@ -1,6 +1,7 @@
 // VS, the weekly raid and the card puzzle, each opened from the lobby and played to its result through the game's own code.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Net.Http;
 using UnityEngine;
@@ -17,10 +18,12 @@ public class VsRaidPuzzleTests
 		Assert.NotNull(EAUser.Instance.RepresentativeAnimal);
 	}
 
-	// The only other VS entry on the server stand-in: the opponent every search gets.
-	static void Foe(int animalId, int enchant)
+	// The only other VS entry on the server stand-in: the opponent every search gets (with a first fruit of that value, if given).
+	static void Foe(int animalId, int enchant, string fruitValue = null)
 	{
-		FormUrlEncodedContent form = new FormUrlEncodedContent(new Dictionary<string, string> { { "deviceId", "vs-foe" }, { "score", "0" }, { "animalid", animalId.ToString() }, { "animalenchant", enchant.ToString() } });
+		var fields = new Dictionary<string, string> { { "deviceId", "vs-foe" }, { "score", "0" }, { "animalid", animalId.ToString() }, { "animalenchant", enchant.ToString() } };
+		if (fruitValue != null) foreach (var f in new[] { ("id", "1"), ("enchant", "0"), ("grade", "1"), ("value", fruitValue) }) fields["fruitItem1_" + f.Item1] = f.Item2;
+		FormUrlEncodedContent form = new FormUrlEncodedContent(fields);
 		using (HttpClient client = new HttpClient()) client.PostAsync("http://rank.example/youranimal_rank.php", form).Result.EnsureSuccessStatusCode();
 	}
 
@@ -38,8 +41,14 @@ public class VsRaidPuzzleTests
 		Lead();
 		TestGame.Tap("EALobbyUI.onClickRankingButton"); // signs in to the game service
 		EAUser.Instance.EquipAnimal(TestGame.NewAnimal(146, 10));
-		Foe(1, 0);
-		OpenVs();
+		// the opponent's fruit value is read the same on a device whose locale writes a decimal comma
+		Foe(1, 0, "0.25");
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		EAvsPopup first;
+		try { first = OpenVs(); }
+		finally { CultureInfo.CurrentCulture = culture; }
+		Assert.Equal(0.25f, first.m_duelLayer.m_enemyDuelAnimal.Animal.GetEquipFruitItem(0).Value);
 		long gold = EAUser.Instance.gold;
 		TestGame.Tap("EAvsPopup.onClickStart");
 		Assert.Equal(gold - 50, EAUser.Instance.gold);
@@ -93,9 +102,24 @@ public class VsRaidPuzzleTests
 		TestGame.Tap("EAAnimalInventoryPopup.OnClickCancel");
 		EnginePlayer.Advance(4f);
 		long gold = EAUser.Instance.gold;
-		TestGame.Tap("EARaidPopup.onClickStart");
+		// the boss uses only its claw, whose damage each animal's own defence lowers
+		(int[], float[]) skills = (boss.Skills, boss.SkillTriggerRates);
+		(boss.Skills, boss.SkillTriggerRates) = (new[] { 2 }, new[] { 1f });
+		var hits = new List<(EAAnimal, float)>();
+		try
+		{
+			TestGame.Tap("EARaidPopup.onClickStart");
+			foreach (EAAnimal a in EAUser.Instance.WeekRaidDeck.Where(a => a != null))
+			{
+				Action<AttackData> show = a.ChangeHpCallback;
+				a.ChangeHpCallback = d => { hits.Add((a, -d.Damage)); show(d); };
+			}
+			TestGame.Until(() => TestGame.Find<EARaidRewardPopup>(), 120);
+		}
+		finally { (boss.Skills, boss.SkillTriggerRates) = skills; }
 		Assert.Equal(2, WeekRaidTicketManager.Instance.WeekRaidTicket);
-		TestGame.Until(() => TestGame.Find<EARaidRewardPopup>(), 120);
+		Assert.NotEmpty(hits);
+		Assert.All(hits, h => Assert.InRange(h.Item2, 1f, Mathf.Max(1f, EAUser.CalculationDamage(boss.Attack, h.Item1.defence)) * 1.5f));
 		// the boss hit back (its "hit" events) and died; all its HP dealt pays the most gold
 		Assert.Contains(EAUser.Instance.WeekRaidDeck, a => a.CurreentHP < a.hp);
 		Assert.Equal(boss.RewardMaxGold, EAUser.Instance.gold - gold);
@@ -103,6 +127,30 @@ public class VsRaidPuzzleTests
 		TestGame.Tap("EARaidPopup.onClickRewardInfoButton");
 		string[] titles = TestGame.Live<RaidBossRewardCell>().Select(c => c.m_titleLabel.text).ToArray();
 		Assert.All(EARaidBossTable.Datas, b => Assert.Single(titles, t => t.EndsWith(" : " + b.name)));
+	}
+
+	[Fact]
+	public void RaidBossRowWithEmptyRewardFieldsReadsTheSameInAnyLocale()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			EARaidBossTable.Datas.Clear();
+			new EARaidBossTable().LoadText("ID\tName\tAttack\tUnitType\tSkills\tSkillTriggerRates\tRewardItemIDs\tRewardItemMinRates\tRewardItemMaxRates\tRewardItemCount\tRewardFruitIDs\tRewardFruitMinRates\tRewardFruitMaxRates\tRewardFruitGrades\tRewardFruitGradeRates\tSpeech\tDay\n"
+				+ "1\tBear\t125\tMammal\t1/2\t0.2/0.25\t8/9\t0.5/0.1\t0.9/0.5\t3/2\t\t\t\t\t\tGrr\tMonday\n");
+			EARaidBossData boss = EARaidBossTable.GetData("Monday");
+			Assert.Equal(new[] { 0.2f, 0.25f }, boss.SkillTriggerRates);
+			Assert.Equal(new[] { 0.5f, 0.1f }, boss.RewardItemMinRates);
+			Assert.Empty(boss.RewardFruitIDs);
+			Assert.Empty(boss.RewardFruitGrades);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+			EARaidBossTable.Datas.Clear();
+			if (EAAnimalTable.Datas.Count > 0) new EARaidBossTable().loadDatas();
+		}
 	}
 
 	[Fact]
@@ -123,6 +171,23 @@ public class VsRaidPuzzleTests
 		TestGame.Tap("EARaidPopup.onClickStart");
 		Assert.Contains("NotEnoughTickets", TestGame.Screen);
 		Assert.Equal(RaidManager.Status.GameOver, TestGame.Find<RaidManager>().status);
+		// two freezes of two turns each both end on the second turn
+		DuelAnimal duel = TestGame.Find<DuelAnimal>();
+		int thawed = 0;
+		duel.FinishedDefferCallback = (d, a) => thawed++;
+		duel.Debuffer(EASkillTable.GetData(EASkillData.SkillType.Freeze));
+		duel.Debuffer(EASkillTable.GetData(EASkillData.SkillType.Freeze));
+		duel.Turn();
+		duel.Turn();
+		Assert.Equal(2, thawed);
+		Assert.False(duel.isDebuffer(EASkillData.SkillType.Freeze));
+		// a breath's callback runs once it ends, even when a claw is shown meanwhile, which runs its own once
+		int breath = 0, claw = 0;
+		RaidEffectManager effects = TestGame.Find<RaidEffectManager>();
+		effects.Show(EASkillData.SkillType.Breathe, 0, Vector3.zero, () => breath++);
+		effects.Show(EASkillData.SkillType.ClawAttack, 0, Vector3.zero, () => claw++);
+		EnginePlayer.Advance(2f);
+		Assert.Equal((1, 1), (breath, claw));
 		EAUser.Instance.AddGodStone(5);
 		TestGame.Tap("EARaidPopup.onClickBuyTicketButton");
 		Assert.True(EngineConsole.Tap("EAShopCell.onClickBuyButton [BossTicket]"));
@@ -142,6 +207,13 @@ public class VsRaidPuzzleTests
 		TestGame.Tap("EALobbyUI.onClickPuzzleButton");
 		LZCardGame game = TestGame.Find<LZCardGame>();
 		TestGame.Until(() => game.gameStatus == LZCardGame.GameStatus.Start, 5);
+		// more pairs of a kind than its value range holds are still dealt (the range's values repeat)
+		RewardRatio stones = game.rewardRatio.Find(r => r.type == LZCardData.RewardType.enchantStone);
+		stones.count = 6;
+		try { Assert.True(System.Threading.Tasks.Task.Run(() => game.ShowStartAnimation()).Wait(10000)); }
+		finally { stones.count = 3; }
+		TestGame.Until(() => game.gameStatus == LZCardGame.GameStatus.Start, 5);
+		Assert.Equal(6, game.currentCardDatas.Count(d => d.reward == LZCardData.RewardType.enchantStone));
 		List<LZCardData> pairs = game.gameCards.Select(c => c.cardData).Where(d => d.reward != LZCardData.RewardType.fail).Distinct().ToList();
 		Assert.Equal(12, pairs.Count);
 		Action<int> flip = n => { foreach (LZCard card in game.gameCards.Where(c => c.cardData == pairs[n])) { card.OnClikCard(); EnginePlayer.Advance(0.5f); } EnginePlayer.Advance(1f); };
