@@ -49,7 +49,7 @@ public partial class JSONObject
 					return (T)(object)Convert.ToDouble (value);
 				}
 			} else if (typeof (T) == typeof (string)) {
-				return (T)(object)string.Format ("{0}", value);
+				return (T)(object)string.Format (System.Globalization.CultureInfo.InvariantCulture, "{0}", value);
 			}
 		} else if (value is T) {
 			return (T)value;
@@ -91,7 +91,7 @@ public partial class JSONObject
 					return (T)(object)Convert.ToDouble (value);
 				}
 			} else if (typeof (T) == typeof (string)) {
-				return (T)(object)string.Format ("{0}", value);
+				return (T)(object)string.Format (System.Globalization.CultureInfo.InvariantCulture, "{0}", value);
 			}
 		} else if (value is T) {
 			return (T)value;

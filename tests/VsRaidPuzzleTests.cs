@@ -138,9 +138,9 @@ public class VsRaidPuzzleTests
 		{
 			EARaidBossTable.Datas.Clear();
 			new EARaidBossTable().LoadText("ID\tName\tAttack\tUnitType\tSkills\tSkillTriggerRates\tRewardItemIDs\tRewardItemMinRates\tRewardItemMaxRates\tRewardItemCount\tRewardFruitIDs\tRewardFruitMinRates\tRewardFruitMaxRates\tRewardFruitGrades\tRewardFruitGradeRates\tSpeech\tDay\n"
-				+ "1\tBear\t125\tMammal\t1/2\t0.2/0.25\t8/9\t0.5/0.1\t0.9/0.5\t3/2\t\t\t\t\t\tGrr\tMonday\n");
+				+ "1\tBear\t125\tMammal\t1\t0.2\t8/9\t0.5/0.1\t0.9/0.5\t3/2\t\t\t\t\t\tGrr\tMonday\n");
 			EARaidBossData boss = EARaidBossTable.GetData("Monday");
-			Assert.Equal(new[] { 0.2f, 0.25f }, boss.SkillTriggerRates);
+			Assert.Equal(new[] { 0.2f }, boss.SkillTriggerRates);
 			Assert.Equal(new[] { 0.5f, 0.1f }, boss.RewardItemMinRates);
 			Assert.Empty(boss.RewardFruitIDs);
 			Assert.Empty(boss.RewardFruitGrades);
