@@ -107,6 +107,7 @@ public class EASettingPopup : PopupUI
 		else
 		{
 			UM_GameServiceManager.Instance.Connect();
+			UM_GameServiceManager.OnPlayerConnected -= onConnectedLeaderBoard;
 			UM_GameServiceManager.OnPlayerConnected += onConnectedLeaderBoard;
 		}
 	}
@@ -137,6 +138,7 @@ public class EASettingPopup : PopupUI
 			else
 			{
 				UM_GameServiceManager.Instance.Connect();
+				UM_GameServiceManager.OnPlayerConnected -= onConnectedBackupData;
 				UM_GameServiceManager.OnPlayerConnected += onConnectedBackupData;
 			}			
 		} );

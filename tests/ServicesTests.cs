@@ -186,6 +186,15 @@ public class ServicesTests
 		string printed = TestGame.Printed(() => TestGame.Tap("EALobbyUI.onClickRankingButton"));
 		Assert.True(UM_GameServiceManager.Instance.IsConnected);
 		Assert.Single(printed.Split('\n'), l => l.Contains("[Leaderboard leaderboard_ranking]"));
+
+		// The same from the settings popup.
+		TestGame.ToLobby();
+		TestGame.Tap("EALobbyUI.onClickSettingButton");
+		UM_GameServiceManager.TestSignInFails = true;
+		try { TestGame.Tap("EASettingPopup.onClickShowLeaderBoardButton"); }
+		finally { UM_GameServiceManager.TestSignInFails = false; }
+		printed = TestGame.Printed(() => TestGame.Tap("EASettingPopup.onClickShowLeaderBoardButton"));
+		Assert.Single(printed.Split('\n'), l => l.Contains("[Leaderboard Leaderboard_OperatingPeriod]"));
 	}
 
 	// Times are saved in one form whatever the device's culture; one saved in the device's culture by older versions still loads.
