@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Security.Cryptography;
 
 using MiniJSON;
@@ -301,7 +302,8 @@ public class FruitItem : ListDataBase
         _key = (int)((long)dict["Key"]);
         _enchant = (int)((long)dict["Enchant"]);
         Grade = (int)((long)dict["Grade"]);
-        _value = float.Parse((string)dict["Value"]);
+        if (!float.TryParse((string)dict["Value"], NumberStyles.Float, CultureInfo.InvariantCulture, out _value))
+            _value = float.Parse((string)dict["Value"]); // saved in the device's culture by older versions
         if(dict.ContainsKey("EquipAnimalKey"))
         {
             m_equipAnimalKey = (int)((long)dict["EquipAnimalKey"]);
@@ -432,7 +434,7 @@ public class FruitItem : ListDataBase
         dict.Add("Key", Key);
         dict.Add("Enchant", enchant);
         dict.Add("Grade", Grade);
-        dict.Add("Value", _value.ToString());
+        dict.Add("Value", _value.ToString(CultureInfo.InvariantCulture));
         dict.Add("EquipAnimalKey", EquipAnimal != null ? EquipAnimal.Key : -1);
 
         return dict;

@@ -217,6 +217,12 @@ public class ServicesTests
 			TestGame.Tap("EALobbyUI.onClickEnchantStoneAD");
 			Assert.Equal(stones, EAUser.Instance.GetItemCount(10));
 
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			EAFruitItemManager.Instance.AddFruitItem(new FruitItem(EAFruitItemTable.GetData(2), EAFruitItemManager.Instance.UseFruitItemKey(), 1, 0, 0.035f), true);
+			CultureInfo.CurrentCulture = new CultureInfo("en-US");
+			TestGame.ToLobby(false);
+			Assert.Equal(0.035f, EAFruitItemManager.Instance.GetFruitItemList()[0].Value);
+
 			CultureInfo.CurrentCulture = new CultureInfo("ko-KR");
 			PlayerPrefs.SetString(AttendanceManager.SAVE_ATTENDANCE_DATE_KEY, AttendanceManager.Instance.LastAttendanceDate.ToString());
 			TestGame.ToLobby(false);
