@@ -53,10 +53,7 @@ public class AttendanceManager : Nullable {
         {
             isLoadData = true;
             if (0 < PlayerPrefs.GetString(SAVE_ATTENDANCE_DATE_KEY).Length)
-            {
-                if (!DateTime.TryParse(PlayerPrefs.GetString(SAVE_ATTENDANCE_DATE_KEY), CultureInfo.InvariantCulture, DateTimeStyles.None, out m_lastAttendanceDate))
-                    m_lastAttendanceDate = DateTime.Parse(PlayerPrefs.GetString(SAVE_ATTENDANCE_DATE_KEY)); // saved in the device's culture by older versions
-            }
+                m_lastAttendanceDate = Util.ParseSavedTime(PlayerPrefs.GetString(SAVE_ATTENDANCE_DATE_KEY));
             else
                 m_lastAttendanceDate = DateTime.MinValue;
 

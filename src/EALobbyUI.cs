@@ -720,8 +720,7 @@ public class EALobbyUI : MonoBehaviour
     {
         if (PlayerPrefs.HasKey(SAVE_ENCHANT_STONE_AD_TIME))
         {
-            if (!DateTime.TryParse(PlayerPrefs.GetString(SAVE_ENCHANT_STONE_AD_TIME), CultureInfo.InvariantCulture, DateTimeStyles.None, out m_enchantStoneAdTime))
-                m_enchantStoneAdTime = DateTime.Parse(PlayerPrefs.GetString(SAVE_ENCHANT_STONE_AD_TIME)); // saved in the device's culture by older versions
+            m_enchantStoneAdTime = Util.ParseSavedTime(PlayerPrefs.GetString(SAVE_ENCHANT_STONE_AD_TIME));
         }
     }
 
@@ -809,8 +808,7 @@ public class EALobbyUI : MonoBehaviour
     {
         if (PlayerPrefs.HasKey(SAVE_ENCHANT_STONE_AD_40_TIME))
         {
-            if (!DateTime.TryParse(PlayerPrefs.GetString(SAVE_ENCHANT_STONE_AD_40_TIME), CultureInfo.InvariantCulture, DateTimeStyles.None, out m_enchantStone40AdTime))
-                m_enchantStone40AdTime = DateTime.Parse(PlayerPrefs.GetString(SAVE_ENCHANT_STONE_AD_40_TIME)); // saved in the device's culture by older versions
+            m_enchantStone40AdTime = Util.ParseSavedTime(PlayerPrefs.GetString(SAVE_ENCHANT_STONE_AD_40_TIME));
         }
     }
 
@@ -829,8 +827,7 @@ public class EALobbyUI : MonoBehaviour
     {
         if (PlayerPrefs.HasKey(Config.SAVE_PUZZLE_TIME))
         {
-            if (!DateTime.TryParse(PlayerPrefs.GetString(Config.SAVE_PUZZLE_TIME), CultureInfo.InvariantCulture, DateTimeStyles.None, out m_puzzleTime))
-                m_puzzleTime = DateTime.Parse(PlayerPrefs.GetString(Config.SAVE_PUZZLE_TIME)); // saved in the device's culture by older versions
+            m_puzzleTime = Util.ParseSavedTime(PlayerPrefs.GetString(Config.SAVE_PUZZLE_TIME));
         }
     }
 

@@ -1236,8 +1236,7 @@ public class EAUser : Nullable
         var savedTime = PlayerPrefs.GetString(SAVE_GIFT_BOX_KEY);
         if (0 < savedTime.Length)
         {
-            if (!System.DateTime.TryParse(savedTime, CultureInfo.InvariantCulture, DateTimeStyles.None, out m_giftBoxLastTime))
-                m_giftBoxLastTime = System.DateTime.Parse(savedTime);
+            m_giftBoxLastTime = Util.ParseSavedTime(savedTime);
         }
     }
 

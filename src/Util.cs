@@ -1,10 +1,12 @@
 /*
  * Small shared helpers: enum parsing of table text, random numbers (Rand's max is inclusive),
  * shuffling, MD5 hex digests for cache names and downloads, the letterboxed camera viewport, atlas
- * materials built from Resources textures, and re-binding shaders of objects from asset bundles.
+ * materials built from Resources textures, re-binding shaders of objects from asset bundles, and
+ * reading back a saved time.
  */
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -17,6 +19,13 @@ public static class Util
     public static T Parse<T>(string value) where T : struct
     {
         return (T)Enum.Parse(typeof(T), value);
+    }
+
+    // Times are saved in the invariant culture; one saved in the device's culture by older versions still reads.
+    public static DateTime ParseSavedTime(string value)
+    {
+        DateTime time;
+        return DateTime.TryParse(value, CultureInfo.InvariantCulture, DateTimeStyles.None, out time) ? time : DateTime.Parse(value);
     }
 
     public static int Rand(int min = 0, int max = int.MaxValue - 1)
