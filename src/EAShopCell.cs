@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using Toast.Analytics;
 
@@ -178,11 +179,11 @@ public class EAShopCell : MonoBehaviour {
     private void loadFreeGoldDate () {
         string dateString = PlayerPrefs.GetString (_getFreeDateKey ());
         if (0 < dateString.Length)
-            m_freeGoldDate = DateTime.Parse (dateString);
+            m_freeGoldDate = Util.ParseSavedTime (dateString);
     }
 
     private void saveFreeGoldDate () {
-        PlayerPrefs.SetString (_getFreeDateKey (), m_freeGoldDate.ToString ());
+        PlayerPrefs.SetString (_getFreeDateKey (), m_freeGoldDate.ToString (CultureInfo.InvariantCulture));
     }
     #endregion
 }

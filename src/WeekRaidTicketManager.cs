@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 public class WeekRaidTicketManager : Nullable {
 
@@ -37,7 +38,7 @@ public class WeekRaidTicketManager : Nullable {
 	public void loadWeekRaidTicket() {
 		string s = PlayerPrefs.GetString(SAVE_WEEK_RAID_TICKET_DATE_KEY);
 		if(0 < s.Length) {
-			m_lastUseWeekRaidTicketDate = DateTime.Parse(s);
+			m_lastUseWeekRaidTicketDate = Util.ParseSavedTime(s);
 			DateTime n = EAWWW.instance.GetServerTime();
 			m_weekRaidTicket = PlayerPrefs.GetInt(SAVE_WEEK_RAID_TICKET_KEY, DEFAULT_WEEK_RAID_TICKET);
 			if(n.Year == m_lastUseWeekRaidTicketDate.Year && n.Month == m_lastUseWeekRaidTicketDate.Month && n.Day == m_lastUseWeekRaidTicketDate.Day) {
@@ -54,7 +55,7 @@ public class WeekRaidTicketManager : Nullable {
 
 	public void saveWeekRaidTicket() {
 		PlayerPrefs.SetInt(SAVE_WEEK_RAID_TICKET_KEY, m_weekRaidTicket);
-		PlayerPrefs.SetString(SAVE_WEEK_RAID_TICKET_DATE_KEY, m_lastUseWeekRaidTicketDate.ToString());
+		PlayerPrefs.SetString(SAVE_WEEK_RAID_TICKET_DATE_KEY, m_lastUseWeekRaidTicketDate.ToString(CultureInfo.InvariantCulture));
 	}
 
 	public void AddWeekRaidTicket(int v) {

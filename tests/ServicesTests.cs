@@ -209,6 +209,7 @@ public class ServicesTests
 			TestGame.Tap("EALobbyUI.onClickEnchantStoneAD");
 			TestGame.Tap("GiftBoxButton");
 			TestGame.Tap("TouchScreen");
+			WeekRaidTicketManager.Instance.AddWeekRaidTicket(0);
 			CultureInfo.CurrentCulture = new CultureInfo("en-US");
 			TestGame.ToLobby(false);
 			Assert.Null(TestGame.Find<AttendancePopup>());
