@@ -11,6 +11,9 @@ public partial class JSONObject
 {
 	Dictionary<string, object> mData = new Dictionary<string, object> ();
 
+	// A cell written into the JSON as it is: a JSON number, true or false.
+	static readonly Regex s_jsonLiteral = new Regex (@"^[ \t]*(-?(0|[1-9][0-9]*)(\.[0-9]+)?([eE][+-]?[0-9]+)?|true|false)[ \t]*$");
+
 	/// <summary>
 	/// Initializes a new instance of the <see cref="JSONObject"/> class.
 	/// </summary>
@@ -66,7 +69,7 @@ public partial class JSONObject
 
 				bool boolVal;
 
-				if (Regex.IsMatch (cells [j], @"^[ \t]*(-?(0|[1-9][0-9]*)(\.[0-9]+)?([eE][+-]?[0-9]+)?|true|false)[ \t]*$")) {
+				if (s_jsonLiteral.IsMatch (cells [j])) {
 					builder.Append (cells [j]);
 				} else if (bool.TryParse (cells [j], out boolVal)) {
 					builder.Append (boolVal ? "true" : "false");
@@ -125,7 +128,7 @@ public partial class JSONObject
 
 				bool boolVal;
 
-				if (Regex.IsMatch (cells [j], @"^[ \t]*(-?(0|[1-9][0-9]*)(\.[0-9]+)?([eE][+-]?[0-9]+)?|true|false)[ \t]*$")) {
+				if (s_jsonLiteral.IsMatch (cells [j])) {
 					builder.Append (cells [j]);
 				} else if (bool.TryParse (cells [j], out boolVal)) {
 					builder.Append (boolVal ? "true" : "false");
