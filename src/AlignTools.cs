@@ -70,23 +70,23 @@ public class AlignItem : MonoBehaviour
             switch (Type)
             {
                 case ItemType.Collider:
-                    width = (gameObject.GetComponent<BoxCollider2D>() as BoxCollider2D).size.x;
+                    width = gameObject.GetComponent<BoxCollider2D>().size.x;
                     break;
 
                 case ItemType.Label:
-                    width = (gameObject.GetComponent<UILabel>() as UILabel).printedSize.x;
+                    width = gameObject.GetComponent<UILabel>().printedSize.x;
                     break;
 
                 case ItemType.Sprite:
-                    width = (gameObject.GetComponent<UISprite>() as UISprite).width;
+                    width = gameObject.GetComponent<UISprite>().width;
                     break;
 
                 case ItemType.SpriteTable:
-                    width = (gameObject.GetComponent<SpriteTable>() as SpriteTable).TotalWidth;
+                    width = gameObject.GetComponent<SpriteTable>().TotalWidth;
                     break;
 
                 case ItemType.Texture:
-                    width = (gameObject.GetComponent<UITexture>() as UITexture).width;
+                    width = gameObject.GetComponent<UITexture>().width;
                     break;
 
                 case ItemType.Fixed:
@@ -118,19 +118,19 @@ public class AlignItem : MonoBehaviour
             switch (Type)
             {
                 case ItemType.Collider:
-                    height = (gameObject.GetComponent<BoxCollider2D>() as BoxCollider2D).size.y;
+                    height = gameObject.GetComponent<BoxCollider2D>().size.y;
                     break;
 
                 case ItemType.Label:
-                    height = (GetComponent<UILabel>() as UILabel).printedSize.y;
+                    height = GetComponent<UILabel>().printedSize.y;
                     break;
 
                 case ItemType.Sprite:
-                    height = (GetComponent<UISprite>() as UISprite).height;
+                    height = GetComponent<UISprite>().height;
                     break;
 
                 case ItemType.Texture:
-                    height = (gameObject.GetComponent<UITexture>() as UITexture).height;
+                    height = gameObject.GetComponent<UITexture>().height;
                     break;
 
                 case ItemType.Fixed:
