@@ -29,7 +29,7 @@ public class BackGroundCamera : MonoBehaviour {
 		if (s_instance == null)
 		{
 			GameObject asset = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.None, "UI/BackGroundCamera");
-			GameObject newObj = GameObject.Instantiate(asset) as GameObject;
+			GameObject newObj = GameObject.Instantiate(asset);
 			s_instance = newObj.GetComponent<BackGroundCamera>();
 
 			Instance.blackObj.SetActive (false);

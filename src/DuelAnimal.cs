@@ -269,7 +269,7 @@ public class DuelAnimal : MonoBehaviour
 
 	void createDamageUI()
 	{
-		var npcNameTemp = Instantiate (m_damageUIItem) as GameObject;
+		var npcNameTemp = Instantiate (m_damageUIItem);
 		npcNameTemp.transform.parent = m_frontPanel.cachedTransform;
 		npcNameTemp.transform.localScale = Vector3.one;
 		EADamageUI damageUI = npcNameTemp.GetComponent<EADamageUI> ();

@@ -14,7 +14,7 @@ public class EAAchievementPopup : PopupUI
 		{
 			foreach(var pair in EAUser.Instance.achievements)
 			{
-				GameObject item = (GameObject)Instantiate(m_scrollViewGrid.scrollViewItem.gameObject);
+				GameObject item = Instantiate(m_scrollViewGrid.scrollViewItem.gameObject);
 				item.transform.parent = m_scrollViewGrid.transform;
 				item.transform.localScale = Vector3.one;
 

@@ -23,7 +23,7 @@ public class EAAdvertisements : MonoBehaviour {
 		if(s_instance == null)
 		{
 			GameObject prefab = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.None, "EA/EAAdvertisements");
-			GameObject go = Instantiate(prefab) as GameObject;
+			GameObject go = Instantiate(prefab);
 			s_instance = go.GetComponent<EAAdvertisements>();
 		}
 	}

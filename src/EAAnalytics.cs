@@ -24,7 +24,7 @@ public class EAAnalytics : MonoBehaviour {
 		if(s_instance == null)
 		{
 			GameObject prefab = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.None, "EA/EAAnalytics");
-			GameObject go = Instantiate(prefab) as GameObject;
+			GameObject go = Instantiate(prefab);
 			s_instance = go.GetComponent<EAAnalytics>();
 		}
 	}

@@ -53,7 +53,7 @@ public class EAAnimalEnchantEffectUI : MonoBehaviour
         GameObject particlePrefab = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab, string.Format("EAAnimalMaxEnchantParticle"));
         if (particlePrefab)
         {
-            GameObject particleClone = GameObject.Instantiate(particlePrefab) as GameObject;
+            GameObject particleClone = GameObject.Instantiate(particlePrefab);
             particleClone.transform.parent = cacheTransform;
             particleClone.transform.localPosition = Vector3.zero;
             particleClone.transform.localScale = Vector3.one;
