@@ -111,7 +111,7 @@ public class EAAnimalDetailPopup : PopupUI {
 		// spine_model
 		if(m_modelParent) {
 
-			SkeletonAnimation spineModel = SkeletonAnimation.NewSkeletonAnimationGameObject((SkeletonDataAsset)(ResourcesManager.LoadAsset<SkeletonDataAsset>(AssetManager.AssetBundleType.None, string.Format("Animal/{0}/SkeletonData", data.Model))));
+			SkeletonAnimation spineModel = SkeletonAnimation.NewSkeletonAnimationGameObject(ResourcesManager.LoadAsset<SkeletonDataAsset>(AssetManager.AssetBundleType.None, string.Format("Animal/{0}/SkeletonData", data.Model)));
 			spineModel.initialSkinName = data.Skin;
 			spineModel.Initialize(true);
 			spineModel.state.ClearTracks();
