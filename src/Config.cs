@@ -107,8 +107,7 @@ public class Config : MonoBehaviour {
 	/// </summary>
 	public static string Review_URL {
 		get {
-			string url = "market://details?id=com.garrotec.lorneren.earthkeeper";
-			return url;
+			return "market://details?id=com.garrotec.lorneren.earthkeeper";
 		}
 	}
 }

@@ -61,8 +61,7 @@ public class EAAdvertisements : MonoBehaviour {
 
 	public bool isReady(string PLACEMENTID = "rewardedVideo")
 	{
-		bool result = Advertisement.IsReady (PLACEMENTID) | GoogleMobileAd.IsInterstitialReady;
-		return result;
+		return Advertisement.IsReady (PLACEMENTID) | GoogleMobileAd.IsInterstitialReady;
 	}
 
 	public void ShowAd( bool isUnityAds, System.Action<bool> FinishCallback, string PLACEMENTID = "rewardedVideo" )
