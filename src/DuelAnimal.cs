@@ -269,10 +269,10 @@ public class DuelAnimal : MonoBehaviour
 
 	void createDamageUI()
 	{
-		var npcNameTemp = Instantiate (m_damageUIItem);
-		npcNameTemp.transform.parent = m_frontPanel.cachedTransform;
-		npcNameTemp.transform.localScale = Vector3.one;
-		EADamageUI damageUI = npcNameTemp.GetComponent<EADamageUI> ();
+		var damageUIObject = Instantiate (m_damageUIItem);
+		damageUIObject.transform.parent = m_frontPanel.cachedTransform;
+		damageUIObject.transform.localScale = Vector3.one;
+		EADamageUI damageUI = damageUIObject.GetComponent<EADamageUI> ();
 		if (damageUI) {
 			damageUI.SetDepth (m_depth + 4);
 			m_damegeUIs.Add (damageUI);
