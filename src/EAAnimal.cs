@@ -576,9 +576,9 @@ public class EAAnimal : ListDataBase {
 
 	public void SimilarPowerEnchant(float power) {
 		float rand = Random.Range(0.9f, 1.2f);
-		float newRand = this.power / power;
+		float powerRatio = this.power / power;
 
-		if (!isMaxEnchant && rand > newRand) {
+		if (!isMaxEnchant && rand > powerRatio) {
 			++_enchant;
 			SimilarPowerEnchant(power);
 		}
