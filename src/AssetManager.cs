@@ -251,10 +251,10 @@ public class AssetManager : MonoBehaviour
                 {
                     assetRef.path = fullPath.ToString();
                     FileStream fs = File.Open(fullPath.ToString(), FileMode.Create);
-                    BinaryWriter br = new BinaryWriter(fs);
+                    BinaryWriter writer = new BinaryWriter(fs);
 
-                    br.Write(www.bytes);
-                    br.Close();
+                    writer.Write(www.bytes);
+                    writer.Close();
                     fs.Close();
 
                     if (assetRef.assetType == AssetType.AssetBundle)
