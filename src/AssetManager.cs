@@ -181,13 +181,13 @@ public class AssetManager : MonoBehaviour
         }
         else
         {
-            if (Util.MD5File((fullPath.ToString())) != assetRef.version)
+            if (Util.MD5File(fullPath.ToString()) != assetRef.version)
             {
-                File.Delete((fullPath.ToString()));
+                File.Delete(fullPath.ToString());
                 if (assetRef.assetName == "prefab_unit")
                 {
                     PlayerPrefsManager.IsUnzipUnitAsset = false;
-                    string unitPath = Path.Combine(m_assetPath, (assetRef.assetName));
+                    string unitPath = Path.Combine(m_assetPath, assetRef.assetName);
                     if (Directory.Exists(unitPath))
                     {
                         string[] fileNames = Directory.GetFiles(unitPath);
@@ -261,7 +261,7 @@ public class AssetManager : MonoBehaviour
                     {
                         if (assetRef.assetName == "prefab_unit")
                         {
-                            string unitPath = Path.Combine(m_assetPath, (assetRef.assetName));
+                            string unitPath = Path.Combine(m_assetPath, assetRef.assetName);
                             System.IO.Compression.ZipFile.ExtractToDirectory(fullPath.ToString(), unitPath, true);
                             PlayerPrefsManager.IsUnzipUnitAsset = true;
                             string[] fileNames = Directory.GetFiles(unitPath);
@@ -308,7 +308,7 @@ public class AssetManager : MonoBehaviour
             {
                 if (assetRef.assetName == "prefab_unit")
                 {
-                    string unitPath = Path.Combine(m_assetPath, (assetRef.assetName));
+                    string unitPath = Path.Combine(m_assetPath, assetRef.assetName);
                     if (!PlayerPrefsManager.IsUnzipUnitAsset == true || !Directory.Exists(unitPath))
                     {
                         if (Directory.Exists(unitPath))
@@ -372,7 +372,7 @@ public class AssetManager : MonoBehaviour
     public static AssetBundle LoadAssetBundle(string key)
     {
         AssetBundleRef assetBundleRef;
-        if (Instance.m_assets.TryGetValue((key.ToLower()), out assetBundleRef))
+        if (Instance.m_assets.TryGetValue(key.ToLower(), out assetBundleRef))
         {
             return assetBundleRef.LoadAssetBundle();
         }
@@ -381,7 +381,7 @@ public class AssetManager : MonoBehaviour
     public static void UnloadAssetBundle(string key, bool unloadAllLoadedObjects = false)
     {
         AssetBundleRef assetBundleRef;
-        if (Instance.m_assets.TryGetValue((key.ToLower()), out assetBundleRef))
+        if (Instance.m_assets.TryGetValue(key.ToLower(), out assetBundleRef))
         {
             assetBundleRef.UnloadAssetBundle(unloadAllLoadedObjects);
         }
@@ -389,7 +389,7 @@ public class AssetManager : MonoBehaviour
     public static AssetBundle LoadUnitAssetBundle(string unitName)
     {
         AssetBundleRef assetBundleRef;
-        if (Instance.m_unitAssets.TryGetValue((unitName.ToLower()), out assetBundleRef))
+        if (Instance.m_unitAssets.TryGetValue(unitName.ToLower(), out assetBundleRef))
         {
             return assetBundleRef.LoadAssetBundle();
         }
