@@ -299,7 +299,7 @@ public class AssetManager : MonoBehaviour
                     successStatus = 1;
                 }
                 Resources.UnloadUnusedAssets();
-                System.GC.Collect();
+                GC.Collect();
             }
         }
         else
@@ -358,7 +358,7 @@ public class AssetManager : MonoBehaviour
             successStatus = 1;
         }
         Resources.UnloadUnusedAssets();
-        System.GC.Collect();
+        GC.Collect();
         m_isDownloading = false;
         if (successStatus == 1)
         {
