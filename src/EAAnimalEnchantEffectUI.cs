@@ -50,7 +50,7 @@ public class EAAnimalEnchantEffectUI : MonoBehaviour
     // Use this for initialization
     void Awake()
     {
-        GameObject particlePrefab = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab, string.Format("EAAnimalMaxEnchantParticle"));
+        GameObject particlePrefab = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab, "EAAnimalMaxEnchantParticle");
         if (particlePrefab)
         {
             GameObject particleClone = GameObject.Instantiate(particlePrefab);
