@@ -70,7 +70,7 @@ public class EAAnimalEnchantEffectUI : MonoBehaviour
         }
         if (m_maxParticle)
         {
-            m_maxParticle.gameObject.SetActive(30 == enchant);
+            m_maxParticle.gameObject.SetActive(EAAnimalData.MAX_ANIMAL_ENCHANT == enchant);
 
             Renderer r = m_maxParticle.GetComponent<Renderer>();
             if (r)
