@@ -61,14 +61,14 @@ public class Config : MonoBehaviour {
 	
 	public static string URL_USER_TEAM = "/user/team";
 	
-	public static string URL_UNIT_REINFOCE = "/unit/reinforce";
+	public static string URL_UNIT_REINFORCE = "/unit/reinforce";
 	public static string URL_UNIT_COMBINE = "/unit/combine";
 	public static string URL_UNIT_DRAW = "/unit/draw";
 	public static string URL_UNIT_REVOLUTION = "/unit/revolution";
 	
 	public static string URL_TACTIC_UP = "/user/tacticUp";
 	public static string URL_TACTIC_RESET = "/user/tacticsReset";
-	public static string URL_USER_LOOUT = "/user/logout";
+	public static string URL_USER_LOGOUT = "/user/logout";
 	
 	public static string URL_PRODUCT_BUY = "/product/buy";
 	public static string URL_PRODUCT_COUPON = "/product/coupon";
