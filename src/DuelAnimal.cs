@@ -384,7 +384,7 @@ public class DuelAnimal : MonoBehaviour
 		return false;
 	}
 
-	public System.Action<DebufferData, DuelAnimal> FinishedDefferCallback;
+	public Action<DebufferData, DuelAnimal> FinishedDefferCallback;
 
 	public void ShowSpeech(bool isAutoHide = true)
 	{
