@@ -42,15 +42,15 @@ public class EABuyAnimalGrid : ListGridBase
 				i += rowCount;
 			}
 			if (index == -1) {
-				var num = Mathf.CeilToInt (mPanel.baseClipRegion.w / cellHeight) + 1;
-				if (index <= num) {
+				var loadingCount = Mathf.CeilToInt (mPanel.baseClipRegion.w / cellHeight) + 1;
+				if (index <= loadingCount) {
 					index = 0;
 				}
 			}
 			setData (_list, index);
 		} else {
-			var num = Mathf.CeilToInt (mPanel.baseClipRegion.w / cellHeight) + 1;
-			if (index <= num) {
+			var loadingCount = Mathf.CeilToInt (mPanel.baseClipRegion.w / cellHeight) + 1;
+			if (index <= loadingCount) {
 				index = 0;
 			}
 			Refresh (index);
