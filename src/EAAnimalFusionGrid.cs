@@ -9,7 +9,7 @@ public class EAAnimalFusionGrid : ListGridBase {
 
 
 	List<ListDataBase> _list;
-	UnityEngine.GameObject m_popup;
+	GameObject m_popup;
 
 	public void Refresh( int index = -1 )
 	{
@@ -19,7 +19,7 @@ public class EAAnimalFusionGrid : ListGridBase {
 		setAllItemImgLoad ();
 	}
 
-	public void SetPopup( UnityEngine.GameObject obj )
+	public void SetPopup( GameObject obj )
 	{
 		m_popup = obj;
 	}

@@ -10,7 +10,7 @@ public class EAAnimalInventoryGrid : ListGridBase
 
 
 	List<ListDataBase> _list;
-	UnityEngine.GameObject m_popup;
+	GameObject m_popup;
 
 	public void Refresh(int index = -1)
 	{
@@ -20,7 +20,7 @@ public class EAAnimalInventoryGrid : ListGridBase
 		setAllItemImgLoad ();
 	}
 
-	public void SetPopup(UnityEngine.GameObject obj)
+	public void SetPopup(GameObject obj)
 	{
 		m_popup = obj;
 	}
