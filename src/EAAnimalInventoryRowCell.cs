@@ -23,14 +23,14 @@ public class EAAnimalInventoryRowCell : ListObjectBase {
     
 	#region Custom Method
 	public override void setLoad() {
-		EAAnimalInventoryPopup component = listData.parentObject.GetComponent<EAAnimalInventoryPopup>();
+		EAAnimalInventoryPopup popup = listData.parentObject.GetComponent<EAAnimalInventoryPopup>();
 		for(int i=0 ; i<m_cells.Length ; ++i) {
 			EAAnimalInventoryCell cell = m_cells[i];
             
 			if(datas != null) {
 				EAAnimal animal = (EAAnimal)datas[i];
 				if(animal != null) {
-					cell.Show(component, animal);
+					cell.Show(popup, animal);
 				}
                 
 				cell.gameObject.SetActive (animal != null);

@@ -23,14 +23,14 @@ public class EABuyAnimalRowCell : ListObjectBase {
 
 	#region Custom Method
 	public override void setLoad() {
-		EABuyAnimalPopup component = listData.parentObject.GetComponent<EABuyAnimalPopup>();
+		EABuyAnimalPopup popup = listData.parentObject.GetComponent<EABuyAnimalPopup>();
 		for(int i=0 ; i<m_cells.Length ; ++i) {
 			EABuyAnimalCell cell = m_cells[i];
             
 			if(datas != null) {
 				EAAnimalData animalData = (EAAnimalData)datas[i];
 				if(animalData != null) {
-					cell.Show(component, animalData);
+					cell.Show(popup, animalData);
 				} else {
 					cell.gameObject.SetActive (false);
 				}

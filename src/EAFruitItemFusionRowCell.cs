@@ -23,14 +23,14 @@ public class EAFruitItemFusionRowCell : ListObjectBase {
 
 	#region Custom Method
 	public override void setLoad() {
-		EAFruitItemFusionPopup component = listData.parentObject.GetComponent<EAFruitItemFusionPopup>();
+		EAFruitItemFusionPopup popup = listData.parentObject.GetComponent<EAFruitItemFusionPopup>();
 		for(int i = 0 ; i < m_cells.Length ; ++i) {
 			EAFruitItemFusionCell cell = m_cells[i];
             
 			if(datas != null) {
 				FruitItem fruitItem = (FruitItem)datas[i];
 				if(fruitItem != null) {
-					cell.Show(component, fruitItem);
+					cell.Show(popup, fruitItem);
 				}
                 
 				cell.gameObject.SetActive (fruitItem != null);
