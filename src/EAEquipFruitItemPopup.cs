@@ -47,7 +47,7 @@ public class EAEquipFruitItemPopup : PopupUI {
         {
             for (int j = 0; j < items.Count; j++ )
             {
-                GameObject cell = (GameObject)UnityEngine.MonoBehaviour.Instantiate(m_scrollViewGrid.scrollViewItem.gameObject);
+                GameObject cell = UnityEngine.MonoBehaviour.Instantiate(m_scrollViewGrid.scrollViewItem.gameObject);
                 cell.transform.parent = m_scrollViewGrid.transform;
                 cell.transform.localScale = Vector3.one;
 
