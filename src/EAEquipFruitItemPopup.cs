@@ -47,7 +47,7 @@ public class EAEquipFruitItemPopup : PopupUI {
         {
             for (int j = 0; j < items.Count; j++ )
             {
-                GameObject cell = UnityEngine.MonoBehaviour.Instantiate(m_scrollViewGrid.scrollViewItem.gameObject);
+                GameObject cell = MonoBehaviour.Instantiate(m_scrollViewGrid.scrollViewItem.gameObject);
                 cell.transform.parent = m_scrollViewGrid.transform;
                 cell.transform.localScale = Vector3.one;
 
@@ -134,7 +134,7 @@ public class EAEquipFruitItemPopup : PopupUI {
     {
         if (null != m_modelParent)
         {
-            Spine.Unity.SkeletonAnimation spine = Spine.Unity.SkeletonAnimation.NewSkeletonAnimationGameObject(ResourcesManager.LoadAsset<Spine.Unity.SkeletonDataAsset>(AssetManager.AssetBundleType.None, string.Format("Animal/{0}/SkeletonData", data.Model)));
+            SkeletonAnimation spine = SkeletonAnimation.NewSkeletonAnimationGameObject(ResourcesManager.LoadAsset<SkeletonDataAsset>(AssetManager.AssetBundleType.None, string.Format("Animal/{0}/SkeletonData", data.Model)));
             spine.initialSkinName = data.Skin;
             spine.Initialize(true);
 
