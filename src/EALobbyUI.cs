@@ -634,7 +634,7 @@ public class EALobbyUI : MonoBehaviour
             {
                 m_snsObject.SetActive(false);
             }
-            EAUser.Instance.AddItem(DEFAULT_FRUIT_GACHA_PRICE, DEFAULT_FRUIT_GACHA_PRICE);
+            EAUser.Instance.AddItem(10, 10);
         }
     }
 
@@ -704,8 +704,8 @@ public class EALobbyUI : MonoBehaviour
             SaveEnchantStoneAdTime();
             updateEnchantStoneAd();
 
-            EAUser.Instance.AddItem(DEFAULT_FRUIT_GACHA_PRICE, 1);            
-            EAParceOutRewardPopupData data = new EAParceOutRewardPopupData(EAItemTable.GetData(DEFAULT_FRUIT_GACHA_PRICE), false, 0);
+            EAUser.Instance.AddItem(10, 1);            
+            EAParceOutRewardPopupData data = new EAParceOutRewardPopupData(EAItemTable.GetData(10), false, 0);
             PopupUI.ShowPopup(PopupType.EAParceOutRewardPopup, data);
             Toast.Analytics.GameAnalytics.traceEvent("Advertisement", "Advertisement_View", "FreeStoneAD30", string.Empty, 1, 0);
         }, "rewardedVideo");
