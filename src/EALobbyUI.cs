@@ -9,7 +9,7 @@ public class EALobbyUI : MonoBehaviour
 {
     private const string EA_LOBBY_BG_KEY = "EA_LobbyBgKey";
     private const int DEFAULT_FRUIT_GACHA_PRICE = 10;
-    private const int DELAY_ENCHSNT_STONE_SEC = 60 * 60; // 1시간
+    private const int DELAY_ENCHANT_STONE_SEC = 60 * 60; // 1시간
     private const string SAVE_ENCHANT_STONE_AD_TIME = "SAVE_ENCHANT_STONE_AD_TIME";
     private const int DELAY_ENCHANT_STONE_40_SEC = 60 * 60 * 3; // 3시간
     private const string SAVE_ENCHANT_STONE_AD_40_TIME = "SAVE_ENCHANT_STONE_AD_40_TIME";
@@ -663,10 +663,10 @@ public class EALobbyUI : MonoBehaviour
             else
             {
                 TimeSpan addTime = EAWWW.instance.GetServerTime() - m_enchantStoneAdTime;
-                if (DELAY_ENCHSNT_STONE_SEC > addTime.TotalSeconds)
+                if (DELAY_ENCHANT_STONE_SEC > addTime.TotalSeconds)
                 {
                     m_enchantStoneAdTimerUI.Reset();
-                    m_enchantStoneAdTimerUI.startTimer(m_enchantStoneAdTime.AddSeconds(DELAY_ENCHSNT_STONE_SEC), 1f);
+                    m_enchantStoneAdTimerUI.startTimer(m_enchantStoneAdTime.AddSeconds(DELAY_ENCHANT_STONE_SEC), 1f);
                 }
                 else
                 {
@@ -687,7 +687,7 @@ public class EALobbyUI : MonoBehaviour
         else
         {
             TimeSpan addTime = EAWWW.instance.GetServerTime() - m_enchantStoneAdTime;
-            if (DELAY_ENCHSNT_STONE_SEC < addTime.TotalSeconds)
+            if (DELAY_ENCHANT_STONE_SEC < addTime.TotalSeconds)
             {
                 ShowEnchantStoneAD();
             }
