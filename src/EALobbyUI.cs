@@ -261,19 +261,19 @@ public class EALobbyUI : MonoBehaviour
     {
         if (m_achievementBadge != null)
         {
-            bool flag = false;
+            bool hasCompleteAchievement = false;
 
             foreach (KeyValuePair<EAAchievementData.AchievementType, EAAchievement> achi in EAUser.Instance.achievements)
             {
                 if (achi.Value.status == EAAchievement.Status.Complete)
                 {
-                    flag = true;
+                    hasCompleteAchievement = true;
                 }
             }
 
             if (m_achievementBadge != null)
             {
-                m_achievementBadge.SetActive(flag);
+                m_achievementBadge.SetActive(hasCompleteAchievement);
             }
         }
     }
