@@ -23,14 +23,14 @@ public class EAFruitItemInventoryRowCell : ListObjectBase {
 
 	#region Custom Method
 	public override void setLoad() {
-		EAFruitItemInventoryPopup component = listData.parentObject.GetComponent<EAFruitItemInventoryPopup>();
+		EAFruitItemInventoryPopup popup = listData.parentObject.GetComponent<EAFruitItemInventoryPopup>();
 		for(int i = 0 ; i < m_cells.Length ; ++i) {
 			EAFruitItemInventoryCell cell = m_cells[i];
             
 			if(datas != null) {
 				FruitItem fruitItem = (FruitItem)datas[i];
 				if(fruitItem != null) {
-					cell.Show(component, fruitItem);
+					cell.Show(popup, fruitItem);
 				}
                 
 				cell.gameObject.SetActive (fruitItem != null);
