@@ -64,8 +64,7 @@ public class EAFruitItemManager : Nullable
 
     private List<FruitItem> sort(List<FruitItem> list)
     {
-        List<FruitItem> res = list;
-        res.Sort((x, y) =>
+        list.Sort((x, y) =>
         {
             if(x.Grade == y.Grade)
             {
