@@ -321,8 +321,8 @@ public class FruitItem : ListDataBase
     public float Value
     {
         get{ 
-            EAEnchantProbabilityData  enchnatData = EAEnchantProbabilityTable.GetData(enchant);
-            return _value + Data.IncrementValues[Grade - 1] * enchnatData.Status;
+            EAEnchantProbabilityData  enchantData = EAEnchantProbabilityTable.GetData(enchant);
+            return _value + Data.IncrementValues[Grade - 1] * enchantData.Status;
         }
         set{ _value = value; }
     }
