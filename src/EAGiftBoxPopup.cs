@@ -131,7 +131,7 @@ public class EAGiftBoxPopup : PopupUI
 
 							if( giftBoxData.giftRewardType == GiftCard.GiftRewardType.Animal )
 							{
-								var animalData = EAAnimalTable.GetRandomAnimal((int)value);
+								var animalData = EAAnimalTable.GetRandomAnimal(value);
 								if( animalData != null )
 								{
 									itemID	= animalData.id;
