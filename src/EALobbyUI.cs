@@ -889,7 +889,7 @@ public class EALobbyUI : MonoBehaviour
                 updatePuzzleTime();
 
 
-                GameObject prefab = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab, string.Format("EA/MiniGame"));
+                GameObject prefab = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab, "EA/MiniGame");
                 if (prefab != null)
                 {
                     GameObject instance = Instantiate(prefab) as GameObject;
