@@ -124,7 +124,7 @@ public class EAFruitItemInventoryTotalSellUI : MonoBehaviour
         {
             for (int i = 0; i < list.Count; i++)
             {
-                GameObject temp = Instantiate(m_scrollViewGrid.scrollViewItem.gameObject) as GameObject;
+                GameObject temp = Instantiate(m_scrollViewGrid.scrollViewItem.gameObject);
 
                 temp.transform.parent = m_scrollViewGrid.transform;
                 temp.transform.localScale = Vector3.one;
@@ -143,7 +143,7 @@ public class EAFruitItemInventoryTotalSellUI : MonoBehaviour
     {
         if (null != m_scrollViewGrid && null != m_scrollViewGrid.scrollViewItem && null != cell)
         {
-            GameObject temp = Instantiate(m_scrollViewGrid.scrollViewItem.gameObject) as GameObject;
+            GameObject temp = Instantiate(m_scrollViewGrid.scrollViewItem.gameObject);
 
             temp.transform.parent = m_scrollViewGrid.transform;
             temp.transform.localScale = Vector3.one;

@@ -892,7 +892,7 @@ public class EALobbyUI : MonoBehaviour
                 GameObject prefab = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab, "EA/MiniGame");
                 if (prefab != null)
                 {
-                    GameObject instance = Instantiate(prefab) as GameObject;
+                    GameObject instance = Instantiate(prefab);
                     instance.transform.parent = UI_Singleton<UIManager>.Instance.uiCamera.transform;
                     instance.transform.localPosition = Vector3.one;
                     instance.transform.localScale = Vector3.one;

@@ -20,7 +20,7 @@ public class EAMessagePopup : PopupUI
             var messages = EAMessageManager.Instance.messages;
             for (int i = 0; i < messages.Count; ++i)
             {
-                var obj = (GameObject)GameObject.Instantiate(m_scrollViewGrid.scrollViewItem.gameObject);
+                var obj = GameObject.Instantiate(m_scrollViewGrid.scrollViewItem.gameObject);
                 obj.transform.parent = m_scrollViewGrid.transform;
                 obj.transform.localScale = Vector3.one;
                 var cell = obj.GetComponent<EAMessageCell>();

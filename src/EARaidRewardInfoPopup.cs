@@ -13,7 +13,7 @@ public class EARaidRewardInfoPopup : PopupUI
         {
             for (int i = 0; i < EARaidBossTable.Datas.Count; ++i)
             {
-                var obj = (GameObject)GameObject.Instantiate(m_grid.scrollViewItem.gameObject);
+                var obj = GameObject.Instantiate(m_grid.scrollViewItem.gameObject);
                 obj.transform.parent = m_grid.transform;
                 obj.transform.localScale = Vector3.one;
                 var cell = obj.GetComponent<RaidBossRewardCell>();
