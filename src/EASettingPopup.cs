@@ -165,8 +165,8 @@ public class EASettingPopup : PopupUI
 			}
 			else
 			{				
-				CommonConfirmPopupData successData = new CommonConfirmPopupData( LangPack.Get("DataBackup_Fail"), LangPack.Get("Confirm") );
-				PopupUI.ShowPopup( PopupType.CommonConfirmPopup, successData );
+				CommonConfirmPopupData failData = new CommonConfirmPopupData( LangPack.Get("DataBackup_Fail"), LangPack.Get("Confirm") );
+				PopupUI.ShowPopup( PopupType.CommonConfirmPopup, failData );
 			}
 		});
 	}
