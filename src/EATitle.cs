@@ -51,8 +51,8 @@ public class EATitle : MonoBehaviour
             EATowerTable towerTable = new EATowerTable();
             towerTable.loadDatas();
 
-            EAParceOutTable aprceOutTable = new EAParceOutTable();
-            aprceOutTable.loadDatas();
+            EAParceOutTable parceOutTable = new EAParceOutTable();
+            parceOutTable.loadDatas();
 
             TutorialTable tutorialTable = new TutorialTable();
             tutorialTable.loadDatas();
