@@ -12,7 +12,7 @@ public class EATierInfoPopup : PopupUI
 		{
 			for (int i=1; i<EATierTable.Datas.Count; i++)
 			{
-				GameObject cellObject = GameObject.Instantiate( m_originCell ) as GameObject;
+				GameObject cellObject = GameObject.Instantiate( m_originCell );
 				cellObject.SetActive( true );
 				cellObject.transform.parent = m_grid.transform;
 				cellObject.transform.localScale = Vector3.one;

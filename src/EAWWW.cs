@@ -28,7 +28,7 @@ public class EAWWW : MonoBehaviour
         if(s_instance == null)
         {
             GameObject prefab = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.None, "EA/EAWWW");
-            GameObject obj = (GameObject)Instantiate(prefab);
+            GameObject obj = Instantiate(prefab);
             s_instance = obj.GetComponent<EAWWW>();
         }
     }
