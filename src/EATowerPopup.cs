@@ -190,7 +190,7 @@ public class EATowerPopup : PopupUI {
 
 			if(null != m_rewardGemSprite) {
 				var itemData = EAItemTable.GetData(EAItemTable.GetItemID(currentAnimalData.unitType));
-				m_rewardGemSprite.spriteName = (itemData as EAItemData).IconFileName;
+				m_rewardGemSprite.spriteName = itemData.IconFileName;
 			}
 
 			if(null != m_gemValueLabel) {
