@@ -561,10 +561,10 @@ public class EAUser : Nullable
     {
         m_animals.Clear();
 
-        var aniamlsSerialize = PlayerPrefs.GetString(EA_SAVE_ANIMALS_KEY, string.Empty);
-        if (0 < aniamlsSerialize.Length)
+        var animalsSerialize = PlayerPrefs.GetString(EA_SAVE_ANIMALS_KEY, string.Empty);
+        if (0 < animalsSerialize.Length)
         {
-            List<object> root = Json.Deserialize(aniamlsSerialize) as List<object>;
+            List<object> root = Json.Deserialize(animalsSerialize) as List<object>;
             foreach (Dictionary<string, object> data in root)
             {
                 var animal = new EAAnimal(data);
@@ -589,8 +589,8 @@ public class EAUser : Nullable
             }
         }
 
-        var aniamlsSerialize = Json.Serialize(root);
-        PlayerPrefs.SetString(EA_SAVE_ANIMALS_KEY, aniamlsSerialize);
+        var animalsSerialize = Json.Serialize(root);
+        PlayerPrefs.SetString(EA_SAVE_ANIMALS_KEY, animalsSerialize);
         // Marks the cached strongest animal as stale after any saved change to the collection.
         isNewAnimal = true;
     }
