@@ -745,10 +745,10 @@ public class EAUser : Nullable
     public void GetTowerReward(EATowerData towerData)
 	{
 		EAUser.Instance.AddGold (towerData.RewardGold);
-		EAAnimalData at = EAAnimalTable.GetData (towerData.AnimalID);
-		int itemID = EAItemTable.GetItemID (at.unitType);
+		EAAnimalData animalData = EAAnimalTable.GetData (towerData.AnimalID);
+		int itemID = EAItemTable.GetItemID (animalData.unitType);
 
-		EAUser.Instance.AddAnimal (new EAAnimal (at, EAUser.Instance.UseAnimalKey ()), true);
+		EAUser.Instance.AddAnimal (new EAAnimal (animalData, EAUser.Instance.UseAnimalKey ()), true);
 		AddItem (itemID, towerData.RewardGemValue);
 
 		SaveTower ();
