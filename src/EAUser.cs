@@ -1188,9 +1188,9 @@ public class EAUser : Nullable
     {
         var root = new List<Dictionary<string, object>>();
 
-        foreach (var achievements in m_achievements.Values)
+        foreach (var achievement in m_achievements.Values)
         {
-            root.Add(achievements.getSaveData());
+            root.Add(achievement.getSaveData());
         }
         
         var serialize = Json.Serialize(root);
