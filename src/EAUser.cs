@@ -1356,7 +1356,7 @@ public class EAUser : Nullable
     /// </summary>
     public float GetProbability(float x)
     {
-        return (-Mathf.Pow((float)x, 2f) + 2*x);
+        return (-Mathf.Pow(x, 2f) + 2*x);
     }
 
 	#region Week Raid
