@@ -1269,10 +1269,10 @@ public class EAUser : Nullable
         List<RaidRewardData> datas = new List<RaidRewardData>();
 
         var raidData = raidBoss.Data;
-        float damageRate = raidBoss.currentHP / raidBoss.Data.HP;
-        Debug.Log(string.Format("Boss HP{0}", damageRate));
+        float remainingHpRate = raidBoss.currentHP / raidBoss.Data.HP;
+        Debug.Log(string.Format("Boss HP{0}", remainingHpRate));
 
-        float probability = GetProbability(1 - damageRate);
+        float probability = GetProbability(1 - remainingHpRate);
 
         // 골드
         int gold = (int)Mathf.Round(((raidData.RewardMaxGold - raidData.RewardMinGold) * probability) + raidData.RewardMinGold);
