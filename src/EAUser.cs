@@ -148,7 +148,7 @@ public class EAUser : Nullable
     /// <summary>
     /// MinValue means no gift-box time has been recorded yet.
     /// </summary>
-    private System.DateTime m_giftBoxLastTime = System.DateTime.MinValue;
+    private DateTime m_giftBoxLastTime = DateTime.MinValue;
 
 	/// <summary>
 	/// Slots hold the same EAAnimal objects that are in m_animals, and a null slot is empty;
@@ -1219,7 +1219,7 @@ public class EAUser : Nullable
     #endregion
 
     #region Last login save for gift box
-    public System.DateTime GiftBoxLastTime
+    public DateTime GiftBoxLastTime
     {
         get
         {
@@ -1247,7 +1247,7 @@ public class EAUser : Nullable
     public bool SaveGiftBoxLastTime()
     {
         var serverTime = EAWWW.instance.GetServerTime();
-        if (serverTime != System.DateTime.MinValue)
+        if (serverTime != DateTime.MinValue)
         {
             m_giftBoxLastTime = serverTime;
             PlayerPrefs.SetString(SAVE_GIFT_BOX_KEY, serverTime.ToString(CultureInfo.InvariantCulture));
