@@ -100,7 +100,7 @@ public class EATowerPopup : PopupUI {
 		}
 	}
 
-	public override void SetPopupInfo (PopupType popupType, PopupData popupData, System.Action okAction = null, System.Action cancelAction = null, System.Object param = null)
+	public override void SetPopupInfo (PopupType popupType, PopupData popupData, Action okAction = null, Action cancelAction = null, System.Object param = null)
 	{
 		SoundManager.instance.StopBgm();
 		if(PlayerPrefsManager.IsOnMusic()) {

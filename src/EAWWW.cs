@@ -86,7 +86,7 @@ public class EAWWW : MonoBehaviour
             callback(true, web.text);
     }
 
-    private System.Action<bool, string> m_finishedCallback;
+    private Action<bool, string> m_finishedCallback;
     private DateTime m_serverTime = DateTime.MinValue;
 	public DateTime GetServerTime () 
     {
