@@ -188,19 +188,19 @@ public class HttpManager : MonoBehaviour
         WWW www = null;
         if (queue.Method == Method.Post && (queue.param != null || queue.paramBytes != null || queue.bytes != null))
         {
-            WWWForm wwwFrom = new WWWForm();
+            WWWForm wwwForm = new WWWForm();
             if (queue.paramBytes != null)
             {
                 foreach (KeyValuePair<string, byte[]> param in queue.paramBytes)
                 {
-                    wwwFrom.AddBinaryData(param.Key, param.Value);
+                    wwwForm.AddBinaryData(param.Key, param.Value);
                 }
             }
             if (queue.param != null)
             {
                 foreach (KeyValuePair<string, string> param in queue.param)
                 {
-                    wwwFrom.AddField(param.Key, param.Value);
+                    wwwForm.AddField(param.Key, param.Value);
                 }
             }
 
@@ -218,10 +218,10 @@ public class HttpManager : MonoBehaviour
             }
             else
             {
-                Log.i(Log.Category.Http, "[HttpManager->_download_7] queue:" + queue + " wwwForm.data : " + wwwFrom.data + " Header : " + GetHeader());
+                Log.i(Log.Category.Http, "[HttpManager->_download_7] queue:" + queue + " wwwForm.data : " + wwwForm.data + " Header : " + GetHeader());
                 Dictionary<string, string> headers = GetHeader();
-                headers["Content-Type"] = wwwFrom.headers["Content-Type"];
-                www = new WWW(url, wwwFrom.data, headers);
+                headers["Content-Type"] = wwwForm.headers["Content-Type"];
+                www = new WWW(url, wwwForm.data, headers);
             }
         }
         else
