@@ -255,7 +255,7 @@ public class HttpManager : MonoBehaviour
         if (isTimeout || www.error != null)
         {
             error = true;
-            string errStr = isTimeout ? HttpStatus.Unknown.ToString() : www.error.ToString();
+            string errStr = isTimeout ? HttpStatus.Unknown.ToString() : www.error;
             if (errStr.Contains(((int)HttpStatus.NotFound).ToString()))
             {
                 status = HttpStatus.NotFound;
