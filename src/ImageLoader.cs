@@ -437,8 +437,7 @@ public class ImageLoader : MonoBehaviour
 
     private static Material getMaterial()
     {  
-        Material m = new Material(Shader.Find("Unlit/Transparent Colored"));
-        return m;
+        return new Material(Shader.Find("Unlit/Transparent Colored"));
     }
 
     

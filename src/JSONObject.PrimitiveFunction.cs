@@ -116,7 +116,6 @@ public partial class JSONObject
 			return null;
 		}
 
-		JSONObject result = new JSONObject (jsonObject);
-		return result;
+		return new JSONObject (jsonObject);
 	}
 }
