@@ -95,12 +95,12 @@ public partial class JSONObject
 	/// </summary>
 	/// <returns>The string.</returns>
 	/// <param name="name">Name.</param>
-	public DateTime GetDataTime (string name)
+	public DateTime GetDateTime (string name)
 	{
 		return GetValue <DateTime> (name);
 	}
 
-    public DateTime GetDataTime(string name, DateTime defaultValue) {
+    public DateTime GetDateTime(string name, DateTime defaultValue) {
         return GetValue<DateTime>(name, defaultValue);
     }
 
