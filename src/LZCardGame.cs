@@ -401,7 +401,7 @@ public class LZCardGame : MonoBehaviour
             if (GetRewardRatio(reward, out ratio))
             {
 
-                int rewardTypeRate = rewardCount >= ratio.count ? ratio.count : rewardCount;
+                int rewardTypeCount = rewardCount >= ratio.count ? ratio.count : rewardCount;
 
                     long totalRateValue = 0;
                     for (int v = 0; v < ratio.valueRanges.Length; v++)
@@ -412,41 +412,41 @@ public class LZCardGame : MonoBehaviour
                     List<int> values = new List<int>();
                     List<int> itemIds = new List<int>();
 
-                for (int i = 0; i < rewardTypeRate; i++)
+                for (int i = 0; i < rewardTypeCount; i++)
                     {
                         int rate = Util.Rand(0, (int)totalRateValue - 1);
-                        RewardValueRange temp;
+                        RewardValueRange valueRange;
                         int prevValue = 0;
 
-                        temp.minValue = 0;
-                        temp.maxValue = 5;
+                        valueRange.minValue = 0;
+                        valueRange.maxValue = 5;
 
                         for (int v = 0; v < ratio.valueRanges.Length; v++)
                         {
                             if (rate < (ratio.valueRanges[v].ratio + prevValue))
                             {
-                            temp.minValue = ratio.valueRanges[v].minValue;
-                            temp.maxValue = ratio.valueRanges[v].maxValue;
+                            valueRange.minValue = ratio.valueRanges[v].minValue;
+                            valueRange.maxValue = ratio.valueRanges[v].maxValue;
                                 break;
                             }
                             else
                                 prevValue += ratio.valueRanges[v].ratio;
                         }
 
-                        if (temp.minValue != temp.maxValue)
+                        if (valueRange.minValue != valueRange.maxValue)
                         {
-                        int num = 0;
+                        int value = 0;
                         do
                         {
-                            num = Util.Rand(temp.minValue, temp.maxValue);
+                            value = Util.Rand(valueRange.minValue, valueRange.maxValue);
                         }
-                        while (values.Contains(num) && values.FindAll(v => temp.minValue <= v && v <= temp.maxValue).Count <= temp.maxValue - temp.minValue);
+                        while (values.Contains(value) && values.FindAll(v => valueRange.minValue <= v && v <= valueRange.maxValue).Count <= valueRange.maxValue - valueRange.minValue);
 
-                        values.Add(num);
+                        values.Add(value);
                         }
                         else
                         {
-                            values.Add(temp.minValue);
+                            values.Add(valueRange.minValue);
                         }
 
                         if (reward == LZCardData.RewardType.gem || reward == LZCardData.RewardType.enchantStone)
@@ -474,7 +474,7 @@ public class LZCardGame : MonoBehaviour
                         currentCardDatas.Add(new LZCardData(reward, values[j], itemIds[j]));
 
 
-                rewardCount -= rewardTypeRate;
+                rewardCount -= rewardTypeCount;
             }
         }
 
