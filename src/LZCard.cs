@@ -205,9 +205,7 @@ public class LZCard : MonoBehaviour
 
             float t = Mathf.Clamp01(effectTimer / effectTime);
 
-            float i = moveCurve.Evaluate(t);
-
-            effect.alpha = i;
+            effect.alpha = moveCurve.Evaluate(t);
 
             yield return null;
         }
