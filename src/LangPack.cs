@@ -86,7 +86,7 @@ public static class LangPack
 		}
 		if (_reader == null)
 		{
-		    UnityEngine.Debug.LogError("File not found or not readable");
+		    Debug.LogError("File not found or not readable");
 		}
 
 		var tmpCounter = 0;
@@ -113,7 +113,7 @@ public static class LangPack
 	/// </summary>
 	public static void LoadFile(string name)
 	{
-		var path = new System.Text.StringBuilder();
+		var path = new StringBuilder();
 		path.Append(Application.temporaryCachePath);
 		path.Append("/Assets/");
 		path.Append(name);
@@ -128,7 +128,7 @@ public static class LangPack
 			}
 			if (_reader == null)
 			{
-			    UnityEngine.Debug.LogError("File not found or not readable");
+			    Debug.LogError("File not found or not readable");
 			}
 		}
 		else
