@@ -201,7 +201,7 @@ public static class LangPack
 			return true;
 		}
 
-		if (!VarifyKey(inputData[0]))
+		if (!VerifyKey(inputData[0]))
 			return false;
 
 		Parse(inputData);
@@ -330,7 +330,7 @@ public static class LangPack
 		}
 	}
 
-	public static bool VarifyKey(string keyValue)
+	public static bool VerifyKey(string keyValue)
 	{
 		return keyValue != null && keyValue != string.Empty ? true : false;
 	}
