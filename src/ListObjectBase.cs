@@ -1,12 +1,12 @@
 using UnityEngine;
 public abstract class ListObjectBase : MonoBehaviour {
-    private Transform m_transfrom;
+    private Transform m_transform;
     public Transform TransformCached {
         get {
-            if (m_transfrom == null) {
-                m_transfrom = transform;
+            if (m_transform == null) {
+                m_transform = transform;
             }
-            return m_transfrom;
+            return m_transform;
         }
     }
     public int index = 0;
