@@ -20,12 +20,12 @@ public class Log
 
     public static void i(Log.Category category, object message)
     {
-        UnityEngine.Debug.LogWarning("[" + category + "] " + message);
+        Debug.LogWarning("[" + category + "] " + message);
     }
 
     public static void i(object category, object message)
     {
-        UnityEngine.Debug.LogWarning("[" + category + "] " + message);
+        Debug.LogWarning("[" + category + "] " + message);
     }
 
     public static void i(object message)
@@ -37,9 +37,9 @@ public class Log
     {
         // The key is "LOG" plus the enum name, for example "LOGHttp". A missing key defaults to 1,
         // so errors print unless that key holds another value.
-        if (UnityEngine.PlayerPrefs.GetInt("LOG" + category, 1) == 1)
+        if (PlayerPrefs.GetInt("LOG" + category, 1) == 1)
         {
-            UnityEngine.Debug.LogError("[" + category + "] " + message);
+            Debug.LogError("[" + category + "] " + message);
         }
     }
 
