@@ -18,7 +18,7 @@ namespace Lorneren
 
 			StringBuilder stBuilder = new StringBuilder ();
 
-            if (!File.Exists(loadpath.ToString()))
+            if (!File.Exists(loadpath))
             {
 				// Load as resource
 				TextAsset asset = Resources.Load (tableName, typeof(TextAsset)) as TextAsset;
@@ -31,7 +31,7 @@ namespace Lorneren
             }
             else
             {
-                FileStream fs = File.OpenRead(loadpath.ToString());
+                FileStream fs = File.OpenRead(loadpath);
                 string text;
                 using (System.IO.StreamReader reader = new System.IO.StreamReader(fs, System.Text.Encoding.UTF8))
                 {
