@@ -33,7 +33,7 @@ namespace Lorneren
             {
                 FileStream fs = File.OpenRead(loadpath);
                 string text;
-                using (System.IO.StreamReader reader = new System.IO.StreamReader(fs, System.Text.Encoding.UTF8))
+                using (StreamReader reader = new StreamReader(fs, Encoding.UTF8))
                 {
                     text = reader.ReadToEnd();
                 }
