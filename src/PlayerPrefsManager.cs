@@ -183,11 +183,11 @@ public class PlayerPrefsManager
     /// <summary>
     /// CRM 보여준 시간을 설정한다.
     /// </summary>
-    /// <param name="showTIme"></param>
-    public static void SetShowTimeForCRM(DateTime showTIme)
+    /// <param name="showTime"></param>
+    public static void SetShowTimeForCRM(DateTime showTime)
     {
-        showTimeForCRM = showTIme;
-        PlayerPrefs.SetString("showTimeForCRM", showTIme.ToString("yyyyMMddHHmmss"));
+        showTimeForCRM = showTime;
+        PlayerPrefs.SetString("showTimeForCRM", showTime.ToString("yyyyMMddHHmmss"));
     }
 
     /// <summary>
@@ -234,11 +234,11 @@ public class PlayerPrefsManager
     /// <summary>
     /// 광고 보여준 시간을 설정한다.
     /// </summary>
-    /// <param name="showTIme"></param>
-    public static void SetShowTimeForAD(DateTime showTIme)
+    /// <param name="showTime"></param>
+    public static void SetShowTimeForAD(DateTime showTime)
     {
-        showTimeForAD = showTIme;
-        PlayerPrefs.SetString("showTimeForAD", showTIme.ToString("yyyyMMddHHmmss"));
+        showTimeForAD = showTime;
+        PlayerPrefs.SetString("showTimeForAD", showTime.ToString("yyyyMMddHHmmss"));
     }
 
     #region 설정화면 관련 정보 함수
