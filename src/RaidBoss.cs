@@ -69,7 +69,7 @@ public class RaidBoss : MonoBehaviour
 	bool m_isRedColor			= false;
 	float m_elapsedTime			= 0.0f;
 
-	List<EADamageUI> m_damegeUIs	= new List<EADamageUI>();
+	List<EADamageUI> m_damageUIs	= new List<EADamageUI>();
 
 	#endregion
 
@@ -285,9 +285,9 @@ public class RaidBoss : MonoBehaviour
 
 	void showDamageUI(int damage, bool isCritical)
 	{
-		for(int i = 0; i < m_damegeUIs.Count; i++)
+		for(int i = 0; i < m_damageUIs.Count; i++)
 		{
-			if(EADamageUI.Status.Play == m_damegeUIs[i].status)
+			if(EADamageUI.Status.Play == m_damageUIs[i].status)
 				continue;
 			
 			AttackData attackData = new AttackData(damage, 
@@ -302,7 +302,7 @@ public class RaidBoss : MonoBehaviour
 			                                       true);
 			                                       
 			
-			m_damegeUIs[i].Show(attackData, Vector3.zero);
+			m_damageUIs[i].Show(attackData, Vector3.zero);
 			
 			return;
 		}
@@ -321,7 +321,7 @@ public class RaidBoss : MonoBehaviour
 		if(tmpDamageUI)
 		{
 			tmpDamageUI.SetDepth(RaidManager.DEFAULT_BOSS_DEPTH + 1);
-			m_damegeUIs.Add(tmpDamageUI);
+			m_damageUIs.Add(tmpDamageUI);
 		}
 		damageUIObj.SetActive(false);
 	}
