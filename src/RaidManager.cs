@@ -6,7 +6,7 @@ using System.Collections.Generic;
 public class RaidManager : MonoBehaviour
 {
     private const int DEFAULT_DEPTH = 150;
-    private const int DEAFULT_ANIMAL_DEPTH = 160;
+    private const int DEFAULT_ANIMAL_DEPTH = 160;
     private const float STANDARD_ATTACK_TIME = 2f;
 	public enum Status
 	{
@@ -115,7 +115,7 @@ public class RaidManager : MonoBehaviour
         for (int i = 0; i < m_duelAnimals.Count; i++)
         {
             AnimalDeathSpine deathSpine = NewAnimalDeathSpine(m_myDuleAnimalParent);
-            deathSpine.SetDepth(DEAFULT_ANIMAL_DEPTH + 1 + i * 4);
+            deathSpine.SetDepth(DEFAULT_ANIMAL_DEPTH + 1 + i * 4);
             deathSpine.cacheTransform.localPosition = m_myAnimalPositions[i];
             deathSpine.cacheTransform.localScale = new Vector3(0.7f, 0.7f, 1f);
             m_myDeathSpines.Add(deathSpine);
@@ -158,7 +158,7 @@ public class RaidManager : MonoBehaviour
             EAAnimal animal = EAUser.Instance.WeekRaidDeck[i];
             if (animal != null)
             {
-                m_duelAnimals[i].Show(animal, false, DEAFULT_ANIMAL_DEPTH + i * 4, true);
+                m_duelAnimals[i].Show(animal, false, DEFAULT_ANIMAL_DEPTH + i * 4, true);
                 animal.duelAnimal = m_duelAnimals[i];
                 animal.DeathCallback = (DuelAnimal duelAnimal) =>
                     {
