@@ -85,7 +85,7 @@ public class RaidManager : MonoBehaviour
 
                         duelAnimal.LoopAnimation(0.08f, new Vector3(-20f, 10f));
 
-                        ShowAnimalSuprise(showAnimalSurprisePt);
+                        ShowAnimalSurprise(showAnimalSurprisePt);
 
                         if (!isShowBossSpeech)
                         {
@@ -717,7 +717,7 @@ public class RaidManager : MonoBehaviour
 
         return null;
     }
-    public void ShowAnimalSuprise(Vector3 pt)
+    public void ShowAnimalSurprise(Vector3 pt)
     {
         for (int i = 0; i < this.m_animalSurprises.Count; i++)
         {
