@@ -49,7 +49,7 @@ public class RaidManager : MonoBehaviour
 
     bool isShowBossSpeech = false;
 
-    static public int DEFAULT_BOSS_DEPTH = 150 + 1;
+    static public int DEFAULT_BOSS_DEPTH = DEFAULT_DEPTH + 1;
 
 
     public void Show(EARaidBossData raidBossData)
