@@ -19,7 +19,7 @@ public abstract class ListGridBase : MonoBehaviour {
     public GameObject endLineObject;
 
     protected List<ListObjectBase> mListObjectList = new List<ListObjectBase>();
-    protected List<ListObjectBase> mCashListObjectList = new List<ListObjectBase>();
+    protected List<ListObjectBase> mCacheListObjectList = new List<ListObjectBase>();
     protected ListObjectBase mFirstListObject;
     protected ListObjectBase mLastListObject;
     protected List<ListDataBase> mDataList = new List<ListDataBase>();
@@ -255,9 +255,9 @@ public abstract class ListGridBase : MonoBehaviour {
                 // 末尾からの数アイテムだったら
                 item = mLastListObject;
                 itemTrans = item.TransformCached;
-            } else if (mSetListSequence_i < mCashListObjectList.Count) {
+            } else if (mSetListSequence_i < mCacheListObjectList.Count) {
                 // 中のアイテムだったら
-                item = mCashListObjectList[mSetListSequence_i];
+                item = mCacheListObjectList[mSetListSequence_i];
                 itemTrans = item.TransformCached;
             }
             if (item == null) {
@@ -378,8 +378,8 @@ public abstract class ListGridBase : MonoBehaviour {
             mLastListObject.Hide();
         }
         for (int i = 0; i < mListObjectList.Count; i++) {
-            if (!mCashListObjectList.Contains(mListObjectList[i])) {
-                mCashListObjectList.Add(mListObjectList[i]);
+            if (!mCacheListObjectList.Contains(mListObjectList[i])) {
+                mCacheListObjectList.Add(mListObjectList[i]);
             }
             mListObjectList[i].Hide();
         }
@@ -477,7 +477,7 @@ public abstract class ListGridBase : MonoBehaviour {
             Vector3 listPosition = prevObject.transform.localPosition;
             int caheN = mListObjectList.Count;
             int cnt = 0;
-            mCashListObjectList.Sort(
+            mCacheListObjectList.Sort(
                 delegate(ListObjectBase obj1, ListObjectBase obj2)
                 {
                 if ((mListObjectList.Contains(obj1) == mListObjectList.Contains(obj2))) {
@@ -496,9 +496,9 @@ public abstract class ListGridBase : MonoBehaviour {
             // 表示枠が足りない場合はキャッシュ済みのオブジェクトを取得する or 新規で生成する
             for (int i = caheN; i < tmpItemN - 2; i++) {
                 cnt += 1;
-                if (i < mCashListObjectList.Count) {
+                if (i < mCacheListObjectList.Count) {
                     // 中のアイテムだったら
-                    wkListObject = mCashListObjectList[i];
+                    wkListObject = mCacheListObjectList[i];
                     wkTrans = wkListObject.TransformCached;
                 } else {
                     // ここに来るのは、以下の２パターンです
@@ -556,8 +556,8 @@ public abstract class ListGridBase : MonoBehaviour {
         foreach (ListObjectBase item in DisableObjList) {
             item.Hide();
             if (mListObjectList.Contains(item)) mListObjectList.Remove(item);
-            if (!mCashListObjectList.Contains(item))
-                mCashListObjectList.Add(item);
+            if (!mCacheListObjectList.Contains(item))
+                mCacheListObjectList.Add(item);
         }
         mScrollView.enabled = true;
         SpringPanel mSpring = mPanel.GetComponent<SpringPanel>();
