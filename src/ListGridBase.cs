@@ -475,7 +475,7 @@ public abstract class ListGridBase : MonoBehaviour {
             Transform wkTrans;
             ListObjectBase prevObject = mFirstListObject;
             Vector3 listPosition = prevObject.transform.localPosition;
-            int caheN = mListObjectList.Count;
+            int listObjectN = mListObjectList.Count;
             int cnt = 0;
             mCacheListObjectList.Sort(
                 delegate(ListObjectBase obj1, ListObjectBase obj2)
@@ -487,14 +487,14 @@ public abstract class ListGridBase : MonoBehaviour {
                 }
             );
 
-            for (int i = 0; i < caheN; i++) {
+            for (int i = 0; i < listObjectN; i++) {
                 if (prevObject == null || prevObject.index < mListObjectList[i].index) {
                     prevObject = mListObjectList[i];
                     listPosition = prevObject.transform.localPosition;
                 }
             }
             // 表示枠が足りない場合はキャッシュ済みのオブジェクトを取得する or 新規で生成する
-            for (int i = caheN; i < tmpItemN - 2; i++) {
+            for (int i = listObjectN; i < tmpItemN - 2; i++) {
                 cnt += 1;
                 if (i < mCacheListObjectList.Count) {
                     // 中のアイテムだったら
