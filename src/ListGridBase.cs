@@ -401,9 +401,9 @@ public abstract class ListGridBase : MonoBehaviour {
             mSetItemEndAction = null;    
         }
         mScrollView.enabled = true;
-        SpringPanel mSpring = mPanel.GetComponent<SpringPanel>();
-        if (mSpring != null) {
-            mSpring.enabled = false;
+        SpringPanel springPanel = mPanel.GetComponent<SpringPanel>();
+        if (springPanel != null) {
+            springPanel.enabled = false;
         }
         mScrollView.RestrictWithinBounds(true);
         mPanel.clipOffset = Vector2.zero;
@@ -560,9 +560,9 @@ public abstract class ListGridBase : MonoBehaviour {
                 mCacheListObjectList.Add(item);
         }
         mScrollView.enabled = true;
-        SpringPanel mSpring = mPanel.GetComponent<SpringPanel>();
-        if (mSpring != null) {
-             mSpring.enabled = false;
+        SpringPanel springPanel = mPanel.GetComponent<SpringPanel>();
+        if (springPanel != null) {
+             springPanel.enabled = false;
         }
         mScrollView.RestrictWithinBounds(true);
         if (mLastListObject != null) {
