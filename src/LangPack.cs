@@ -308,7 +308,7 @@ public static class LangPack
 		if (inputData.Length < _Header.Length) return;
 
 		var key = string.Empty;
-		var values = new string[4];
+		var values = new string[(int)LangType.OutOfIndex];
 		for (var i = 0; i < _Header.Length; ++i)
 		{
 			switch (_Header[i])
