@@ -110,7 +110,7 @@ public class RaidBoss : MonoBehaviour
 		}
 	}
 
-	public void AttackNormal(System.Action finishedCallback)
+	public void AttackNormal(Action finishedCallback)
 	{
 		if(m_spine)
 		{
@@ -139,7 +139,7 @@ public class RaidBoss : MonoBehaviour
 			SoundManager.instance.PlaySound(SoundManager.SoundType.effect, string.Format("boss_attack_{0}_{1}", Data.Model, Data.Skin));
 	}
 
-	public void AttackSkill(System.Action finishedCallback)
+	public void AttackSkill(Action finishedCallback)
 	{
 		if(m_spine)
 		{
@@ -223,7 +223,7 @@ public class RaidBoss : MonoBehaviour
 			callback(isCri, damage);
 	}
 
-	public void AddHp(float v, bool isCritical, System.Action deathCallback)
+	public void AddHp(float v, bool isCritical, Action deathCallback)
 	{
 		if(0f < currentHP)
 		{
