@@ -221,7 +221,7 @@ public abstract class ListGridBase : MonoBehaviour {
             if (currentMovement != UIScrollView.Movement.Horizontal) {
                 // 縦スクロール
                 if (endLineObject != null) {
-                    GameObject wk = (GameObject)Instantiate(endLineObject);
+                    GameObject wk = Instantiate(endLineObject);
                     Transform wkLineTrans = wk.transform;
                     wkLineTrans.parent = transform;
                     wkLineTrans.localScale = Vector3.one;
@@ -230,7 +230,7 @@ public abstract class ListGridBase : MonoBehaviour {
             } else {
                 //　横スクロール
                 if (endLineObject != null) {
-                    GameObject wk = (GameObject)Instantiate(endLineObject);
+                    GameObject wk = Instantiate(endLineObject);
                     Transform wkLineTrans = wk.transform;
                     wkLineTrans.parent = transform;
                     wkLineTrans.localScale = Vector3.one;
@@ -264,7 +264,7 @@ public abstract class ListGridBase : MonoBehaviour {
                 // ここに来るのは、以下の２パターンです
                 // ①前もリストを表示していて,今回リストのアイテム数が少なかった
                 // ②初めてリストを表示するとき
-                GameObject wk = (GameObject)Instantiate(listItem);
+                GameObject wk = Instantiate(listItem);
                 item = wk.GetComponent<ListObjectBase>();
                 itemTrans = item.TransformCached;
                 itemTrans.parent = transform;
@@ -361,7 +361,7 @@ public abstract class ListGridBase : MonoBehaviour {
             // キャッシュがあったらrenderreを切る
             mFirstListObject.Hide();
         } else {
-            GameObject wk = (GameObject)Instantiate(listItem);
+            GameObject wk = Instantiate(listItem);
             mFirstListObject = wk.GetComponent<ListObjectBase>();
             mFirstListObject.TransformCached.parent = transform;
             mFirstListObject.TransformCached.localScale = Vector3.one;
@@ -371,7 +371,7 @@ public abstract class ListGridBase : MonoBehaviour {
             // キャッシュがあったらrenderreを切る
             mLastListObject.Hide();
         } else {
-            GameObject wk = (GameObject)Instantiate(listItem);
+            GameObject wk = Instantiate(listItem);
             mLastListObject = wk.GetComponent<ListObjectBase>();
             mLastListObject.TransformCached.parent = transform;
             mLastListObject.TransformCached.localScale = Vector3.one;
@@ -504,7 +504,7 @@ public abstract class ListGridBase : MonoBehaviour {
                     // ここに来るのは、以下の２パターンです
                     // ①前もリストを表示していて,今回リストのアイテム数が少なかった
                     // ②初めてリストを表示するとき
-                    GameObject wk = (GameObject)Instantiate(listItem);
+                    GameObject wk = Instantiate(listItem);
                     wkListObject = wk.GetComponent<ListObjectBase>();
                     wkTrans = wkListObject.TransformCached;
                     wkTrans.parent = transform;
