@@ -18,7 +18,7 @@ public class PaginationUI : MonoBehaviour {
 		m_selectIndex = selectIdx;
 		if(m_item && m_grid){
 			for(int i=0; i<total; ++i){
-				GameObject o = Instantiate(m_item) as GameObject;
+				GameObject o = Instantiate(m_item);
 				o.transform.parent = m_grid.transform;
 				o.transform.localScale = Vector3.one;
 				PaginationItemUI item = o.GetComponent<PaginationItemUI>();

@@ -102,7 +102,7 @@ public class PopupUI : MonoBehaviour
 		
 		if(uiPrefab != null)
 		{
-			GameObject go = GameObject.Instantiate(uiPrefab) as GameObject;
+			GameObject go = GameObject.Instantiate(uiPrefab);
 			go.transform.parent = parent;
 			go.transform.localPosition = localPosition;
 			go.transform.localScale = Vector3.one;

@@ -176,7 +176,7 @@ public class RaidEffectManager : MonoBehaviour
 		var prefab = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab, string.Format("EA/Raid/{0}", assetName));
 		if (prefab)
 		{
-			var go = (GameObject)Instantiate(prefab);
+			var go = Instantiate(prefab);
 			go.transform.parent = m_parent;
 			go.transform.localPosition = Vector3.zero;
 			go.transform.localScale = Vector3.one;

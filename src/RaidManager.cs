@@ -137,7 +137,7 @@ public class RaidManager : MonoBehaviour
         GameObject prefabDeathSpine = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab, string.Format("EA/AnimalDeathSpine"));
         if (prefabDeathSpine)
         {
-            GameObject go = GameObject.Instantiate(prefabDeathSpine) as GameObject;
+            GameObject go = GameObject.Instantiate(prefabDeathSpine);
             go.transform.parent = m_enemyDuleAnimalParent;
             go.transform.localPosition = new Vector3(0f, 85f, 0f);
             go.transform.localScale = Vector3.one;
@@ -660,7 +660,7 @@ public class RaidManager : MonoBehaviour
         GameObject prefab = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab, string.Format ("EA/DuelAnimal"));
         if (prefab)
         {
-            GameObject go = GameObject.Instantiate(prefab) as GameObject;
+            GameObject go = GameObject.Instantiate(prefab);
             go.transform.parent = parent;
             go.transform.localPosition = Vector3.zero;
             go.transform.localScale = Vector3.one;
@@ -674,7 +674,7 @@ public class RaidManager : MonoBehaviour
         GameObject prefab = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab, string.Format("EA/AnimalDeathSpine"));
         if (prefab)
         {
-            GameObject go = GameObject.Instantiate(prefab) as GameObject;
+            GameObject go = GameObject.Instantiate(prefab);
             go.transform.parent = parent;
             go.transform.localPosition = Vector3.zero;
             go.transform.localScale = Vector3.one;
@@ -690,7 +690,7 @@ public class RaidManager : MonoBehaviour
         GameObject prefab = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab, string.Format("EA/DuelRaidBoss"));
         if (prefab)
         {
-            GameObject go = GameObject.Instantiate(prefab) as GameObject;
+            GameObject go = GameObject.Instantiate(prefab);
             go.transform.parent = parent;
             go.transform.localPosition = Vector3.zero;
             go.transform.localScale = new Vector3(0.9f, 0.9f, 1f);
@@ -706,7 +706,7 @@ public class RaidManager : MonoBehaviour
             var prefab = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab, "EA/Raid/AnimalSurprise");
             if (prefab)
             {
-                var go = GameObject.Instantiate(prefab) as GameObject;
+                var go = GameObject.Instantiate(prefab);
                 go.transform.parent = this.m_animalSurpriseParent;
                 go.transform.localPosition = Vector3.zero;
                 go.transform.localScale = Vector3.one;
