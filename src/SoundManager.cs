@@ -196,7 +196,7 @@ public class SoundManager : MonoBehaviour
             GameObject prefab = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.None, "Sound/SoundManager");
 
 
-            GameObject newData = GameObject.Instantiate(prefab) as GameObject;
+            GameObject newData = GameObject.Instantiate(prefab);
 
 			AudioListener[] audioListenerList = GameObject.FindObjectsOfType(typeof(AudioListener)) as AudioListener[];
 
@@ -346,7 +346,7 @@ public class SoundManager : MonoBehaviour
         GameObject prefab = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.None, "Sound/SoundObject");
 
 
-		GameObject newObject = GameObject.Instantiate (prefab) as GameObject;
+		GameObject newObject = GameObject.Instantiate (prefab);
 
 		newObject.transform.parent = soundSourcePool.transform;
 		newObject.transform.localPosition = Vector3.zero;

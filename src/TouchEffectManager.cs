@@ -16,7 +16,7 @@ public class TouchEffectManager : UI_Singleton<TouchEffectManager> {
                 return m_cells[i];
             }
         }
-        GameObject obj = (GameObject)Instantiate(m_touchEffectItemObject);
+        GameObject obj = Instantiate(m_touchEffectItemObject);
         TouchEffect effect = obj.GetComponent<TouchEffect>();
         if(effect)
         {

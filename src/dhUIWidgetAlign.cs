@@ -36,7 +36,7 @@ public class dhUIWidgetAlign : MonoBehaviour
         {
             for (int i = ((m_item.transform.parent == m_grid.transform) ? m_count : 1); i < count; ++i )
             {
-                UIWidget item = Instantiate(m_item) as UIWidget;
+                UIWidget item = Instantiate(m_item);
 
                 if (item)
                 {
