@@ -60,7 +60,7 @@ public class UIManager : UI_Singleton<UIManager>
             }
 
             Util.SetScissorRect(uiCamera, new Rect(normalizedViewX, normalizedViewY, normalizedViewWidth, normalizedViewHeight));
-            uiRoot.manualHeight = Mathf.FloorToInt(Mathf.Max(ManualHeight, ManualHeight * ((float)ManualWidth / ((float)Screen.width * ((float)ManualHeight / (float)Screen.height)))));
+            uiRoot.manualHeight = Mathf.FloorToInt(Mathf.Max(ManualHeight, ManualHeight * (ManualWidth / ((float)Screen.width * (ManualHeight / (float)Screen.height)))));
 
             if (isDontDestory)
                 DontDestroyOnLoad(gameObject);
