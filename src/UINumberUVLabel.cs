@@ -133,7 +133,7 @@ public class UINumberUVLabel : MonoBehaviour {
 
 			int childCount = 0;
 
-			m_childsT = new Transform[base.transform.childCount];
+			m_childsT = new Transform[transform.childCount];
 
 			foreach (Transform t in transform) {
 				m_childsT[childCount++] = t;
