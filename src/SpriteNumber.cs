@@ -16,26 +16,26 @@ public class SpriteNumber : MonoBehaviour
 	void _UpdateTime(int number)
 	{
         // Stays true while only leading zeros have been seen, scanning from the highest slot down.
-        bool flag = true;
+        bool onlyLeadingZeros = true;
 	    for (int i = numberSprite.Length - 1; i >= 0; i--)
 	    {
-	        int number2 = number;
+	        int digit = number;
             if (i > 0)
             {
                 // For example, number 305 with i=2 gives 305/100=3, and the modulo below keeps 3.
-                number2 = Mathf.FloorToInt(number2/(int)(Mathf.Pow(10, i)));
+                digit = Mathf.FloorToInt(digit/(int)(Mathf.Pow(10, i)));
             }
-            number2 %= 10;
+            digit %= 10;
             // Slot 0 is never hidden, so a value of 0 shows as a single zero.
-            if (i != 0 && number2 == 0 && flag)
+            if (i != 0 && digit == 0 && onlyLeadingZeros)
             {
                 numberSprite[i].gameObject.SetActive(false);
             }
             else
             {
                 numberSprite[i].gameObject.SetActive(true);
-                numberSprite[i].spriteName = String.Format(imgName, number2);
-		        flag = false;
+                numberSprite[i].spriteName = String.Format(imgName, digit);
+		        onlyLeadingZeros = false;
             }
 	    }
 
