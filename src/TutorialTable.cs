@@ -18,7 +18,7 @@ public class TutorialData : LZEntity
     public Type type { get; protected set; }
     public int PositionX { get; protected set; }
     public int PositionY { get; protected set; }
-    public int FingetRotate { get; protected set; }
+    public int FingerRotate { get; protected set; }
     public int SaveID { get; protected set; }
     public string Messagekey { get; protected set; }
 
@@ -45,8 +45,7 @@ public class TutorialData : LZEntity
         type = Util.Parse<Type>(data.GetString("Type"));
         PositionX = data.GetInt("PositionX");
         PositionY = data.GetInt("PositionY");
-        // The property FingetRotate is filled from the FingerRotate column.
-        FingetRotate = data.GetInt("FingerRotate");
+        FingerRotate = data.GetInt("FingerRotate");
         // SaveID falls back to 0 when the row gives none.
         SaveID = data.GetInt("SaveID", 0);
         Messagekey = data.GetString("MessageKey");
