@@ -13,27 +13,25 @@ public class dhFadeManager : MonoBehaviour {
 	private System.Action m_callback;
 	private GameObject m_gameObejct;
 
-	private float to;
-	private float from;
+	private float fromAlpha;
+	private float toAlpha;
 
 	private bool isFadeOut = false;
 
 	private IEnumerator Fade()
 	{
-		m_texture.color = new Color(m_texture.color.r, m_texture.color.g, m_texture.color.b, to);
+		m_texture.color = new Color(m_texture.color.r, m_texture.color.g, m_texture.color.b, fromAlpha);
 		float currentTime = 0f;
 		
 		while(currentTime < time)
 		{
-			// Here to holds the start value and from the end value, so halfway through a FadeIn
-			// the alpha is 0.5.
-			float alpha = Mathf.Lerp(to, from, currentTime/time);
+			float alpha = Mathf.Lerp(fromAlpha, toAlpha, currentTime/time);
 			m_texture.color = new Color(m_texture.color.r, m_texture.color.g, m_texture.color.b, alpha);
 			currentTime += Time.deltaTime;
 			
 			yield return null;
 		}
-		m_texture.color = new Color(m_texture.color.r, m_texture.color.g, m_texture.color.b, from);
+		m_texture.color = new Color(m_texture.color.r, m_texture.color.g, m_texture.color.b, toAlpha);
 		
 		onFinish();
 	}
@@ -44,8 +42,8 @@ public class dhFadeManager : MonoBehaviour {
 
 		isFadeOut = false;
 		m_callback = callback;
-		to = 0f;
-		from = 1f;
+		fromAlpha = 0f;
+		toAlpha = 1f;
 		
 		if(null == m_gameObejct){
 			m_gameObejct = this.gameObject;
@@ -62,8 +60,8 @@ public class dhFadeManager : MonoBehaviour {
 		
 		isFadeOut = true;
 		m_callback = callback;
-		to = 1f;
-		from = 0f;
+		fromAlpha = 1f;
+		toAlpha = 0f;
 		
 		if(null == m_gameObejct){
 			m_gameObejct = this.gameObject;
