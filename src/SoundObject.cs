@@ -30,8 +30,7 @@ public class SoundObject : MonoBehaviour {
 
 	public bool PlaySound(string soundPath, Action endAction, float volum = 1.0f, bool isLoop = false)
 	{
-		AudioClip _clip = ResourcesManager.LoadAsset<AudioClip>(AssetManager.AssetBundleType.None, soundPath);
-		return PlaySound(_clip, endAction, volum, isLoop);
+		return PlaySound(ResourcesManager.LoadAsset<AudioClip>(AssetManager.AssetBundleType.None, soundPath), endAction, volum, isLoop);
 	}
 	
 

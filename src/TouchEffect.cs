@@ -19,8 +19,7 @@ public class TouchEffect : RHMonoBehaviour
 
 		cacheGameObject.SetActive( true );
 		cacheTransform.position = pt;
-		Quaternion trsQ = Quaternion.Euler( 0.0f, 0.0f ,Random.value * 360.0f );
-		cacheTransform.localRotation = trsQ;
+		cacheTransform.localRotation = Quaternion.Euler( 0.0f, 0.0f ,Random.value * 360.0f );
 
 		if( m_spine)
 		{
