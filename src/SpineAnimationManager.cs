@@ -13,7 +13,7 @@ public class SpineAnimationManager : baseObject
 
     private Spine.AnimationState m_animationState;
 
-    private Spine.Unity.SkeletonAnimation m_skeletonAnimation;
+    private SkeletonAnimation m_skeletonAnimation;
 
     private bool m_catchEvent;
 

@@ -9,7 +9,7 @@ using System;
 
 public class TimerUI : MonoBehaviour {
 	public delegate void FinishedCallback();
-	public System.Action<float> ChangeTimerCallback;
+	public Action<float> ChangeTimerCallback;
 	public delegate long	TimeDelegate();	 
 	
 	public enum TextType

@@ -63,7 +63,7 @@ public class WeekRaidTicketManager : Nullable {
 		saveWeekRaidTicket();
 	}
 
-	public bool useWeekRaidTicket(System.Action lackTicketCallback) {
+	public bool useWeekRaidTicket(Action lackTicketCallback) {
 		DateTime n = EAWWW.instance.GetServerTime();
 		if(n == DateTime.MinValue) {
             CommonAlertPopupData data = new CommonAlertPopupData("Server Error");
