@@ -95,12 +95,12 @@ public class SpineAnimationManager : baseObject
         }
     }
 
-    bool AvailableAnimtion()
+    bool AvailableAnimation()
     {
         return m_animationState != null;
     }
 
-    public bool AvailableAnimtion(string animationName)
+    public bool AvailableAnimation(string animationName)
     {
         if (m_skeletonAnimation != null && GetAnimation(animationName) != null)
             return true;
@@ -113,7 +113,7 @@ public class SpineAnimationManager : baseObject
         if (m_currentTrack == null)
             return Play(animationName, loop, speed, track);
 
-        if (!AvailableAnimtion(animationName))
+        if (!AvailableAnimation(animationName))
             return false;
 
         if (m_isStop || m_isPause)
@@ -130,7 +130,7 @@ public class SpineAnimationManager : baseObject
         if (m_currentTrack == null)
             return Play(animationName, loop, speed, track);
 
-        if (!AvailableAnimtion(animationName))
+        if (!AvailableAnimation(animationName))
             return false;
 
         if (m_isStop || m_isPause)
@@ -160,7 +160,7 @@ public class SpineAnimationManager : baseObject
 
     public bool Play(string animationName, bool loop = false, float speed = 1f, int track = 0)
     {
-        if (!AvailableAnimtion(animationName))
+        if (!AvailableAnimation(animationName))
             return false;
 
         if (m_isStop || m_isPause)
@@ -173,7 +173,7 @@ public class SpineAnimationManager : baseObject
 
     public bool PlayQueued(string animationName, bool loop = false, float speed = 1f, int track = 0, float delay = 0)
     {
-        if (!AvailableAnimtion(animationName))
+        if (!AvailableAnimation(animationName))
             return false;
 
         if (m_isStop || m_isPause)
@@ -195,12 +195,12 @@ public class SpineAnimationManager : baseObject
         return m_currentTrack.time < m_currentTrack.endTime;
     }
 
-    public bool IsPlaying(string aniamtionName)
+    public bool IsPlaying(string animationName)
     {
         if (m_currentTrack == null)
             return false;
 
-        if (m_currentTrack.animation.name != aniamtionName)
+        if (m_currentTrack.animation.name != animationName)
             return false;
 
         if (m_currentTrack.loop)
