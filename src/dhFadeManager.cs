@@ -11,7 +11,7 @@ public class dhFadeManager : MonoBehaviour {
 	public float time = 1.2f;
 
 	private System.Action m_callback;
-	private GameObject m_gameObejct;
+	private GameObject m_gameObject;
 
 	private float fromAlpha;
 	private float toAlpha;
@@ -45,10 +45,10 @@ public class dhFadeManager : MonoBehaviour {
 		fromAlpha = 0f;
 		toAlpha = 1f;
 		
-		if(null == m_gameObejct){
-			m_gameObejct = this.gameObject;
+		if(null == m_gameObject){
+			m_gameObject = this.gameObject;
 		}
-		m_gameObejct.SetActive(true);
+		m_gameObject.SetActive(true);
 		
 		StopCoroutine("Fade");
 		StartCoroutine("Fade");
@@ -63,10 +63,10 @@ public class dhFadeManager : MonoBehaviour {
 		fromAlpha = 1f;
 		toAlpha = 0f;
 		
-		if(null == m_gameObejct){
-			m_gameObejct = this.gameObject;
+		if(null == m_gameObject){
+			m_gameObject = this.gameObject;
 		}
-		m_gameObejct.SetActive(true);
+		m_gameObject.SetActive(true);
 		
 		StopCoroutine("Fade");
 		StartCoroutine("Fade");
