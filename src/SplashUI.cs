@@ -27,8 +27,8 @@ public class SplashUI : MonoBehaviour
     public UITexture bg_1;
     public UITexture bg_2;
 
-    float animationEndTIme = 0.5f;
-    float animationTImer = 0f;
+    float animationEndTime = 0.5f;
+    float animationTimer = 0f;
 
     UITexture logo;
     animationStep mStep;
@@ -73,19 +73,19 @@ public class SplashUI : MonoBehaviour
     void SetStep(animationStep step)
     {
         mStep = step;
-        animationTImer = 0f;
+        animationTimer = 0f;
 
         switch (mStep)
         {
             case animationStep.Logo_Show:
-                animationEndTIme = 2.1f;
+                animationEndTime = 2.1f;
 
                 logo_2.alpha = 0f;
 
                 break;
 
             case animationStep.Delay:
-                animationEndTIme = 0.4f;
+                animationEndTime = 0.4f;
               
                 break;
 
@@ -111,9 +111,9 @@ public class SplashUI : MonoBehaviour
     {
         if (isStart)
         {
-            animationTImer += Time.deltaTime;
+            animationTimer += Time.deltaTime;
 
-            float t = Mathf.Min(animationTImer / animationEndTIme, 1f);
+            float t = Mathf.Min(animationTimer / animationEndTime, 1f);
 
             switch (mStep)
             {
@@ -141,7 +141,7 @@ public class SplashUI : MonoBehaviour
                     break;
             }
 
-            if (animationTImer > animationEndTIme)
+            if (animationTimer > animationEndTime)
             {
                 SetNextStep();
             }
