@@ -13,7 +13,7 @@ public class SpriteNumber : MonoBehaviour
     public string imgName;
     public UISprite[] numberSprite;
 
-	void _UpdateTime(int number)
+	void _UpdateNumber(int number)
 	{
         // Stays true while only leading zeros have been seen, scanning from the highest slot down.
         bool onlyLeadingZeros = true;
@@ -48,7 +48,7 @@ public class SpriteNumber : MonoBehaviour
 
     public void SetValue(int v)
     {
-        _UpdateTime(v);
+        _UpdateNumber(v);
     }
 
 	public void SetAlpha(float v)
