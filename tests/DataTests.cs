@@ -1,4 +1,4 @@
-// The game's own rules that the build issue made real (tables read from TSV, enum parsing) and the
+// The game's own rules (tables read from TSV, enum parsing) and the
 // data tables the title loads.
 using System;
 using System.Globalization;

@@ -45,7 +45,7 @@ public class LobbyTests
 		Assert.Empty(EnginePlayer.Errors);
 	}
 
-	// Day 30 is stored as count 0; the lobby used to look up day 0 and fail, and the popup showed no day done.
+	// Day 30 is stored as count 0; the lobby still finds that day's reward, and the popup shows every day done.
 	[Fact]
 	public void AttendanceGrantsEachServerDayOnceThroughDay30ThenStartsOver()
 	{
