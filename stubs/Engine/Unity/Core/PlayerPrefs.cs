@@ -16,16 +16,16 @@ namespace UnityEngine
 		}
 
 		static Store store;
-		static string File_ { get { return Path.Combine(EnginePlayer.DataDir, "playerprefs.json"); } }
+		static string FilePath { get { return Path.Combine(EnginePlayer.DataDir, "playerprefs.json"); } }
 
-		static Store S { get { if (store == null) Load(); return store; } }
+		static Store LoadedStore { get { if (store == null) Load(); return store; } }
 
 		internal static void Load()
 		{
-			store = File.Exists(File_) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(File_)) : new Store();
+			store = File.Exists(FilePath) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(FilePath)) : new Store();
 		}
 
-		static void Save() { File.WriteAllText(File_, JsonSerializer.Serialize(S)); }
+		static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(LoadedStore)); }
 
 		static void Set<T>(Dictionary<string, T> into, string key, T value)
 		{
@@ -40,18 +40,18 @@ namespace UnityEngine
 		}
 		static void DeleteOnly(string key)
 		{
-			S.ints.Remove(key);
-			S.floats.Remove(key);
-			S.strings.Remove(key);
+			LoadedStore.ints.Remove(key);
+			LoadedStore.floats.Remove(key);
+			LoadedStore.strings.Remove(key);
 		}
 
-		public static void SetInt(string key, int value) { Set(S.ints, key, value); }
-		public static void SetFloat(string key, float value) { Set(S.floats, key, value); }
-		public static void SetString(string key, string value) { Set(S.strings, key, value); }
-		public static int GetInt(string key, int defaultValue = 0) { return Get(S.ints, key, defaultValue); }
-		public static float GetFloat(string key, float defaultValue = 0f) { return Get(S.floats, key, defaultValue); }
-		public static string GetString(string key, string defaultValue = "") { return Get(S.strings, key, defaultValue); }
-		public static bool HasKey(string key) { return S.ints.ContainsKey(key) || S.floats.ContainsKey(key) || S.strings.ContainsKey(key); }
+		public static void SetInt(string key, int value) { Set(LoadedStore.ints, key, value); }
+		public static void SetFloat(string key, float value) { Set(LoadedStore.floats, key, value); }
+		public static void SetString(string key, string value) { Set(LoadedStore.strings, key, value); }
+		public static int GetInt(string key, int defaultValue = 0) { return Get(LoadedStore.ints, key, defaultValue); }
+		public static float GetFloat(string key, float defaultValue = 0f) { return Get(LoadedStore.floats, key, defaultValue); }
+		public static string GetString(string key, string defaultValue = "") { return Get(LoadedStore.strings, key, defaultValue); }
+		public static bool HasKey(string key) { return LoadedStore.ints.ContainsKey(key) || LoadedStore.floats.ContainsKey(key) || LoadedStore.strings.ContainsKey(key); }
 		public static void DeleteKey(string key) { DeleteOnly(key); Save(); }
 		public static void DeleteAll() { store = new Store(); Save(); }
 	}
