@@ -19,7 +19,7 @@ namespace UnityEngine
 		{
 			public string title;
 			public string key;
-			public string obj;
+			public string objectName;
 			public int section;
 			public Action action;
 		}
@@ -60,7 +60,7 @@ namespace UnityEngine
 					{
 						UILabel label = go.GetComponentInChildren<UILabel>();
 						string title = go.name + (label != null && !string.IsNullOrEmpty(label.text) ? " \"" + label.text + "\"" : "");
-						v.taps.Add(new Tappable { title = title, key = go.name, obj = go.name, section = section, action = () => go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver) });
+						v.taps.Add(new Tappable { title = title, key = go.name, objectName = go.name, section = section, action = () => go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver) });
 					}
 					Type type = c.GetType();
 					if (type.Assembly == engine) continue;
@@ -71,14 +71,14 @@ namespace UnityEngine
 						Component target = c;
 						MethodInfo method = m;
 						string key = type.Name + "." + m.Name;
-						v.taps.Add(new Tappable { title = key, key = key, obj = go.name, section = section, action = () => method.Invoke(target, null) });
+						v.taps.Add(new Tappable { title = key, key = key, objectName = go.name, section = section, action = () => method.Invoke(target, null) });
 					}
 				}
 			}
 			v.texts = v.texts.OrderBy(c => Section(v, c.gameObject)).ThenBy(c => c is UIInput ? 0 : 1).ToList();
 			v.taps = v.taps.OrderBy(t => t.section).ToList();
 			foreach (Tappable t in v.taps)
-				if (v.taps.Count(o => o.key == t.key) > 1) t.title += " [" + t.obj + "]";
+				if (v.taps.Count(o => o.key == t.key) > 1) t.title += " [" + t.objectName + "]";
 			return v;
 		}
 
