@@ -156,7 +156,7 @@ public class DuelAnimal : MonoBehaviour
 			if (attackData.isAnimation) {
 				StartCoroutine (_showDamageUI(attackData));
 			}
-            if (0f < Animal.CurreentHP) {
+            if (0f < Animal.CurrentHP) {
                 PlayAnimalRedColorAnimation();
             }
 		};
@@ -220,10 +220,10 @@ public class DuelAnimal : MonoBehaviour
 	public void Refresh()
 	{
 		if (m_hpLabel) {
-			m_hpLabel.text = string.Format ("{0:#0.0}/{1:#0.0}", Animal.CurreentHP, Animal.hp);
+			m_hpLabel.text = string.Format ("{0:#0.0}/{1:#0.0}", Animal.CurrentHP, Animal.hp);
 		}
 		if (m_hpProgresBar) {
-			m_hpProgresBar.Set (Animal.CurreentHP / Animal.hp, true);
+			m_hpProgresBar.Set (Animal.CurrentHP / Animal.hp, true);
 		}
 	}
 

@@ -197,7 +197,7 @@ public class EAAnimal : ListDataBase {
 		}
 	}
 
-	public float CurreentHP {
+	public float CurrentHP {
 		get {
 			return _currentHP;
 		}

@@ -325,7 +325,7 @@ public class RaidManager : MonoBehaviour
                 {
                     if (m_duelAnimals[index].status == DuelAnimal.Status.Show)
                     {
-                        if (0 < m_duelAnimals[index].Animal.CurreentHP)
+                        if (0 < m_duelAnimals[index].Animal.CurrentHP)
                         {
                             if (m_duelAnimals[index].isDebuffer(EASkillData.SkillType.Freeze))
                             {
@@ -641,7 +641,7 @@ public class RaidManager : MonoBehaviour
                 {
                     if (DuelAnimal.Status.Show == m_duelAnimals [i].status)
                     {
-                        curHp += m_duelAnimals [i].Animal.CurreentHP;
+                        curHp += m_duelAnimals [i].Animal.CurrentHP;
                     }
                 }
             }

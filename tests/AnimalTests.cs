@@ -310,7 +310,7 @@ public class AnimalTests
 		// healing stops at full HP; a +50% damage fruit against birds multiplies the damage (8..10 before it)
 		rabbit.ResetHP();
 		rabbit.AddHP(5f);
-		Assert.Equal(rabbit.hp, rabbit.CurreentHP);
+		Assert.Equal(rabbit.hp, rabbit.CurrentHP);
 		FruitItem bane = new FruitItem(EAFruitItemTable.GetData(7), EAFruitItemManager.Instance.UseFruitItemKey(), 1, 0, 0.5f);
 		EAFruitItemManager.Instance.AddFruitItem(bane, true);
 		rabbit.EquipFruitItem(0, bane);

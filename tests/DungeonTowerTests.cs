@@ -35,9 +35,9 @@ public class DungeonTowerTests
 		TestGame.Tap("EADungeonPopup.onClickStart");
 		TestGame.Until(() => popup.status == EADungeonPopup.Status.Play, 2);
 		EAAnimal enemy = popup.m_duelLayer.m_enemyDuelAnimal.Animal;
-		float hp = enemy.CurreentHP;
+		float hp = enemy.CurrentHP;
 		Assert.True(EngineConsole.Tap("TouchArea"));
-		Assert.True(enemy.CurreentHP < hp);
+		Assert.True(enemy.CurrentHP < hp);
 		// a pooled damage number that showed a miss shows damage without the miss
 		EADamageUI ui = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("EA/EADamageUI")).GetComponent<EADamageUI>();
 		ui.Show(new AttackData(0, false, 1, enemy.Data.unitType, miss: true), Vector3.zero);
@@ -180,13 +180,13 @@ public class DungeonTowerTests
 		EnginePlayer.Pause(false);
 		Assert.NotNull(Top<PausePopup>());
 		Assert.Equal(0f, Time.timeScale);
-		float hp = enemy.CurreentHP;
+		float hp = enemy.CurrentHP;
 		EnginePlayer.Advance(5f);
-		Assert.Equal(hp, enemy.CurreentHP);
+		Assert.Equal(hp, enemy.CurrentHP);
 		TestGame.Tap("PausePopup.onClick");
 		Assert.Equal(2f, Time.timeScale);
 		EnginePlayer.Advance(2f);
-		Assert.True(enemy.CurreentHP < hp);
+		Assert.True(enemy.CurrentHP < hp);
 		Assert.Empty(EnginePlayer.Errors);
 	}
 }

@@ -121,7 +121,7 @@ public class VsRaidPuzzleTests
 		Assert.NotEmpty(hits);
 		Assert.All(hits, h => Assert.InRange(h.Item2, 1f, Mathf.Max(1f, EAUser.CalculationDamage(boss.Attack, h.Item1.defence)) * 1.5f));
 		// the boss hit back (its "hit" events) and died; all its HP dealt pays the most gold
-		Assert.Contains(EAUser.Instance.WeekRaidDeck, a => a.CurreentHP < a.hp);
+		Assert.Contains(EAUser.Instance.WeekRaidDeck, a => a.CurrentHP < a.hp);
 		Assert.Equal(boss.RewardMaxGold, EAUser.Instance.gold - gold);
 		Assert.Empty(EnginePlayer.Errors);
 		TestGame.Tap("EARaidPopup.onClickRewardInfoButton");
