@@ -51,7 +51,7 @@ public class DuelAnimal : MonoBehaviour
 	public UIPanel m_frontPanel;
 	public dhTweenPosition m_rootDhTweenPosition;
 	public GameObject m_damageUIItem;
-	List<EADamageUI> m_damegeUIs = new List<EADamageUI >();
+	List<EADamageUI> m_damageUIs = new List<EADamageUI >();
 	public EAAnimal Animal;
 	public GameObject m_animalLayer;
 	public EAAnimalEnchantEffectUI m_enchantEffectUI;
@@ -143,8 +143,8 @@ public class DuelAnimal : MonoBehaviour
 				createDamageUI ();
 			}
 		}
-		for (int i = 0; i < m_damegeUIs.Count; i++) {
-			m_damegeUIs [i].gameObject.SetActive (false);
+		for (int i = 0; i < m_damageUIs.Count; i++) {
+			m_damageUIs [i].gameObject.SetActive (false);
 		}
 		Animal.ChangeHpCallback = delegate (AttackData attackData) {
 			Refresh ();
@@ -256,9 +256,9 @@ public class DuelAnimal : MonoBehaviour
 	void showDamageUI( AttackData attackData )
 	{
 		//フリーを探す
-		for (int i = 0; i < m_damegeUIs.Count; i++) {
-			if (m_damegeUIs [i].status != EADamageUI.Status.Play) {
-				m_damegeUIs [i].Show(attackData, new Vector3( 0f, m_boxCollider.offset.y + m_boxCollider.size.y * 0.2f, 0f ));
+		for (int i = 0; i < m_damageUIs.Count; i++) {
+			if (m_damageUIs [i].status != EADamageUI.Status.Play) {
+				m_damageUIs [i].Show(attackData, new Vector3( 0f, m_boxCollider.offset.y + m_boxCollider.size.y * 0.2f, 0f ));
 				return;
 			}
 		}
@@ -275,7 +275,7 @@ public class DuelAnimal : MonoBehaviour
 		EADamageUI damageUI = damageUIObject.GetComponent<EADamageUI> ();
 		if (damageUI) {
 			damageUI.SetDepth (m_depth + 4);
-			m_damegeUIs.Add (damageUI);
+			m_damageUIs.Add (damageUI);
 		}
 	}
 
@@ -360,8 +360,8 @@ public class DuelAnimal : MonoBehaviour
 		for (int i = m_debuffers.Count - 1; i >= 0; i--) {
 			DebufferData debuffer = m_debuffers [i];
 			debuffer.Turn (delegate() {
-				if( null != FinishedDefferCallback ){
-					FinishedDefferCallback( debuffer ,this);
+				if( null != FinishedDebufferCallback ){
+					FinishedDebufferCallback( debuffer ,this);
 				}
 				m_debuffers.Remove (debuffer);
 			});
@@ -384,7 +384,7 @@ public class DuelAnimal : MonoBehaviour
 		return false;
 	}
 
-	public Action<DebufferData, DuelAnimal> FinishedDefferCallback;
+	public Action<DebufferData, DuelAnimal> FinishedDebufferCallback;
 
 	public void ShowSpeech(bool isAutoHide = true)
 	{

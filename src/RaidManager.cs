@@ -179,9 +179,9 @@ public class RaidManager : MonoBehaviour
                         }
                     };
 
-                m_duelAnimals[i].FinishedDefferCallback = (DebufferData debuffData, DuelAnimal duelAnimal) =>
+                m_duelAnimals[i].FinishedDebufferCallback = (DebufferData debuffData, DuelAnimal duelAnimal) =>
                     {
-                        Debug.Log("FinishedDefferCallback");
+                        Debug.Log("FinishedDebufferCallback");
                         if (m_raidEffectManager)
                         {
                             m_raidEffectManager.Hide(debuffData.skillData.skillType, duelAnimal);

@@ -174,7 +174,7 @@ public class VsRaidPuzzleTests
 		// two freezes of two turns each both end on the second turn
 		DuelAnimal duel = TestGame.Find<DuelAnimal>();
 		int thawed = 0;
-		duel.FinishedDefferCallback = (d, a) => thawed++;
+		duel.FinishedDebufferCallback = (d, a) => thawed++;
 		duel.Debuffer(EASkillTable.GetData(EASkillData.SkillType.Freeze));
 		duel.Debuffer(EASkillTable.GetData(EASkillData.SkillType.Freeze));
 		duel.Turn();
