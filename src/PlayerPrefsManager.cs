@@ -306,7 +306,7 @@ public class PlayerPrefsManager
     public static void ToggleMusic()
     {
         SetMusicOn(!IsOnMusic());
-        SoundManager.instance.ChangeVolum();
+        SoundManager.instance.ChangeVolume();
     }
 
     public static void SetMusicOn(bool isON)
@@ -331,7 +331,7 @@ public class PlayerPrefsManager
     public static void ToggleSound()
     {
         SetSFXOn(!IsOnSFX());
-        SoundManager.instance.ChangeVolum();
+        SoundManager.instance.ChangeVolume();
     }
 
 	public static void SetSFXOn (bool isON)

@@ -243,7 +243,7 @@ public class SoundManager : MonoBehaviour
 		}
 	}
 
-    public void ChangeVolum()
+    public void ChangeVolume()
     {
         m_bgmVolume = 1f;
         m_effectVolume = 1f;

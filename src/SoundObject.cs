@@ -6,7 +6,7 @@ public class SoundObject : MonoBehaviour {
 
 	public AudioSource audioSource;
 	private Action m_endAction;
-	public bool PlaySound(AudioClip audioClip, Action endAction, float volum = 1.0f, bool isLoop = false)
+	public bool PlaySound(AudioClip audioClip, Action endAction, float volume = 1.0f, bool isLoop = false)
 	{
 		if (audioSource == null) 
 		{
@@ -16,7 +16,7 @@ public class SoundObject : MonoBehaviour {
 		m_endAction = endAction;
 
 		audioSource.clip = audioClip;
-		audioSource.volume = volum;
+		audioSource.volume = volume;
 		audioSource.loop = isLoop;
 		audioSource.Play ();
 
@@ -28,9 +28,9 @@ public class SoundObject : MonoBehaviour {
 		return true;
 	}
 
-	public bool PlaySound(string soundPath, Action endAction, float volum = 1.0f, bool isLoop = false)
+	public bool PlaySound(string soundPath, Action endAction, float volume = 1.0f, bool isLoop = false)
 	{
-		return PlaySound(ResourcesManager.LoadAsset<AudioClip>(AssetManager.AssetBundleType.None, soundPath), endAction, volum, isLoop);
+		return PlaySound(ResourcesManager.LoadAsset<AudioClip>(AssetManager.AssetBundleType.None, soundPath), endAction, volume, isLoop);
 	}
 	
 
