@@ -180,20 +180,20 @@ public class AlignTools : MonoBehaviour
     #region Enable
     public void OnEnable()
     {
-        SetAllign(defaultAlign, margin);
+        SetAlign(defaultAlign, margin);
     }
     #endregion
 
-    public void SetAllign()
+    public void SetAlign()
     {
-        SetAllign(defaultAlign, margin);
+        SetAlign(defaultAlign, margin);
     }
 
     List<AlignItem> m_activeAlignItems = new List<AlignItem>();
 
-    public void SetAllign(Align type)
+    public void SetAlign(Align type)
     {
-        SetAllign(type, margin);
+        SetAlign(type, margin);
     }
 
     IEnumerator LateSetAlign(Align type, float interval, bool isUniform = false)
@@ -331,7 +331,7 @@ public class AlignTools : MonoBehaviour
         }
     }
 
-    public void SetAllign(Align type, float interval, bool isUniform = false)
+    public void SetAlign(Align type, float interval, bool isUniform = false)
     {
         if (gameObject.activeInHierarchy)
         {

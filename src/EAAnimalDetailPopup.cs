@@ -104,7 +104,7 @@ public class EAAnimalDetailPopup : PopupUI {
 
 		foreach(AlignTools align in m_alignTools) {
 			if(align) {
-				align.SetAllign();
+				align.SetAlign();
 			}
 		}
 

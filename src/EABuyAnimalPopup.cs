@@ -150,7 +150,7 @@ public class EABuyAnimalPopup : PopupUI
 
             if (m_priceAlignTools)
             {
-                m_priceAlignTools.SetAllign();
+                m_priceAlignTools.SetAlign();
             }
         }
     }

@@ -42,7 +42,7 @@ public class SpriteNumber : MonoBehaviour
         for (int i = 0; i < alignTools.Length; i++)
         {
             if (alignTools[i] != null)
-                alignTools[i].SetAllign();
+                alignTools[i].SetAlign();
         }
 	}
 
