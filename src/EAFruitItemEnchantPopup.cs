@@ -206,7 +206,7 @@ public class EAFruitItemEnchantPopup : PopupUI
     {
         if( null != m_fruitItem )
         {
-            FruitItem fruititem = EAFruitItemManager.Instance.AdvancementAnimal( m_fruitItem );
+            FruitItem fruititem = EAFruitItemManager.Instance.AdvancementFruitItem( m_fruitItem );
             if( null != fruititem )
             {
                 showBoomEffect();
@@ -410,7 +410,7 @@ public class EAFruitItemEnchantPopup : PopupUI
                     HideUI();
                     if( null != m_popupData && null != m_popupData.fruitItemInventoryPopup )
                     {
-                        m_popupData.fruitItemInventoryPopup.DidSelectSellAnimal();
+                        m_popupData.fruitItemInventoryPopup.DidSelectSellFruitItem();
                     }
                 }, true );
             }, null );

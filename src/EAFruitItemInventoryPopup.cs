@@ -170,7 +170,7 @@ public class EAFruitItemInventoryPopup : PopupUI
 		return list;
 	}
 
-	public void DidSelectSellAnimal()
+	public void DidSelectSellFruitItem()
 	{
 		m_selectCell = null;
 		this.SelectFruitItem = null;

@@ -170,7 +170,7 @@ public class EAFruitItemManager : Nullable
         return false;
     }
 
-    public FruitItem AdvancementAnimal(FruitItem fruitItem)
+    public FruitItem AdvancementFruitItem(FruitItem fruitItem)
     {
         if(!fruitItem.isMaxEnchant)
         {
