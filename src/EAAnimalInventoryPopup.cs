@@ -36,7 +36,7 @@ public class EAAnimalInventoryPopup : PopupUI
     TouchMode m_touchMode;
     int m_depth;
 
-    bool isFristInitAnimalCell = false;
+    bool isFirstInitAnimalCell = false;
 
     EAAnimalInventoryCell m_representativeCell;
     EAAnimalInventoryCell m_selectCell;
@@ -103,7 +103,7 @@ public class EAAnimalInventoryPopup : PopupUI
         {
             if (_data.viewMode == EAAnimalInventoryPopupData.ViewMode.Team)
             {
-                isFristInitAnimalCell = true;
+                isFirstInitAnimalCell = true;
                 onClickBossDeck();
             }
             else
@@ -142,7 +142,7 @@ public class EAAnimalInventoryPopup : PopupUI
             m_animalInfoUI.cacheGameObject.SetActive(SelectAnimal != null);
         }
 
-        isFristInitAnimalCell = false;
+        isFirstInitAnimalCell = false;
     }
 
     protected override void OnDestroy()
@@ -160,9 +160,9 @@ public class EAAnimalInventoryPopup : PopupUI
 
     public void onSelectFirstAnimalCell(EAAnimalInventoryCell cell)
     {
-        if (!isFristInitAnimalCell)
+        if (!isFirstInitAnimalCell)
         {
-            isFristInitAnimalCell = true;
+            isFirstInitAnimalCell = true;
             SelectCell(cell);
         }
     }

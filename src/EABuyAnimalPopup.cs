@@ -15,7 +15,7 @@ public class EABuyAnimalPopup : PopupUI
     EAAnimalData.UnitType m_sortUnitType;
     int m_sortGrade;
 
-    bool isFristInitAnimalCell;
+    bool isFirstInitAnimalCell;
 
     EABuyAnimalCell m_selectCell;
 
@@ -43,9 +43,9 @@ public class EABuyAnimalPopup : PopupUI
 
     public void onSelectFirstAnimalCell(EABuyAnimalCell cell)
     {
-        if (!isFristInitAnimalCell)
+        if (!isFirstInitAnimalCell)
         {
-            isFristInitAnimalCell = true;
+            isFirstInitAnimalCell = true;
             SelectCell(cell);
         }
     }

@@ -48,7 +48,7 @@ public class EAFruitItemInventoryPopup : PopupUI
 
 	private	EAAnimalData.UnitType		m_sortUnitType		= EAAnimalData.UnitType.None;
 	private TouchMode					m_touchMode			= TouchMode.Select;
-	private bool						isFristInitAnimalCell = false;
+	private bool						isFirstInitAnimalCell = false;
 	private EAFruitItemInventoryCell	m_selectCell		= null;
 
 	public FruitItem					SelectFruitItem		= null;
@@ -121,7 +121,7 @@ public class EAFruitItemInventoryPopup : PopupUI
 			m_fruitItemInfoUI.cacheGameObject.SetActive(false);
 		}
 
-		isFristInitAnimalCell = false;
+		isFirstInitAnimalCell = false;
 	}
 
 	protected override void OnDestroy ()
@@ -135,9 +135,9 @@ public class EAFruitItemInventoryPopup : PopupUI
 
 	public void onSelectFirstAnimalCell(EAFruitItemInventoryCell cell)
 	{
-		if(!isFristInitAnimalCell)
+		if(!isFirstInitAnimalCell)
 		{
-			isFristInitAnimalCell = true;
+			isFirstInitAnimalCell = true;
 			SelectCell(cell);
 		}
 	}
