@@ -62,7 +62,7 @@ public class EAItemlInventoryPopup : PopupUI
 		}
 	}
 
-	public void ShowStoneComblinationUI()
+	public void ShowStoneCombinationUI()
 	{
 		if( m_viewMode == ViewMode.Normal )
 		{
@@ -81,7 +81,7 @@ public class EAItemlInventoryPopup : PopupUI
 		}
 	}
 
-	public void HideStoneComblinationUI()
+	public void HideStoneCombinationUI()
 	{
 		if( m_viewMode == ViewMode.CombinationStoneView )
 		{
@@ -98,6 +98,6 @@ public class EAItemlInventoryPopup : PopupUI
 	public void onClickShowStoneCombination()
 	{
 		SoundManager.instance.PlaySound(SoundManager.SoundType.effect, "btn_main", false);
-		ShowStoneComblinationUI();
+		ShowStoneCombinationUI();
 	}
 }

@@ -104,6 +104,6 @@ public class EnchantStoneCombinationUI : MonoBehaviour {
         SoundManager.instance.PlaySound(SoundManager.SoundType.effect, "btn_main");
 
         if (m_popup)
-            m_popup.HideStoneComblinationUI();
+            m_popup.HideStoneCombinationUI();
     }
 }
