@@ -15,7 +15,7 @@ public class EATutorialMessagePopup : PopupUI {
 	{
 		var eaPopupData = popupData as EATutorialMessagePopupData;
 		if(null != eaPopupData && null != m_label) {
-			m_label.text = LangPack.Get(eaPopupData.tutorialData.Messagekey);
+			m_label.text = LangPack.Get(eaPopupData.tutorialData.MessageKey);
 		}
 
 		base.SetPopupInfo (popupType, popupData, okAction, cancelAction, param);

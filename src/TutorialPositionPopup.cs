@@ -33,10 +33,10 @@ public class TutorialPositionPopup : PopupUI
         if (null != data) {
             int posX = data.Data.PositionX - 320;
             int posY = data.Data.PositionY - 568;
-            bool isMessage  = (0 < data.Data.Messagekey.Length);
+            bool isMessage  = (0 < data.Data.MessageKey.Length);
             if (isMessage) {
                 if (null != m_label) {
-                    m_label.text = LangPack.Get(data.Data.Messagekey);
+                    m_label.text = LangPack.Get(data.Data.MessageKey);
                 }
             } else {
                 if (null != trans) {

@@ -20,7 +20,7 @@ public class TutorialData : LZEntity
     public int PositionY { get; protected set; }
     public int FingerRotate { get; protected set; }
     public int SaveID { get; protected set; }
-    public string Messagekey { get; protected set; }
+    public string MessageKey { get; protected set; }
 
     public TutorialData(JSONObject data = null) : base(null)
     {
@@ -48,7 +48,7 @@ public class TutorialData : LZEntity
         FingerRotate = data.GetInt("FingerRotate");
         // SaveID falls back to 0 when the row gives none.
         SaveID = data.GetInt("SaveID", 0);
-        Messagekey = data.GetString("MessageKey");
+        MessageKey = data.GetString("MessageKey");
     }
 }
 
