@@ -114,7 +114,7 @@ public class EACouponPopup : PopupUI {
         Dictionary<string, object> dict = new Dictionary<string, object>();
         dict.Add("gameType", 2); 
         dict.Add("couponNumber", coupon);
-        var body = MiniJson.Serialize(dict);
+        var body = MiniJSON.Json.Serialize(dict);
         var data = System.Text.Encoding.UTF8.GetBytes(body);
         Dictionary<string, string> headers = new Dictionary<string, string>();
         headers = form.headers;

@@ -130,7 +130,7 @@ public class EAWWW : MonoBehaviour
         dict.Add("packageName","com.lorneren.games.YourAnimal");
         dict.Add("productId",productId);
         dict.Add("token",token);
-        var body = MiniJson.Serialize(dict);
+        var body = MiniJSON.Json.Serialize(dict);
       
         var data = System.Text.Encoding.UTF8.GetBytes(body as string);
         var headers = new Dictionary<string, string>();
