@@ -32,19 +32,19 @@ public class Timef
     {
         get
         {
-            return System.DateTime.Now.Ticks / 10000 + timeSyncPrefix;
+            return System.DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond + timeSyncPrefix;
         }
         set
         {
             // For example, if local ticks/10000 is 1000 and value is 1500, the prefix becomes 500,
             // so later reads run 500 ms ahead of local time.
-            timeSyncPrefix = -System.DateTime.Now.Ticks/10000 + value;
+            timeSyncPrefix = -System.DateTime.Now.Ticks/TimeSpan.TicksPerMillisecond + value;
         }
     }
 
     public static long ToTimestamp(DateTime time)
     {
-        return time.Ticks/10000 + timeSyncPrefix;
+        return time.Ticks/TimeSpan.TicksPerMillisecond + timeSyncPrefix;
     }
 
 }
