@@ -45,7 +45,7 @@ public class EADuelLayer : MonoBehaviour {
 		m_enemyDeathSpine = NewAnimalDeathSpine(m_enemyDuleAnimalParent);
 	}
 	DuelAnimal NewDuelAnimalGameObject(Transform parent) {
-		GameObject duelAnimalGameObject = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab, string.Format("EA/DuelAnimal"));
+		GameObject duelAnimalGameObject = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab, "EA/DuelAnimal");
 		if (duelAnimalGameObject) {
 			GameObject newObj = Instantiate(duelAnimalGameObject);
 			newObj.transform.parent = parent;
@@ -58,7 +58,7 @@ public class EADuelLayer : MonoBehaviour {
 	}
 
 	AnimalDeathSpine NewAnimalDeathSpine(Transform parent) {
-		GameObject animalDeathSpineGameObject = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab, string.Format("EA/AnimalDeathSpine"));
+		GameObject animalDeathSpineGameObject = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab, "EA/AnimalDeathSpine");
 		if (animalDeathSpineGameObject) {
 			GameObject newObj = Instantiate(animalDeathSpineGameObject);
 			newObj.transform.parent = parent;

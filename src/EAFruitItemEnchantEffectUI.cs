@@ -37,7 +37,7 @@ public class EAFruitItemEnchantEffectUI : MonoBehaviour
 	// Use this for initialization
     void Awake()
     {
-        GameObject effect = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab, string.Format("EAAnimalMaxEnchantParticle"));
+        GameObject effect = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab, "EAAnimalMaxEnchantParticle");
 
         if (effect)
         {

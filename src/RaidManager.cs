@@ -134,7 +134,7 @@ public class RaidManager : MonoBehaviour
             m_bossSpeechLabel.text = LangPack.Get(raidBossData.Speech[index]);
         }
 
-        GameObject prefabDeathSpine = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab, string.Format("EA/AnimalDeathSpine"));
+        GameObject prefabDeathSpine = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab, "EA/AnimalDeathSpine");
         if (prefabDeathSpine)
         {
             GameObject go = GameObject.Instantiate(prefabDeathSpine);
@@ -657,7 +657,7 @@ public class RaidManager : MonoBehaviour
 
     DuelAnimal NewDuelAnimalGameObject(Transform parent)
     {
-        GameObject prefab = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab, string.Format ("EA/DuelAnimal"));
+        GameObject prefab = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab, "EA/DuelAnimal");
         if (prefab)
         {
             GameObject go = GameObject.Instantiate(prefab);
@@ -671,7 +671,7 @@ public class RaidManager : MonoBehaviour
     }
     AnimalDeathSpine NewAnimalDeathSpine(Transform parent)
     {
-        GameObject prefab = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab, string.Format("EA/AnimalDeathSpine"));
+        GameObject prefab = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab, "EA/AnimalDeathSpine");
         if (prefab)
         {
             GameObject go = GameObject.Instantiate(prefab);
@@ -687,7 +687,7 @@ public class RaidManager : MonoBehaviour
 
     RaidBoss NewRaidBossGameObject(Transform parent)
     {
-        GameObject prefab = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab, string.Format("EA/DuelRaidBoss"));
+        GameObject prefab = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab, "EA/DuelRaidBoss");
         if (prefab)
         {
             GameObject go = GameObject.Instantiate(prefab);
